@@ -1,0 +1,13 @@
+namespace Configurator.Firmware.Update.Reader;
+
+/// <summary>
+/// The default value is Initializing.
+/// </summary>
+public enum TransmissionState
+{
+    Initializing,
+    TransmissionTotalDataCount,
+    TransmissionCorruptedDataCount,
+    TransmissionValidDataCount,
+    TransmissionEnded
+}

@@ -1,0 +1,39 @@
+using System;
+using System.Linq;
+using ContainerReader = Jalterex.Firmware.FrameContainer;
+using XimMinifier = Jalterex.Firmware.XimMinifier.FirmwareMinifier;
+
+namespace Configurator.Firmware.Update.Reader
+{
+    public static class XimMinificator
+    {
+        public static ContainerReader ExtractMinifiedContainer(ContainerReader fullContainer)
+        {
+            byte[] fullImage = fullContainer.Image.Array;
+            int imageStart = fullContainer.Image.Offset;
+            // Image is a segment, so the bytes before its offset belong to something else; only
+            // the part from the offset to the end of the backing array is handed to the minifier.
+            byte[] fileWithOffset = fullImage
+                                       .Skip(imageStart)
+                                       .Take(fullImage.Length - imageStart)
+                                       .ToArray();
+
+            using var minifier = XimMinifier.FromByteArray(fileWithOffset);
+
+            byte[] minifiedContainerImage = minifier.Minify();
+
+            // Only the image is replaced by the minified bytes; version, ids, devices, firmwares,
+            // properties and frames are carried over from the full container.
+            return new ContainerReader(
+                version: fullContainer.Version,
+                deviceId: fullContainer.DeviceId,
+                specId: fullContainer.SpecId,
+                image: new ArraySegment<byte>(minifiedContainerImage),
+                devices: fullContainer.Devices,
+                firmwares: fullContainer.Firmwares,
+                properties: fullContainer.Properties,
+                frames: fullContainer.Frames
+            );
+        }
+    }
+}

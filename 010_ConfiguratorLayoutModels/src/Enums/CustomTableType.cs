@@ -1,0 +1,14 @@
+using System.Text.Json.Serialization;
+
+namespace Configurator.LayoutModels.Enums;
+
+/// <summary>
+/// Serialized by name, so renaming a member changes the JSON.
+/// </summary>
+[JsonConverter(typeof(JsonStringEnumConverter))]
+public enum CustomTableType
+{
+    CustomSensorTable,
+    UniversalBle,
+    SmsEventList
+}

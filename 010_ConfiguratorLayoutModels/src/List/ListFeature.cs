@@ -1,0 +1,13 @@
+namespace Configurator.LayoutModels.List;
+
+/// <summary>
+/// Kind of list content; No is the zero default.
+/// </summary>
+public enum ListFeature
+{
+    No = 0,
+    Entity = 1,
+    File = 2,
+    Code = 3,
+    
+}

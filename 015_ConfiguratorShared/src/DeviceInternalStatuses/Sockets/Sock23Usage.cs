@@ -1,0 +1,12 @@
+namespace Configurator.Shared.DeviceInternalStatuses.Sockets
+{
+    /// <summary>
+    /// One enum serves both socket 2 and socket 3.
+    /// </summary>
+    public enum Sock23Usage
+    {
+        DisabledServer = 0,
+        BackupServer = 1,
+        DuplicateServer = 2
+    }
+}

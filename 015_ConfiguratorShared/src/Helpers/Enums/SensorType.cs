@@ -1,0 +1,11 @@
+namespace Configurator.Shared.Helpers.Enums
+{
+    /// <summary>
+    /// Explicit values, so order can change without renumbering.
+    /// </summary>
+    public enum SensorType
+    {
+        LlsFuel = 0,
+        DallasTemperature = 1,
+    }
+}

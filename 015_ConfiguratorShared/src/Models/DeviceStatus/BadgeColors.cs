@@ -1,0 +1,18 @@
+using System.Text.Json.Serialization;
+
+namespace Configurator.Shared.Models.DeviceStatus
+{
+    /// <summary>
+    /// Uses a lowercase string converter, so JSON holds lowercase names.
+    /// </summary>
+    [JsonConverter(typeof(JsonStringEnumLowercaseConverter))]
+    public enum BadgeColors
+    {
+        Light,
+        Neutral,
+        Info,
+        Success,
+        Warning,
+        Critical,
+    }
+}

@@ -1,0 +1,17 @@
+using System.Text.Json.Serialization;
+
+namespace Configurator.Shared.Models.Enums
+{
+    /// <summary>
+    /// Serialized as member names.
+    /// </summary>
+    [JsonConverter(typeof(JsonStringEnumConverter))]
+    public enum ContentAlignment
+    {
+        Normal,
+        Center,
+        SpaceBetween,
+        SpaceAround,
+        SpaceEvenly,
+    }
+}

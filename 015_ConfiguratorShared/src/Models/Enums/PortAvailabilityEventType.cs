@@ -1,0 +1,13 @@
+namespace Configurator.Shared.Models.Enums
+{
+    /// <summary>
+    /// Values follow declaration order from zero.
+    /// </summary>
+    public enum PortAvailabilityEventType
+    {
+        Arrived,
+        Connected,
+        Disconnected,
+        Removed
+    }
+}

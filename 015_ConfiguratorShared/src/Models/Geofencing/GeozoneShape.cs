@@ -1,0 +1,15 @@
+using System.Text.Json.Serialization;
+
+namespace Configurator.Shared.Models.Geofencing
+{
+    /// <summary>
+    /// Serialized as member names.
+    /// </summary>
+    [JsonConverter(typeof(JsonStringEnumConverter))]
+    public enum GeozoneShape
+    {
+        Circle,
+        Rectangle,
+        Polygon
+    }
+}

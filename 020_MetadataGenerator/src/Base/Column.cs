@@ -1,0 +1,9 @@
+using System.Xml.Serialization;
+
+namespace MetadataGenerator.Base;
+
+public class Column : NestedComponent
+{
+    [XmlAttribute]
+    public string? GroupName { get; set; }
+}

@@ -1,0 +1,12 @@
+using MetadataGenerator.Enums;
+
+namespace MetadataGenerator.Base.GeozoneItems
+{
+	public class GeoOverspeeding : GeoItem
+	{
+		/// <summary>
+		/// Always shown as a Collection control, whatever the XML says.
+		/// </summary>
+		public override ComponentType ComponentType => ComponentType.Collection;
+	}
+}
