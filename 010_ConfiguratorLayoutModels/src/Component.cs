@@ -203,7 +203,7 @@ public class Component : Localized, ILayoutElement, IDisablable, IDependable, IV
             {
                 // Yields the components built from the list, followed by ListConfig itself, so
                 // tree walks also reach the list configuration.
-                return ListConfig.BuildComponents(this).ConcatSafe(ListConfig);
+                return ListConfig.BuildComponents(this).ConcatSafe<ILayoutElement>(ListConfig);
             }
 
             return ILayoutElement.NoChildren;

@@ -19,5 +19,17 @@ public enum ParameterType
     Int64 = 8,
     UInt64 = 9,
     LLS = 10,
-    Dallas = 11
+    Dallas = 11,
+    Text = 12,
+    Undefined = 13,
+    Single = 14,
+    Integer = 15,
+    IpAddress = 16,
+    Ipv6Address = 17,
+    Enum = 18,
+    SString = 19,
+    Uint8 = 20,
+    Uint16 = 21,
+    Uint32 = 22,
+    Uint = 23
 }

@@ -7,13 +7,13 @@ namespace Configurator.LayoutModels.Extensions;
 public static class CustomTableExtensionMethods
 {
     /// <summary>
-    /// Only BleSensor tables get typed rows; every other type gives an empty list.
+    /// Only CustomSensorTable tables get typed rows; every other type gives an empty list.
     /// </summary>
     public static List<object> GetCustomTableByType(this List<Row> rows, CustomTableType type)
     {
         switch (type)
         {
-            case CustomTableType.BleSensor:
+            case CustomTableType.CustomSensorTable:
                 return CreateCustomSensorTable(rows);
             default:
                 return new List<object>();
