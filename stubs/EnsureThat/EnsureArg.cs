@@ -33,7 +33,4 @@ public static class EnsureArg
 
     public static string Matches(string value, string pattern, [CallerArgumentExpression(nameof(value))] string paramName = null) =>
         Regex.IsMatch(IsNotNull(value, paramName), pattern) ? value : throw new ArgumentException($"Does not match {pattern}.", paramName);
-
-    public static object IsNotOfType(object value, Type nonExpectedType, [CallerArgumentExpression(nameof(value))] string paramName = null) =>
-        value?.GetType() == nonExpectedType ? throw new ArgumentException($"Must not be of type {nonExpectedType.Name}.", paramName) : value;
 }

@@ -14,4 +14,7 @@ public static class EnsureArg6
 
     public static string IsNotNullOrWhiteSpace(string value, string message = null, [CallerArgumentExpression(nameof(value))] string paramName = null) =>
         string.IsNullOrWhiteSpace(IsNotNull(value, message, paramName)) ? throw new ArgumentException(message ?? "Empty or white-space string.", paramName) : value;
+
+    public static object IsNotOfType(object value, Type nonExpectedType, string message = null, [CallerArgumentExpression(nameof(value))] string paramName = null) =>
+        value?.GetType() == nonExpectedType ? throw new ArgumentException(message ?? $"Must not be of type {nonExpectedType.Name}.", paramName) : value;
 }
