@@ -1,4 +1,3 @@
-using Configurator.Core.Interfaces;
 
 namespace Configurator.Core.Helpers
 {
