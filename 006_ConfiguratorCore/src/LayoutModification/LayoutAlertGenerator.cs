@@ -79,11 +79,11 @@ namespace Configurator.Core.LayoutModification
             // another monitor to the device.
             if (currentDevice is not null && layout.DeviceFamily == DeviceFamily.FmBa00)
             {
-                // The first set of states counts as on, meaning external power is missing: off or
-                // failed by overcurrent. Normal counts as off.
+                // The first set of states counts as on, meaning external power is missing: power
+                // off. Power on counts as off.
                 var values = new OnOffValues<STParamModemStatus.Types.ModemPowerState>(
-                    [STParamModemStatus.Types.ModemPowerState.FailedByOvercurrent, STParamModemStatus.Types.ModemPowerState.Off],
-                    [STParamModemStatus.Types.ModemPowerState.Normal]);
+                    [STParamModemStatus.Types.ModemPowerState.PowerOff],
+                    [STParamModemStatus.Types.ModemPowerState.PowerOn]);
 
                 currentDevice.DeviceStatusMonitors.Add(new DeviceStatusBinaryAlertMonitor<STParamModemStatus.Types.ModemPowerState>(
                     "NoExternalPower",
