@@ -22,10 +22,10 @@ public class DeviceGuideUpdater : IDeviceGuideUpdater
         EnsureThat.EnsureArg6.IsNotNull(deviceGuide.GuideSteps, paramName: "deviceGuide.GuideSteps");
         EnsureThat.EnsureArg6.IsNotNull(parameterContexts, paramName: nameof(parameterContexts));
 
-        // Only parameter-type steps with a nonzero ParameterId are refreshed, so every other step
+        // Only necessary (parameter) steps with a nonzero ParameterId are refreshed, so every other step
         // keeps its IsChecked flag.
         foreach (DeviceGuideStep deviceGuideStep in deviceGuide.GuideSteps
-                     .Where(step => step.ParameterId != 0 && step.GuideType == LayoutModels.Enums.GuideStepType.Parameter))
+                     .Where(step => step.ParameterId != 0 && step.GuideType == LayoutModels.Enums.GuideStepType.Necessary))
         {
             // The stored flag is overwritten, so a step checked by hand can be cleared again by a
             // later Update.

@@ -1,7 +1,5 @@
 using Configurator.LayoutModels;
 using Configurator.LayoutModels.Enums;
-using Configurator.ParameterEditor.Actions;
-using Configurator.ParameterEditor.Configuration;
 using Configurator.ParameterEditor.Converters;
 using Configurator.ParameterEditor.ExtensionMethods;
 using Configurator.ParameterEditor.Models.Parameters;
@@ -19,6 +17,7 @@ public interface IDependencyTree
     /// </summary>
     void LoadParameterContexts(Dictionary<int, ParameterContext> parameterContexts, IEnumerable<IDependable> dependableFrames);
     Dictionary<int, ParameterContext> GetParameterContextDictionary();
+    Result AddParameter(ParameterMetadata parameter);
     /// <summary>
     /// By default the value goes through conversion; pass convertValue false when the value is
     /// already converted.

@@ -10,6 +10,7 @@ public partial class CollectionConfiguration
 	{
 		CollectionItems = new List<CollectionItem>();
 	}
+	public List<CollectionItem> CollectionItems { get; set; }
 	public string? Name { get; set; }
 	public ParameterType CollectionType { get; set; }
 	public int ButtonsInRow { get; set; }

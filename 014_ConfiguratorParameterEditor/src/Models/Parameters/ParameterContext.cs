@@ -1,5 +1,5 @@
 using System.Diagnostics;
-using Configurator.ParameterEditor.Parameters.ValueConverters;
+using Configurator.ParameterEditor.Parameters.Converters;
 
 namespace Configurator.ParameterEditor.Models.Parameters;
 
@@ -7,6 +7,7 @@ namespace Configurator.ParameterEditor.Models.Parameters;
 "ValueConverter={ParameterProperties?.ValueConverter}")]
 public partial class ParameterContext
 {
+	public ParameterMetadata ParameterProperties { get; set; }
 	public Dependency? DependencyProperties { get; set; }
 	public bool Modified { get; set; }
 

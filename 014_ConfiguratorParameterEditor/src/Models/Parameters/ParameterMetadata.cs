@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using Configurator.LayoutModels;
-using Configurator.LayoutModels.Changes;
 using Configurator.LayoutModels.Enums;
 using Configurator.LayoutModels.Localization;
 using Configurator.ParameterEditor.Helpers;
@@ -12,7 +11,7 @@ namespace Configurator.ParameterEditor.Models.Parameters;
 [DebuggerDisplay("ParameterId={ParameterId} Value={ParameterValue}")]
 public partial class ParameterMetadata : IDependable, ITranslatable
 {
-    public int ParameterId
+    public new int ParameterId
     {
         get => _parameterId;
         set

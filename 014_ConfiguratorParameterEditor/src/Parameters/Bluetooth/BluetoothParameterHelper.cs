@@ -27,10 +27,10 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
 
             switch (sensorConfiguration.Type)
             {
-                case BluetoothSensorType.Eye:
-                case BluetoothSensorType.Custom:
-                case BluetoothSensorType.NbReader:
-                case BluetoothSensorType.Tzbt:
+                case BluetoothSensorType.EyeSensorByMac:
+                case BluetoothSensorType.CustomSensor:
+                case BluetoothSensorType.NblSensor:
+                case BluetoothSensorType.TZBTSensor:
                     // Sensor types switched on by a single parameter get their enable parameter
                     // appended to the list.
                     parametersToUpdate.Add(sensorConfiguration.EnabledConfiguration);
@@ -41,7 +41,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                     // typed is rewritten in the values already in the list.
                     ReplaceColonWithDash(parametersToUpdate);
                     break;
-                case BluetoothSensorType.Generated:
+                case BluetoothSensorType.EyeSensorByName:
                 case BluetoothSensorType.EyeBeacon:
                 case BluetoothSensorType.Tzbt3:
                 case BluetoothSensorType.Bluetooth30Link:
@@ -68,11 +68,11 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
             List<ParameterObject> parameters;
             switch (sensorTypeConfiguration.Type)
             {
-                case BluetoothSensorType.Eye:
-                case BluetoothSensorType.Custom:
+                case BluetoothSensorType.EyeSensorByMac:
+                case BluetoothSensorType.CustomSensor:
                 case BluetoothSensorType.Bluetooth30Link:
-                case BluetoothSensorType.NbReader:
-                case BluetoothSensorType.Tzbt:
+                case BluetoothSensorType.NblSensor:
+                case BluetoothSensorType.TZBTSensor:
                     // A new object is created so that the shared disabled configuration is never
                     // handed out and then changed.
                     parameters =
@@ -87,7 +87,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                 case BluetoothSensorType.Eddystone:
                 case BluetoothSensorType.IBeacon:
                 case BluetoothSensorType.EyeBeacon:
-                case BluetoothSensorType.Generated:
+                case BluetoothSensorType.EyeSensorByName:
                 {
                     // List-based types are removed by writing an empty string into that sensor's
                     // slot.

@@ -82,7 +82,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth.Sensors
 
     internal class CustomSensorConfiguration : SensorConfiguration
     {
-        public override BluetoothSensorType Type => BluetoothSensorType.Custom;
+        public override BluetoothSensorType Type => BluetoothSensorType.CustomSensor;
 
         public CustomSensorConfiguration(int enableId, string enableValue, int disableId, string disableValue, int mac) : base(enableId,
             enableValue, disableId, disableValue, mac)
@@ -110,7 +110,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth.Sensors
 
     internal class EyeSensorByMacConfiguration : SensorConfiguration
     {
-        public override BluetoothSensorType Type => BluetoothSensorType.Eye;
+        public override BluetoothSensorType Type => BluetoothSensorType.EyeSensorByMac;
 
         public EyeSensorByMacConfiguration(int enableId, string enableValue, int disableId, string disableValue,
             int mac) : base(enableId,
@@ -124,7 +124,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth.Sensors
     /// </summary>
     internal class EyeSensorNameConfiguration : SensorConfiguration
     {
-        public override BluetoothSensorType Type => BluetoothSensorType.Generated;
+        public override BluetoothSensorType Type => BluetoothSensorType.EyeSensorByName;
     }
 
     internal class IBeaconConfiguration : SensorConfiguration
@@ -137,7 +137,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth.Sensors
 
     internal class NblReaderConfiguration : SensorConfiguration
     {
-        public override BluetoothSensorType Type => BluetoothSensorType.NbReader;
+        public override BluetoothSensorType Type => BluetoothSensorType.NblSensor;
 
         public NblReaderConfiguration(int enableId, string enableValue, int disableId, string disableValue,
             int macId) : base(

@@ -8,7 +8,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth.Sensors;
 /// </summary>
 internal class TzbtSensorConfiguration : SensorConfiguration
 {
-	public override BluetoothSensorType Type => BluetoothSensorType.Tzbt;
+	public override BluetoothSensorType Type => BluetoothSensorType.TZBTSensor;
 
 	public TzbtSensorConfiguration(int enableId, string enableValue, int disableId, string disableValue, int mac)
 		: base(enableId, enableValue, disableId, disableValue, mac)
