@@ -14,6 +14,5 @@ public enum BluetoothSensorType
     IBeacon = 6,
     Eddystone = 7,
     Universal = 8,
-    Bluetooth30Link = 9,
-    Tzbt3 = 10
+    Bluetooth30Link = 9
 }

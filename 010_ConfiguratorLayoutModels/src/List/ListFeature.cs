@@ -9,5 +9,6 @@ public enum ListFeature
     Entity = 1,
     File = 2,
     Code = 3,
-    
+    Other = 4,
+    BluetoothSensor = 5
 }

@@ -57,15 +57,15 @@ namespace Configurator.LayoutServices.Bluetooth
         {
             return sensorConfig.Type switch
             {
-                BluetoothSensorType.Accelerator => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
+                BluetoothSensorType.CustomSensor => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
 
-                BluetoothSensorType.FiliWeight => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
+                BluetoothSensorType.NblSensor => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
 
-                BluetoothSensorType.ObiWeight => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
+                BluetoothSensorType.EyeSensorByMac => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
 
-                BluetoothSensorType.Thermal => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
+                BluetoothSensorType.TZBTSensor => GetSensorWithMac(parameterContexts, sensorConfig, modal.Name),
 
-                BluetoothSensorType.BT30 => GetBt30Device(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.Bluetooth30Link => GetBt30Device(parameterContexts, sensorConfig, modal),
 
                 _ => Result.Fail<BluetoothDevice>(Resources.NoDevice)
             };
@@ -74,14 +74,14 @@ namespace Configurator.LayoutServices.Bluetooth
         private static IEnumerable<BluetoothDevice> GetMultiDevice(IDictionary<int, ParameterContext> parameterContexts, SensorConfiguration sensorConfig, BluetoothModal modal) =>
             sensorConfig.Type switch
             {
-                BluetoothSensorType.AnyObi => GetBluetoothDeviceFromList(parameterContexts, sensorConfig, modal),
-                BluetoothSensorType.Obi => GetBluetoothDeviceFromList(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.EyeSensorByName => GetBluetoothDeviceFromList(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.EyeBeacon => GetBluetoothDeviceFromList(parameterContexts, sensorConfig, modal),
 
-                BluetoothSensorType.BeaconIBeacon => GetBluetoothDeviceByRegex(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.IBeacon => GetBluetoothDeviceByRegex(parameterContexts, sensorConfig, modal),
 
-                BluetoothSensorType.BeaconEddystone => GetBluetoothDeviceByRegex(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.Eddystone => GetBluetoothDeviceByRegex(parameterContexts, sensorConfig, modal),
 
-                BluetoothSensorType.Curmudgeon => GetBluetoothDeviceByTableRow(parameterContexts, sensorConfig, modal),
+                BluetoothSensorType.Universal => GetBluetoothDeviceByTableRow(parameterContexts, sensorConfig, modal),
 
                 _ => Enumerable.Empty<BluetoothDevice>()
             };
@@ -180,7 +180,7 @@ namespace Configurator.LayoutServices.Bluetooth
                     // gets the same status.
                     var status = GetStatus(parameterContexts, configuration);
 
-                    if (configuration.Type == BluetoothSensorType.BeaconIBeacon)
+                    if (configuration.Type == BluetoothSensorType.IBeacon)
                     {
                         string uuid = match.Groups["uuid"].Value;
                         string minor = match.Groups["minor"].Value;
@@ -196,7 +196,7 @@ namespace Configurator.LayoutServices.Bluetooth
                         yield return BluetoothDevice.CreateIBeacon(modal!.Name, i, uuid, major, minor, listConfig.Items.IndexOf(listItem) + 1, status);
                     }
 
-                    if (configuration.Type == BluetoothSensorType.BeaconEddystone)
+                    if (configuration.Type == BluetoothSensorType.Eddystone)
                     {
                         string namespaceId = match.Groups["namespaceid"].Value;
                         string instanceId = match.Groups["instanceid"].Value;
@@ -218,14 +218,14 @@ namespace Configurator.LayoutServices.Bluetooth
 
         private static void RemoveInterferingListItems(ListConfiguration listConfig, SensorConfiguration configuration)
         {
-            if (configuration.Type == BluetoothSensorType.BeaconIBeacon)
+            if (configuration.Type == BluetoothSensorType.IBeacon)
             {
                 // Empty entries are kept so the positional indexes computed above stay stable.
                 // Only non-empty entries that are not tagged as iBeacon go away.
                 listConfig.Items.RemoveAll(x => x.ListFeature != ListFeature.Other && !string.IsNullOrEmpty(x.Value));
             }
 
-            if (configuration.Type == BluetoothSensorType.BeaconEddystone)
+            if (configuration.Type == BluetoothSensorType.Eddystone)
             {
                 listConfig.Items.RemoveAll(x => x.ListFeature != ListFeature.BluetoothSensor && !string.IsNullOrEmpty(x.Value));
             }
@@ -312,12 +312,12 @@ namespace Configurator.LayoutServices.Bluetooth
             // treated as public.
             if (configuration.DetectionModeId == 0)
             {
-                return BluetoothDeviceStatus.PublicStatus;
+                return BluetoothDeviceStatus.Configured;
             }
 
             if (!parameterContexts.TryGetValue(configuration.DetectionModeId, out var context))
             {
-                return BluetoothDeviceStatus.PublicStatus;
+                return BluetoothDeviceStatus.Configured;
             }
             
             // Value "0" means private with BT15, shown with the Obi variant only for Obi sensors.
@@ -325,11 +325,11 @@ namespace Configurator.LayoutServices.Bluetooth
             // other value means public.
             return context.ParameterProperties.ParameterValue switch
             {
-                "0" when configuration.Type is not BluetoothSensorType.Obi => BluetoothDeviceStatus.PrivateWithBT15,
-                "0" => BluetoothDeviceStatus.PrivateObiWithBT15,
-                "1" when configuration.Type is BluetoothSensorType.Obi => BluetoothDeviceStatus.PrivateObi,
-                "1" => BluetoothDeviceStatus.PrivateUnRegistered,
-                _ => BluetoothDeviceStatus.PublicStatus,
+                "0" when configuration.Type is not BluetoothSensorType.EyeBeacon => BluetoothDeviceStatus.Disabled,
+                "0" => BluetoothDeviceStatus.EyeDisabled,
+                "1" when configuration.Type is BluetoothSensorType.EyeBeacon => BluetoothDeviceStatus.EyeIgnored,
+                "1" => BluetoothDeviceStatus.Ignored,
+                _ => BluetoothDeviceStatus.Configured,
             };
         }
     }

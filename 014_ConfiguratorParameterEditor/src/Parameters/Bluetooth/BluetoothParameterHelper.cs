@@ -43,7 +43,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                     break;
                 case BluetoothSensorType.EyeSensorByName:
                 case BluetoothSensorType.EyeBeacon:
-                case BluetoothSensorType.Tzbt3:
+                case BluetoothSensorType.Universal:
                 case BluetoothSensorType.Bluetooth30Link:
                     // These types need no extra change, but they still count as successful.
                     break;
@@ -98,7 +98,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                     parameters = result.Value;
                     break;
                 }
-                case BluetoothSensorType.Tzbt3:
+                case BluetoothSensorType.Universal:
                 {
                     // For this type, the row's components are reset to their default values.
                     var result = await RemoveSensorTableRowAsync(sensorNo, getBluetoothModalFunc);
