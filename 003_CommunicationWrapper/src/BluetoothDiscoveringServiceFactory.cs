@@ -10,6 +10,6 @@ namespace CommunicationWrapper
     public static class BluetoothDiscoveringServiceFactory
     {
         public static DiscoveringServiceBase GetBluetoothDiscoveringService(ILoggerFactory loggerFactory) =>
-            new BluetoothDiscoveringService(loggerFactory);
+            new Communication.Bluetooth.Windows.DiscoveringServices.BluetoothDiscoveringService(loggerFactory);
     }
 }

@@ -24,7 +24,7 @@ public abstract class BluetoothDiscoveringService : DiscoveringServiceBase
 	protected override int WaitBetweenDiscoveringMs => 1000;
 
 	protected BluetoothDiscoveringService(
-		ILoggerFactory loggerFactory) : base(ConnectionType.Bluetooth, loggerFactory)
+		ILoggerFactory loggerFactory) : base(ConnectionType.BlueTooth, loggerFactory)
 	{
 		// Created on first use; stays null when Bluetooth is off, so discovery then returns an
 		// empty set.

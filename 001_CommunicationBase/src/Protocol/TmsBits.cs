@@ -8,7 +8,7 @@ namespace Communication.Base.Protocol;
 [Flags]
 public enum TmsBits : byte
 {
-	None = 0,
+	NoBit = 0,
 	Req = 1 << 0,
 	Ack = 1 << 1
 }

@@ -1,3 +1,4 @@
+using InTheHand.Net.Bluetooth;
 using InTheHand.Net.Sockets;
 using Communication.Base.DiscoveringServices;
 using Configurator.Logging.Base;
@@ -18,6 +19,15 @@ namespace Communication.Bluetooth.Windows.DiscoveringServices
         protected override BluetoothClient CreateBluetoothClient()
         {
             return new BluetoothClient();
+        }
+
+        /// <summary>
+        /// Enabled when a radio is on; a radio that cannot be queried (no Bluetooth service) is off.
+        /// </summary>
+        protected override bool IsEnabledCore()
+        {
+            try { return BluetoothRadio.Default?.Mode is RadioMode.Connectable or RadioMode.Discoverable; }
+            catch (Exception) { return false; }
         }
     }
 }

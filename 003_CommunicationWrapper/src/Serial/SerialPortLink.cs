@@ -37,7 +37,7 @@ public sealed class SerialPortLink : IStpLink
     public bool LinkCreated => _port != null;
     public bool Connected => LinkCreated && (_port?.IsOpen ?? false);
 
-    public LinkType LinkType => LinkType.SerialPort;
+    public LinkType LinkType => LinkType.COM;
 
     public SerialPortLink(ILoggerFactory loggerFactory)
     {

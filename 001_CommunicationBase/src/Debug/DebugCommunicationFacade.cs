@@ -1,0 +1,9 @@
+namespace Communication.Debug;
+
+public static class DebugCommunicationFacade
+{
+    public static IDebugPortListener CreateDebugPortListener(IMessageTableLocator messageTableLocator, DebugPortListenerOptions options)
+    {
+        return new DebugPortListener(messageTableLocator, options);
+    }
+}
