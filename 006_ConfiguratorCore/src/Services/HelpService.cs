@@ -36,7 +36,7 @@ public class HelpService
         var parameterContext = await _dataService.Parameters.GetParameterContext(configurationId, parameterId);
 
         Layout layout = await _dataService.Layout.GetLayout(configurationId);
-        var translator = await _configurationTranslatorFactory.CreateTranslator(configurationId);
+        var translator = _configurationTranslatorFactory.GetConfigurationTranslator(layout.DeviceFamily);
 
         var localizationKey = layout.FindLocalizedElementKeyByParameterId(parameterId);
 
@@ -71,7 +71,7 @@ public class HelpService
     public async Task<Result<string>> GetBlockHelpAsync(int configurationId, string blockName)
     {
         Layout layout = await _dataService.Layout.GetLayout(configurationId);
-        var translator = await _configurationTranslatorFactory.CreateTranslator(configurationId);
+        var translator = _configurationTranslatorFactory.GetConfigurationTranslator(layout.DeviceFamily);
 
         // The block name is the fallback when no tooltip translation exists.
         string tooltip = translator.GetString(blockName + " (Tooltip)", blockName);
