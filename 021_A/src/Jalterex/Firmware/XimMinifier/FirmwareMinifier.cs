@@ -133,6 +133,51 @@ public class FirmwareMinifier : IDisposable
 		throw new FirmwareMinifierException(FirmwareMinifierErrorCode.NoAnyValidRegion);
 	}
 
+	/// <summary>
+	/// The header followed by the regions GetMinifiedSize counts, in table order, with the header
+	/// marked Minified and its file length set to the new size. A minified file comes back as is.
+	/// </summary>
+	public unsafe byte[] Minify()
+	{
+		int size = GetMinifiedSize();
+		byte[] input = xim_file.A();
+		if (GetHeaderStatus() == FirmwareMinifierErrorCode.FileAlreadyMinified)
+		{
+			return (byte[])input.Clone();
+		}
+		byte[] output = new byte[size];
+		int written = (int)XIM_HEADER_SIZE;
+		Array.Copy(input, output, written);
+		int table = Marshal.OffsetOf<XimImage>(EncodedStrings.PackageInfoFieldName()).ToInt32() + Marshal.OffsetOf<DlPackage.PackageInfoV2>(EncodedStrings.ExtraInfoFieldName()).ToInt32();
+		foreach (DlPackage.RegionInfo region in ab.A<DlPackage.RegionInfo>(xim_file.a(table), 32, 16))
+		{
+			if (region.Type == Xim.RegionType.None || region.Attribute == 1)
+			{
+				continue;
+			}
+			if ((long)region.Offset + region.Length > input.Length)
+			{
+				throw new FirmwareMinifierException(FirmwareMinifierErrorCode.OffsetCheckFailed);
+			}
+			if (written + (long)region.Length > size)
+			{
+				throw new FirmwareMinifierException(FirmwareMinifierErrorCode.OutbufSizeReached);
+			}
+			Array.Copy(input, region.Offset, output, written, region.Length);
+			written += (int)region.Length;
+		}
+		if (written != size)
+		{
+			throw new FirmwareMinifierException(FirmwareMinifierErrorCode.CalcAndMinifiedNotMatch);
+		}
+		fixed (byte* header = output)
+		{
+			((Xim.XimHeader*)header)->Header.Type = Gfh.GfhType.Minified;
+			((Xim.XimHeader*)header)->FileLength = (uint)size;
+		}
+		return output;
+	}
+
 	internal FirmwareMinifierErrorCode GetHeaderStatus()
 	{
 		XimImage image = xim_file.A<XimImage>(0);
