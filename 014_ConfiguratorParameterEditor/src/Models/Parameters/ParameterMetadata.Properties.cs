@@ -17,7 +17,7 @@ public partial class ParameterMetadata : Dependable
     public double? Min { get; set; }
     public double? Max { get; set; }
     public double? Increment { get; set; }
-    public string RenderType { get; set; }
+    public string Validate { get; set; }
     public int TextMinLength { get; set; }
     public int TextMaxLength { get; set; }
     public CollectionConfiguration CollectionConfig { get; set; }

@@ -43,7 +43,7 @@ internal abstract class NumericParameterValidator : ParameterValidator
             return Result.Fail(message);
         }
 
-        return ValidateAttributeValidator.Validate(parameterMetadata.RenderType, value);
+        return ValidateAttributeValidator.Validate(parameterMetadata.Validate, value);
     }
 
     private String FixParameterValue(Double numericValue, ParameterMetadata parameterMetadata)

@@ -38,7 +38,7 @@ internal class StringParameterValidator : ParameterValidator
                 $"\"{value ?? String.Empty}\" (MaxLength:{margins.TextMaxLength}, MinLength: {margins.TextMinLength})"));
         }
 
-        return ValidateAttributeValidator.Validate(parameterMetadata.RenderType, value);
+        return ValidateAttributeValidator.Validate(parameterMetadata.Validate, value);
     }
 
     private static Margins GetMargins(ParameterMetadata properties)
