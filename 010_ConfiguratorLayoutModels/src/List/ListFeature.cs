@@ -1,3 +1,6 @@
+using System.Collections.Generic;
+using Configurator.Shared.Web;
+
 namespace Configurator.LayoutModels.List;
 
 /// <summary>
@@ -10,5 +13,13 @@ public enum ListFeature
     File = 2,
     Code = 3,
     Other = 4,
-    BluetoothSensor = 5
+    BluetoothSensor = 5,
+
+    /// <summary>
+    /// Zero is the default value of an uninitialized ListFeature.
+    /// </summary>
+    None        = No,
+    IBeacon     = 6,
+    Eddystone   = 7,
+    Unioversal  = 8
 }
