@@ -73,16 +73,16 @@ namespace Configurator.Shared.Communication
                 IsSecured = rootResponse.CfgsecActiveKey.KeyNo != CfgSecKey.NoKey;
                 IsLocked = rootResponse.CfgsecActiveKey.KeyNo == CfgSecKey.Dmk;
                 RetryLeft = (int) rootResponse.CfgsecActiveKey.AttemptsLeft;
-                KeyType = rootResponse.CfgsecActiveKey.KeyNo;
+                KeyType = (ConfigurationKeyType)rootResponse.CfgsecActiveKey.KeyNo;
             }
             else if (rootResponse.CfgsecKeysStatus != null)
             {
                 var setAttempt = rootResponse.CfgsecKeysStatus.PrimaryKeyStatus;
                 // A key counts as present whether it is set or blocked. Only the primary key
                 // affects IsSecured.
-                HasPrimaryPassword = setAttempt == CfgSecKeyStatus.Set || setAttempt == CfgSecKeyStatus.Blocked;
+                HasPrimaryPassword = setAttempt == CfgSecKeyStatus.Configured || setAttempt == CfgSecKeyStatus.Blocked;
                 setAttempt = rootResponse.CfgsecKeysStatus.RecoveryKeyStatus;
-                HasRecoveryPassword = setAttempt == CfgSecKeyStatus.Set || setAttempt == CfgSecKeyStatus.Blocked;
+                HasRecoveryPassword = setAttempt == CfgSecKeyStatus.Configured || setAttempt == CfgSecKeyStatus.Blocked;
                         
                 IsSecured |= HasPrimaryPassword;
             }

@@ -1,7 +1,8 @@
 using Configurator.Shared.Communication;
-using StaticResources = Configurator.StaticResources.Resources;
 
 namespace Configurator.Shared.Device;
+
+using StaticResources = Configurator.StaticResources.Resources;
 
 public class SimOperationResult
 {

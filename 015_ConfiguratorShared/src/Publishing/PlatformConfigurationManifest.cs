@@ -13,5 +13,5 @@ public class PlatformConfigurationManifest
     public DateTime PublishTime { get; set; }
     public string? Version { get; set; }
     public int SchemaVersion { get; set; }
-    public ConfigurationInfo.CommitInfo? CommitInfo { get; set; }
+    public Configuration.ConfigurationInfo.CommitInfo? CommitInfo { get; set; }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Configurator.Base;
 using Configurator.Base.Device;
-using Configurator.Shared.Communication.Behaviors;
 using Configurator.Shared.Device;
 using NLog;
 

@@ -1,5 +1,3 @@
-using Configurator.Shared.Configuration.Checksum;
-
 namespace Configurator.Shared.Configuration.ConfigurationInfo
 {
     /// <summary>

@@ -21,4 +21,24 @@ public partial class DeviceStatusHysteresisAlertMonitor<TStatus> : DeviceStatusA
         _visibilityThresholdLowerBound = (TStatus) Convert.ChangeType(visibilityThresholdDecimal - deviationValue, typeof(TStatus));
         _visibilityThresholdUpperBound = (TStatus) Convert.ChangeType(visibilityThresholdDecimal + deviationValue, typeof(TStatus));
     }
+
+    /// <summary>
+    /// Shows the alert once the value falls below the lower bound and hides it once the value rises
+    /// above the upper bound; between the bounds the last visibility stays.
+    /// </summary>
+    public override void UpdateStatus(DeviceStatusInformation deviceInformationData, CommonDeviceStatus deviceStatus)
+    {
+        var currentValue = GetStatusValueFunc(deviceStatus);
+
+        if (currentValue < _visibilityThresholdLowerBound)
+        {
+            LastVisibility = true;
+        }
+        else if (currentValue > _visibilityThresholdUpperBound)
+        {
+            LastVisibility = false;
+        }
+
+        deviceInformationData.AlertVisibilities[AlertKey] = LastVisibility;
+    }
 }

@@ -1,11 +1,11 @@
 namespace Configurator.Shared.DeviceInternalStatuses.Douts
 {
     /// <summary>
-    /// ON is zero, so a default value reads as ON.
+    /// Active is zero, so a default value reads as Active.
     /// </summary>
     public enum DoutState
     {
-        ON,
-        OFF
+        Active,
+        Inactive
     }
 }

@@ -1,15 +1,15 @@
 namespace Configurator.Shared.DeviceInternalStatuses.Sockets
 {
     /// <summary>
-    /// Zero through Five map to values 0 to 5.
+    /// Sock0 through Sock5 map to values 0 to 5.
     /// </summary>
     public enum SocketNumber
     {
-        Zero,
-        One,
-        Two,
-        Three,
-        Four,
-        Five
+        Sock0,
+        Sock1,
+        Sock2,
+        Sock3,
+        Sock4,
+        Sock5
     }
 }

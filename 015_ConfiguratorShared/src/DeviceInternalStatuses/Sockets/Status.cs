@@ -1,11 +1,11 @@
 namespace Configurator.Shared.DeviceInternalStatuses.Sockets
 {
     /// <summary>
-    /// Closed is zero and so the default.
+    /// None is zero and so the default.
     /// </summary>
     public enum Status
     {
-        Closed,
-        Open
+        None,
+        Up
     }
 }

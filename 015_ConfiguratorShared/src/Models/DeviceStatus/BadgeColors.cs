@@ -1,4 +1,5 @@
 using System.Text.Json.Serialization;
+using Configurator.Shared.JsonSerialization;
 
 namespace Configurator.Shared.Models.DeviceStatus
 {
