@@ -27,10 +27,10 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
 
             switch (sensorConfiguration.Type)
             {
-                case BluetoothSensorType.Eye:
-                case BluetoothSensorType.Custom:
-                case BluetoothSensorType.NbReader:
-                case BluetoothSensorType.Tzbt:
+                case BluetoothSensorType.EyeSensorByMac:
+                case BluetoothSensorType.CustomSensor:
+                case BluetoothSensorType.NblSensor:
+                case BluetoothSensorType.TZBTSensor:
                     // Sensor types switched on by a single parameter get their enable parameter
                     // appended to the list.
                     parametersToUpdate.Add(sensorConfiguration.EnabledConfiguration);
@@ -41,9 +41,9 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                     // typed is rewritten in the values already in the list.
                     ReplaceColonWithDash(parametersToUpdate);
                     break;
-                case BluetoothSensorType.Generated:
+                case BluetoothSensorType.EyeSensorByName:
                 case BluetoothSensorType.EyeBeacon:
-                case BluetoothSensorType.Tzbt3:
+                case BluetoothSensorType.Universal:
                 case BluetoothSensorType.Bluetooth30Link:
                     // These types need no extra change, but they still count as successful.
                     break;
@@ -68,11 +68,11 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
             List<ParameterObject> parameters;
             switch (sensorTypeConfiguration.Type)
             {
-                case BluetoothSensorType.Eye:
-                case BluetoothSensorType.Custom:
+                case BluetoothSensorType.EyeSensorByMac:
+                case BluetoothSensorType.CustomSensor:
                 case BluetoothSensorType.Bluetooth30Link:
-                case BluetoothSensorType.NbReader:
-                case BluetoothSensorType.Tzbt:
+                case BluetoothSensorType.NblSensor:
+                case BluetoothSensorType.TZBTSensor:
                     // A new object is created so that the shared disabled configuration is never
                     // handed out and then changed.
                     parameters =
@@ -87,7 +87,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                 case BluetoothSensorType.Eddystone:
                 case BluetoothSensorType.IBeacon:
                 case BluetoothSensorType.EyeBeacon:
-                case BluetoothSensorType.Generated:
+                case BluetoothSensorType.EyeSensorByName:
                 {
                     // List-based types are removed by writing an empty string into that sensor's
                     // slot.
@@ -98,7 +98,7 @@ namespace Configurator.ParameterEditor.Parameters.Bluetooth
                     parameters = result.Value;
                     break;
                 }
-                case BluetoothSensorType.Tzbt3:
+                case BluetoothSensorType.Universal:
                 {
                     // For this type, the row's components are reset to their default values.
                     var result = await RemoveSensorTableRowAsync(sensorNo, getBluetoothModalFunc);
