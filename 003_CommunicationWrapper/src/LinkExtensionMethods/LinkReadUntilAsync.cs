@@ -59,9 +59,11 @@ namespace CommunicationWrapper.LinkExtensionMethods
                     registration = cancellationToken.Register(x => ((TaskCompletionSource<byte[]?>) x!).TrySetResult(null!), completion);
                 }
 
-                // Awaited to completion before the result is read. ReceiveDataAsync always
-                // completes the source in its finally, so the await that follows doesn't hang.
-                await ReceiveDataAsync(completion, link, predicate, cancellationToken);
+                // Awaited to completion before the result is read; the timeout also cancels the
+                // read, and ReceiveDataAsync always completes the source in its finally.
+                using var readSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                if (timeout > TimeSpan.Zero) readSource.CancelAfter(timeout);
+                await ReceiveDataAsync(completion, link, predicate, readSource.Token);
                 return await completion.Task.ConfigureAwait(false);
             }
             finally

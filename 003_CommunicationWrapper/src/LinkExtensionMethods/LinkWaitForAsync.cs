@@ -31,8 +31,10 @@ namespace CommunicationWrapper.LinkExtensionMethods
                 }
 
                 // Any exception from reading is stored on the source, so it is rethrown by the
-                // await that follows.
-                await ReceiveDataAsync(completion, link, array, offset, count, cancellationToken);
+                // await that follows. The timeout also cancels the read.
+                using var readSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
+                if (timeout > TimeSpan.Zero) readSource.CancelAfter(timeout);
+                await ReceiveDataAsync(completion, link, array, offset, count, readSource.Token);
                 return await completion.Task.ConfigureAwait(false);
             }
             finally
