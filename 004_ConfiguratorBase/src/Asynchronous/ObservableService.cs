@@ -1,7 +1,8 @@
 namespace Configurator.Base.Asynchronous;
 
 /// <summary>
-/// Pushes values to every subscribed observer; Stop completes them all and clears the list.
+/// Pushes values to every subscribed observer; Stop tells them the current run has ended. Observers
+/// stay subscribed until they dispose their subscription, so a restarted service reaches them again.
 /// </summary>
 public abstract class ObservableService<T> : IObservable<T>
 {
@@ -27,14 +28,7 @@ public abstract class ObservableService<T> : IObservable<T>
 
     protected void Stop()
     {
-        IObserver<T>[] observers;
-        lock (_observers)
-        {
-            observers = _observers.ToArray();
-            _observers.Clear();
-        }
-
-        foreach (var observer in observers)
+        foreach (var observer in Snapshot())
         {
             observer.OnCompleted();
         }
