@@ -5,7 +5,7 @@ using Communication.Base.Interfaces;
 
 namespace Configurator.Firmware.Update.Operations;
 
-public interface IOperation<TResult> : IOperation
+public interface IOperation<TResult>
 {
     /// <summary>
     /// The timeout is an Int32, which fits the millisecond values in ProcessTimeoutsRegistry.
