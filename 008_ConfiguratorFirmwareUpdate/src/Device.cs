@@ -7,23 +7,7 @@ namespace Configurator.Firmware.Update;
 /// <summary>
 /// The tracker being flashed, as it identified itself: type, IMEI and firmware version.
 /// </summary>
-public sealed class Device
+public sealed record Device(DeviceType Type, string IMEI, Version Version, string VersionText)
 {
-    private Device(DeviceType type, string imei, Version version, string versionText)
-    {
-        Type = type;
-        IMEI = imei;
-        Version = version;
-        VersionText = versionText;
-    }
-
-    public DeviceType Type { get; }
-
-    public string IMEI { get; }
-
-    public Version Version { get; }
-
-    public string VersionText { get; }
-
     public static Device Create(DeviceType type, string imei, Version version, string versionText) => new(type, imei, version, versionText);
 }

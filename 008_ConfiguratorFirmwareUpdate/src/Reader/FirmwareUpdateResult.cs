@@ -6,18 +6,8 @@ namespace Configurator.Firmware.Update.Reader;
 /// <summary>
 /// How an update ended, with any detail the device or link gave.
 /// </summary>
-public sealed class FirmwareUpdateResult
+public sealed record FirmwareUpdateResult(FirmwareUpdateResultType Type, string ErrorDetails)
 {
-    private FirmwareUpdateResult(FirmwareUpdateResultType type, string errorDetails)
-    {
-        Type = type;
-        ErrorDetails = errorDetails;
-    }
-
-    public FirmwareUpdateResultType Type { get; }
-
-    public string ErrorDetails { get; }
-
     public static FirmwareUpdateResult WithType(FirmwareUpdateResultType type, string errorDetails = null) => new(type, errorDetails);
 
     public static FirmwareUpdateResult Ok() => WithType(FirmwareUpdateResultType.Ok);
