@@ -192,22 +192,22 @@ internal sealed class FlashOperation : Operation<FirmwareUpdateResultType>
 
             if (!await IsOpenDeviceSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.DeviceError;
+                return FirmwareUpdateResultType.FailedToOpenLinkToDevice;
             }
 
             if (!await IsEnterBootModeSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.DeviceIsNotInBootMode;
+                return FirmwareUpdateResultType.FailedToEnterBootMode;
             }
 
             if (!await IsTransmitPacketsSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.PacketTransmissionError;
+                return FirmwareUpdateResultType.FailedToTransmitFirmwareImage;
             }
 
             if (!await IsFinishProcessSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.DeviceRestartError;
+                return FirmwareUpdateResultType.FailedToReconnectToDevice;
             }
 
             return FirmwareUpdateResultType.Ok;
@@ -226,7 +226,7 @@ internal sealed class FlashOperation : Operation<FirmwareUpdateResultType>
         }
 
         // The device must answer before the image is split, so a missing device reports
-        // DeviceError and no packets are built.
+        // FailedToOpenLinkToDevice and no packets are built.
         if (await WaitForDeviceOperator.WaitForDeviceAsync(link, device, cancellationToken) == null)
         {
             return false;
