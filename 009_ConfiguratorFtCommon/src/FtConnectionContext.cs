@@ -765,7 +765,7 @@ public class FtConnectionContext
                     return Result.Fail(
                         string.Format(DeviceErrorWithCodeMsgFmt1, mostSevereAck.Ack.Error, mostSevereAck.Ack.ErrMsg));
                 case FileStatus.Exists:
-                case FileStatus.ErrOOM:
+                case FileStatus.ErrOom:
                 case FileStatus.Crc:
                 default:
                     return Result.Fail(string.Format(DeviceErrorWithCodeFmt0, mostSevereAck.Ack.Status));
@@ -1046,7 +1046,7 @@ public class FtConnectionContext
             FileStatus.Exists => DeviceFileStatus_FileExists,
             FileStatus.ErrNotFound => DeviceFileStatus_FileNotFound,
             FileStatus.Crc => DeviceFileStatus_CrcMismatch,
-            FileStatus.ErrOOM => DeviceFileStatus_OutOfMemory,
+            FileStatus.ErrOom => DeviceFileStatus_OutOfMemory,
             _ => fileStatus.ToString(),
         };
     }
