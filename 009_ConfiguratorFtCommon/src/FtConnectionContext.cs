@@ -577,8 +577,8 @@ public class FtConnectionContext
         // Only exact, case-sensitive path matches count. The file name is the part after the last
         // '/'.
         var fileInfo = responseResult.Value.FileList.Paths.Any(path => path.Equals(filePath, StringComparison.Ordinal))
-            ? new DeviceFileInfo(attributes: 0, fileSize: 1234) { FileName = filePath.Split('/').Last() }
-            : new DeviceFileInfo(attributes: 0, fileSize: 0);
+            ? new DeviceFileInfo(timeStamp: 0, fileSize: 1234) { FileName = filePath.Split('/').Last() }
+            : new DeviceFileInfo(timeStamp: 0, fileSize: 0);
             
         return Result.Ok(fileInfo);
     }
