@@ -12,5 +12,5 @@ public interface IConnectionManagerUser
     /// <summary>
     /// The initialized flag selects whether the returned manager must already be initialized.
     /// </summary>
-    Result<IConnectionManager> Get(bool initialized, ConnectionType? connectionType = null);
+    Result<IConnectionManager> Get(bool initialized = true, ConnectionType? connectionType = null);
 }

@@ -25,7 +25,7 @@ public class ConnectionManagerUser : IConnectionManagerUser
         _serialPortManager = EnsureArg6.IsNotNull(serialPortManager, null, nameof(serialPortManager));
         _blueToothManager = EnsureArg6.IsNotNull(blueToothManager, null, nameof(blueToothManager));
     }
-    public Result<IConnectionManager> Get(bool initialized, ConnectionType? connectionType = null)
+    public Result<IConnectionManager> Get(bool initialized = true, ConnectionType? connectionType = null)
     {
         var device = _currentDevice;
         // An explicit connection type overrides the device's own; with initialized true the two

@@ -269,16 +269,16 @@ internal class FmbGenericCommands : IGenericCommandManagement
                     // checking IsSuccess.
                     switch (result.Value.State)
                     {
-                        case ProgramNumberState.Unknown:
+                        case ProgramNumberState.InvalidResponse:
                             return Result.Fail<List<ushort>>(Resources.InvalidResponse);
 
-                        case ProgramNumberState.Nack:
+                        case ProgramNumberState.CanBusNotConnected:
                             return Result.Fail<List<ushort>>(Resources.CANBusNotConnected);
 
                         case ProgramNumberState.Timeout:
                             return Result.Fail<List<ushort>>(Resources.Timeout);
 
-                        case ProgramNumberState.Done:
+                        case ProgramNumberState.Complete:
                             return Result.Ok(result.Value.Numbers);
                     }
                     await Task.Delay(2000, token);

@@ -34,5 +34,5 @@ public interface ICommunication
     /// <summary>
     /// Exposes the connection manager lookup that the command sets share.
     /// </summary>
-    public CommandExecutors.IConnectionManagerUser ConnectionManagerUser { get; }
+    public Communication.CommandExecutors.IConnectionManagerUser ConnectionManagerUser { get; }
 }
