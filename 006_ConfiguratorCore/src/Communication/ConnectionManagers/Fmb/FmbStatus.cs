@@ -10,7 +10,6 @@ using Configurator.Shared.Communication.Commands;
 using Configurator.Shared.Communication.Commands.AdvancedCommands;
 using Configurator.Shared.Communication.Responses.AdvancedResponses;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
-using Configurator.Core.Communication.Readers;
 using Configurator.Core.Models.DeviceStatusMappers;
 using Configurator.Firmware.Update.Reader;
 using Configurator.FtCommon;
@@ -24,8 +23,6 @@ using Configurator.Base.Functional;
 using Configurator.Base.Communication;
 using Configurator.Base.Extensions;
 using Configurator.Base.Utils;
-using Configurator.FtCommon.Communication.Readers;
-using Configurator.FtCommon.Processors;
 
 namespace Configurator.Core.Communication.ConnectionManagers.Fmb;
 

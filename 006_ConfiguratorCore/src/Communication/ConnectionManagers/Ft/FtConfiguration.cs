@@ -59,7 +59,7 @@ internal class FtConfiguration : IConfigurationManagement
 
         // The parameter table can arrive as several responses; all parts are flattened into one
         // list below.
-        var requestResult = await _connectionContext.SendRequestGetMultipartResponseAsync(request, RootResponse.ResponseOneofCase.GetTable, ct);
+        var requestResult = await _connectionContext.SendRequestGetMultipartResponseAsync(request, RootResponse.ResponseOneofCase.GetParam, ct);
         if (requestResult.IsFailure)
         {
             return Result.Fail<List<ResponseValueT<string, string>>>(requestResult.Error);
@@ -94,7 +94,7 @@ internal class FtConfiguration : IConfigurationManagement
             ResetParams = new ResetParametersRequest()
         };
 
-        var sendAckResult = await _connectionContext.SendRequestGetResponseAsync(request, RootResponse.ResponseOneofCase.ResetParam, ct);
+        var sendAckResult = await _connectionContext.SendRequestGetResponseAsync(request, RootResponse.ResponseOneofCase.Ack, ct);
         if (sendAckResult.IsFailure)
         {
             return Result.Fail(sendAckResult.Error);
@@ -237,7 +237,7 @@ internal class FtConfiguration : IConfigurationManagement
         var failReasonAsEnum = (SetParamFail.Types.SetParamFailReason)failReason;
         return failReasonAsEnum switch
         {
-            SetParamFail.Types.SetParamFailReason.ParamNotExist => Resources.ParamDoesNotExist,
+            SetParamFail.Types.SetParamFailReason.ParamDoesNotExist => Resources.ParamDoesNotExist,
             SetParamFail.Types.SetParamFailReason.ParamOutOfBounds => Resources.ParamOutOfBounds,
             SetParamFail.Types.SetParamFailReason.ParamValueNotPresent => Resources.ParamValueNotPresent,
             SetParamFail.Types.SetParamFailReason.ParamTypeNotSupported => Resources.ParamTypeNotSupported,

@@ -52,10 +52,10 @@ internal class FtStatus : IStatusManagement
                     {
                         // Only these four groups are requested, whatever ExtendedStatusDataGroups
                         // value is passed. The mapper sees just the parameters of these groups.
-                        STParameterGroup.STPGCellular,
-                        STParameterGroup.STPGWlan,
-                        STParameterGroup.STPGSecurity,
-                        STParameterGroup.STPGCommunication
+                        STParameterGroup.StgroupDeviceInfo,
+                        STParameterGroup.StgroupGnss,
+                        STParameterGroup.StgroupModem,
+                        STParameterGroup.StgroupIoElements
                     }
                 }
             }
@@ -88,7 +88,7 @@ internal class FtStatus : IStatusManagement
             {
                 Groups =
                 {
-                    STParameterGroup.STPGSecurity,
+                    STParameterGroup.StgroupModem,
                 }
             }
         };
