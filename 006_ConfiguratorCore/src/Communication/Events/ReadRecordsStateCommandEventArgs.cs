@@ -6,6 +6,14 @@ namespace Configurator.Core.Communication.Events;
 public delegate void ReadRecordsEventHandler(object sender, ReadRecordsEventArgs args);
 
 /// <summary>
+/// The state the record read has reached.
+/// </summary>
+public class ReadRecordsEventArgs(ReadRecordsState state) : EventArgs
+{
+    public ReadRecordsState State { get; } = state;
+}
+
+/// <summary>
 /// The three count members carry record totals, not phases of the transfer.
 /// </summary>
 public enum ReadRecordsState
