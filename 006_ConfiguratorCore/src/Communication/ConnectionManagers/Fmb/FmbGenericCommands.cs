@@ -4,19 +4,15 @@ using System.Linq;
 using System.Text;
 using Communication.Base.Interfaces;
 using Configurator.Base.Communication.Commands.AdvancedCommands.Enums;
-using Configurator.Base.Communication.Data;
 using Configurator.Base.Communication;
 using Configurator.Base.Functional;
-using Configurator.Base.Interfaces;
 using Configurator.Core.Communication.Commands.TerminalCommands;
-using Configurator.Core.Communication.ConnectionManagers.Fmb.Extensions;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.Core.Communication.ResponseHandlers;
 using Configurator.Shared.Asynchronous;
 using Configurator.Shared.Web;
 using System.Threading;
 using System.Threading.Tasks;
-using Configurator.Core.Communication.Data.ModemAdapter;
 using Configurator.Shared.Communication;
 using Configurator.Shared.Communication.Commands;
 using Configurator.Shared.Communication.Commands.AdvancedCommands;
@@ -25,7 +21,6 @@ using Configurator.Shared.Communication.Models;
 using Configurator.Shared.Communication.Responses.AdvancedResponses;
 using Configurator.Shared.Communication.Responses.AdvancedResponses.Parsers;
 using Configurator.Shared.Device;
-using Configurator.Shared.Files;
 using Configurator.Shared.Helpers.Enums;
 using Configurator.Shared.Logging;
 using Configurator.Shared.MessagePublisher;
@@ -269,16 +264,16 @@ internal class FmbGenericCommands : IGenericCommandManagement
                     // checking IsSuccess.
                     switch (result.Value.State)
                     {
-                        case ProgramNumberState.Unknown:
+                        case ProgramNumberState.InvalidResponse:
                             return Result.Fail<List<ushort>>(Resources.InvalidResponse);
 
-                        case ProgramNumberState.Nack:
+                        case ProgramNumberState.CanBusNotConnected:
                             return Result.Fail<List<ushort>>(Resources.CANBusNotConnected);
 
                         case ProgramNumberState.Timeout:
                             return Result.Fail<List<ushort>>(Resources.Timeout);
 
-                        case ProgramNumberState.Done:
+                        case ProgramNumberState.Complete:
                             return Result.Ok(result.Value.Numbers);
                     }
                     await Task.Delay(2000, token);
