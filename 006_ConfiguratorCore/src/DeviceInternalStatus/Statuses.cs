@@ -11,7 +11,7 @@ using Configurator.Shared.Device;
 using Configurator.Shared.DeviceInternalStatuses.Sockets;
 using Configurator.Shared.DeviceInternalStatuses;
 using Jalterex.Tms.ProtoMessages;
-using Jalterex.Tms.ProtoMessages.STParamIOElements.Types;
+using static Jalterex.Tms.ProtoMessages.STParamIOElements.Types;
 using Configurator.Core.DeviceInternalStatus.DeviceStatusConverters;
 
 namespace Configurator.Core.DeviceInternalStatus
