@@ -3,14 +3,14 @@ using System.Text.Json.Serialization;
 namespace Configurator.Shared.Models.Geofencing
 {
     /// <summary>
-    /// Serialized as member names.
+    /// Members follow the device values 0 to 3; serialized as member names.
     /// </summary>
     [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum GenerateEventStatus
     {
-        NoEvent,
-        OnExit,
-        OnEntrance,
-        OnBoth
+        Off,
+        Enter,
+        Leave,
+        EnterOrLeave
     }
 }

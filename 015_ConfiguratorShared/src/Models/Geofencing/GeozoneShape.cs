@@ -3,13 +3,14 @@ using System.Text.Json.Serialization;
 namespace Configurator.Shared.Models.Geofencing
 {
     /// <summary>
-    /// Serialized as member names.
+    /// Members follow the device values: 1 is a circle, 2 a polygon, and any other value the
+    /// two-corner rectangle. Serialized as member names.
     /// </summary>
     [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum GeozoneShape
     {
-        Circle,
         Rectangle,
+        Circle,
         Polygon
     }
 }

@@ -3,14 +3,14 @@ using System.Text.Json.Serialization;
 namespace Configurator.Shared.Models.Geofencing
 {
     /// <summary>
-    /// Disabled is zero and so the default.
+    /// Members follow the device values 0 to 3; serialized as member names.
     /// </summary>
     [JsonConverter(typeof(JsonStringEnumConverter))]
     public enum PriorityStatus
     {
-        Disabled,
+        Off,
         Low,
         High,
-        Panic
+        Extreme
     }
 }

@@ -1,0 +1,18 @@
+using System.Text.Json.Serialization;
+using Configurator.LayoutModels;
+using Configurator.LayoutModels.Localization;
+
+namespace Configurator.Shared.Models.LayoutModel;
+
+/// <summary>
+/// One entry of the settings menu, holding the frames shown when it is picked.
+/// </summary>
+public class MenuItem : Localized, ILayoutElement
+{
+    public int Index { get; set; }
+
+    public List<Frame> Frames { get; set; } = new();
+
+    [JsonIgnore]
+    public IEnumerable<ILayoutElement> ChildElements => Frames;
+}
