@@ -27,7 +27,7 @@ namespace MetadataGenerator
         /// <summary>
         /// Represents a <see cref="BaseExtension.Hardware"/> with an empty version
         /// </summary>
-        public static readonly Hardware AnyHardware = new Hardware
+        public static readonly BaseExtension.Hardware AnyHardware = new BaseExtension.Hardware
         {
             Version = string.Empty
         };
@@ -39,7 +39,7 @@ namespace MetadataGenerator
         public ConfigModelReference(
             [NotNull] object element,
             [NotNull] Software software,
-            [NotNull] Hardware hardware,
+            [NotNull] BaseExtension.Hardware hardware,
             RefModificationType modificationType = RefModificationType.Add)
         {
             // EnsureArg6 is an alias; null arguments throw at construction, so Element, Software
@@ -66,7 +66,7 @@ namespace MetadataGenerator
         /// The <see cref="BaseExtension.Hardware"/> that contains the <see cref="Element"/>.
         /// </summary>
         [NotNull]
-        public Hardware Hardware { get; }
+        public BaseExtension.Hardware Hardware { get; }
 
         /// <summary>
         /// Whether this was an added, modified or removed reference.

@@ -150,7 +150,7 @@ namespace MetadataGenerator
         }
 
         [return: NotNull]
-        private IEnumerable<ConfigModelReference> VisitHardwaresImpl([NotNull] Stack<Context> context, IEnumerable<Hardware> hardwares)
+        private IEnumerable<ConfigModelReference> VisitHardwaresImpl([NotNull] Stack<Context> context, IEnumerable<BaseExtension.Hardware> hardwares)
         {
             if (hardwares != null)
             {
@@ -191,7 +191,7 @@ namespace MetadataGenerator
         [return: NotNull]
         private IEnumerable<ConfigModelReference> VisitHardwareImpl(
             [NotNull] Stack<Context> currentContext,
-            Hardware hardware)
+            BaseExtension.Hardware hardware)
         {
             // A null hardware entry in the list is skipped, not thrown on.
             if (hardware == null) return Enumerable.Empty<ConfigModelReference>();
@@ -355,7 +355,7 @@ namespace MetadataGenerator
         /// </summary>
         private readonly struct Context
         {
-            public Context([NotNull] Software software, [NotNull] Hardware hardware, RefModificationType modificationType = RefModificationType.Add)
+            public Context([NotNull] Software software, [NotNull] BaseExtension.Hardware hardware, RefModificationType modificationType = RefModificationType.Add)
             {
                 Software = EnsureThat.EnsureArg.IsNotNull(software);
                 Hardware = EnsureThat.EnsureArg.IsNotNull(hardware);
@@ -370,7 +370,7 @@ namespace MetadataGenerator
             public Software Software { get; }
 
             [NotNull]
-            public Hardware Hardware { get; }
+            public BaseExtension.Hardware Hardware { get; }
 
             public RefModificationType ModificationType { get; }
         }

@@ -314,7 +314,7 @@ namespace MetadataGenerator.Filtering
         /// <param name="component">The component whose filters to simplify. Must not be null.</param>
         private static void SqueezeFilters([NotNull] this Component component)
         {
-            if (Ensure.That(component, "component").IsNotNull().Filters is { } filters)
+            if (Ensure.That(component, "component").IsNotNull().Value.Filters is { } filters)
             {
                 for (int i = 0; i < filters.Count; i++)
                 {

@@ -1,7 +1,6 @@
 using EnsureThat;
 using JetBrains.Annotations;
 using MetadataGenerator.Base;
-using System.Diagnostics.CodeAnalysis;
 using System.Xml.Serialization;
 
 namespace MetadataGenerator.Filtering

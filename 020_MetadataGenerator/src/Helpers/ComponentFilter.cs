@@ -6,6 +6,8 @@ using MetadataGenerator.SpecExp;
 
 namespace MetadataGenerator.Helpers
 {
+    using Hardware = MetadataGenerator.BaseExtension.Hardware;
+
     public class ComponentFilter : IComponentFilter
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Configurator.Base.Device;
-using Configurator.Shared.Hardware;
 using Configurator.Shared.Models.RegexValidations;
 using MetadataGenerator.BaseExtension;
 using MetadataGenerator.Dialogs;
@@ -68,7 +67,7 @@ public interface IMetadataDocumentsCollector
     /// <summary>
     /// Provides <see cref="MetadataGenerator.BaseExtension.Software"/> which can be found at the hardware section
     /// </summary>
-    List<Software> GetSoftwaresForHardware(HardwareVersionType deviceType); 
+    List<Software> GetSoftwaresForHardware(Configurator.Shared.Hardware.HardwareVersionType deviceType); 
     /// <summary>
     /// Resolves which base version the given hardware version is built on inside the family.
     /// </summary>

@@ -29,8 +29,6 @@ public interface IUiItemsParser
 
     Component GetParameterById(int? id);
 
-    Dialog GetDialogByName(string dialogName);
-
     /// <summary>
     /// Run the Parse methods before the Get lookups; the lookups only see what has been parsed.
     /// </summary>
