@@ -82,14 +82,14 @@ namespace MetadataGenerator.Helpers
         public bool InitFromAssembly(DeviceFamily deviceFamily, string familyName)
         {
             Logger.Info("Initializing {DeviceFamily} configurations from Assembly", deviceFamily);
-            return LoadDocuments(deviceFamily, familyName, ConfigurationSourceType.Assembly, null);
+            return LoadDocuments(deviceFamily, familyName, ConfigurationSourceType.Embedded, null);
         }
 
         internal void InitFromFileSystem(ConfigurationSourceType sourceType, string path)
         {
             // Only folder-based sources are accepted. Assembly loading goes through
             // InitFromAssembly.
-            if (sourceType != ConfigurationSourceType.FileSystem && sourceType != ConfigurationSourceType.NetworkShare)
+            if (sourceType != ConfigurationSourceType.External && sourceType != ConfigurationSourceType.Cloud)
             {
                 throw new NotSupportedException($"{nameof(InitFromFileSystem)} does not support source type of {sourceType}");
             }
@@ -104,7 +104,7 @@ namespace MetadataGenerator.Helpers
 
         public string InitFromFileSystem(DeviceFamily deviceFamily, string familyName, ConfigurationSourceType sourceType, string path)
         {
-            if (sourceType != ConfigurationSourceType.FileSystem && sourceType != ConfigurationSourceType.NetworkShare)
+            if (sourceType != ConfigurationSourceType.External && sourceType != ConfigurationSourceType.Cloud)
             {
                 throw new NotSupportedException($"{nameof(InitFromFileSystem)} does not support source type of {sourceType}");
             }
@@ -624,8 +624,8 @@ namespace MetadataGenerator.Helpers
         {
             return sourceType switch
             {
-                ConfigurationSourceType.Assembly => LoadDocumentsFromAssembly(familyName, filterSoftware),
-                ConfigurationSourceType.FileSystem or ConfigurationSourceType.NetworkShare => LoadDocumentsFromFile(pathToConfigurations, filterSoftware),
+                ConfigurationSourceType.Embedded => LoadDocumentsFromAssembly(familyName, filterSoftware),
+                ConfigurationSourceType.External or ConfigurationSourceType.Cloud => LoadDocumentsFromFile(pathToConfigurations, filterSoftware),
                 _ => new List<object>()
             };
         }

@@ -99,7 +99,7 @@ namespace MetadataGenerator.Helpers
                 return null;
             }
 
-            GeozoneItems.GeoItem control = null;
+            Base.GeozoneItems.GeoItem control = null;
 
             switch (geofenceId)
             {
