@@ -1,0 +1,51 @@
+using System.Xml.Serialization;
+using MetadataGenerator.BaseExtension;
+using MetadataGenerator.Helpers;
+using Xunit;
+
+namespace Configurator.Tests.MetadataGenerator;
+
+public class ComponentFilterTests
+{
+    private const string Document = """
+        <BaseExtensions>
+          <Software Version="1.0" Title="FW 01.00">
+            <Hardware Version="FMB:1"><Add><Item Guid="a"><NumberInput ParameterId="100" /></Item></Add></Hardware>
+          </Software>
+          <Software Version="1.1" DiffFor="1.0" Title="FW 01.01">
+            <Hardware Version="FMB:[2-3]"><Remove><Item Guid="b" /></Remove></Hardware>
+          </Software>
+          <Software Version="2.0" Title="FW 02.00" />
+        </BaseExtensions>
+        """;
+
+    private static BaseExtensions Read() =>
+        (BaseExtensions)new XmlSerializer(typeof(BaseExtensions)).Deserialize(new StringReader(Document))!;
+
+    [Fact]
+    public void Software_chain_runs_from_the_base_release_to_the_nearest_release_not_above_the_request()
+    {
+        var filter = new ComponentFilter();
+
+        Assert.Equal(["1.0", "1.1"], filter.FilterSoftwares(Read(), new Version(1, 5)).Select(s => s.Version));
+        Assert.Equal(["2.0"], filter.FilterSoftwares(Read(), null).Select(s => s.Version));
+        Assert.Throws<KeyNotFoundException>(() => filter.FilterSoftwares(Read(), new Version(0, 9)));
+    }
+
+    [Fact]
+    public void Only_the_hardware_sections_that_name_the_hardware_version_are_applied()
+    {
+        var filter = new ComponentFilter();
+        var forFirst = filter.FilterSoftwares(Read(), new Version(1, 1));
+        var forSecond = filter.FilterSoftwares(Read(), new Version(1, 1));
+
+        filter.UpdateSoftwaresForHardware(forFirst, "fmb:1", null);
+        filter.UpdateSoftwaresForHardware(forSecond, "FMB:2", null);
+
+        Assert.Equal("a", Assert.Single(forFirst[0].Add.Items).Guid);
+        Assert.Null(forFirst[1].Remove);
+        Assert.Null(forSecond[0].Add);
+        Assert.Equal("b", Assert.Single(forSecond[1].Remove.Items).Guid);
+        Assert.All(forFirst.Concat(forSecond), software => Assert.Empty(software.Hardwares));
+    }
+}
