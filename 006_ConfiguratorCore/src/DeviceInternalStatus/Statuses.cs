@@ -6,6 +6,7 @@ using NLog;
 using Configurator.StaticResources;
 using Configurator.Shared.DeviceInternalStatuses.ResponseMappers;
 using Configurator.Shared.Models.DeviceStatus;
+using Configurator.Shared.Models.DeviceStatus.StatusFormatters;
 using Configurator.Shared.Web;
 using Configurator.Shared.Device;
 using Configurator.Shared.DeviceInternalStatuses.Sockets;

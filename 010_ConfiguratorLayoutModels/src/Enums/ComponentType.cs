@@ -25,4 +25,10 @@ public enum ComponentType
     Switch,
     LlsCalibration,
     Bluetooth,
+    // Set by 006's layout mapping.
+    ReadOnlyCollection,
+    IoLevel,
+    IoText,
+    DropDownCollection,
+    NumericParameter,
 }

@@ -18,6 +18,10 @@ namespace Configurator.Shared.DeviceInternalStatuses
         Sockets,
         IoInfo,
         ObdLvcanInfo,
-        Maintanence
+        Maintanence,
+        // The names 006's status mappers give the same groups.
+        None = Internal, Gps = GnssStatus, GnssSv = SatellitesVisible, GnssInUse = SatellitesInUse, GpsInfo = Location,
+        ModemFunctionality = GsmStatus, DataTransfer = GprsTraffic, DataSending = Records, SmsTransfer = SmsCount,
+        Socket0 = Sockets, IoExternalStatuses = IoInfo, Obd = ObdLvcanInfo, Protocol = Maintanence + 1
     }
 }

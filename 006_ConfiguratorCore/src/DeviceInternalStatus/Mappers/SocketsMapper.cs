@@ -84,7 +84,7 @@ public class SocketsMapper : ISocketsMapper
             _socketStatuses[524],
             _socketStatuses[549]);
 
-        // Sockets 2 and 3 share one usage enum and appear only when a usage other than None is
+        // Sockets 2 and 3 share one usage enum and appear only when a usage other than DisabledServer is
         // reported.
         SocketsModelBase socket2 = MapSocket2_3(
             _socketStatuses[525],
@@ -277,13 +277,13 @@ public class SocketsMapper : ISocketsMapper
             return null;
         }
 
-        // A missing or None usage hides socket 2 or 3 even when it is open.
+        // A missing or disabled-server usage hides socket 2 or 3 even when it is open.
         if (usedFor == null)
         {
             return null;
         }
 
-        if (usedFor == Sock23Usage.None)
+        if (usedFor == Sock23Usage.DisabledServer)
         {
             return null;
         }
