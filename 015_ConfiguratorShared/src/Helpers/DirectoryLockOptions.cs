@@ -1,8 +1,3 @@
 namespace Configurator.Shared.Helpers;
 
-public class DirectoryLockOptions
-{
-    public bool CreateDirectoryIfNotExists { get; set; }
-
-    public bool DeleteDirectoryOnDispose { get; set; }
-}
+public record DirectoryLockOptions(bool CreateDirectoryIfNotExists, bool DeleteDirectoryOnDispose);
