@@ -33,16 +33,14 @@ public static class UserKeysHelper
                 return Result.Fail<UserKey>(Resources.InvalidUserKey);
             }
 
-            DateTime? expirationDate = root.TryGetProperty("exp", out var exp)
-                ? DateTimeOffset.FromUnixTimeSeconds(exp.GetInt64()).UtcDateTime
-                : null;
+            var expired = root.TryGetProperty("exp", out var exp)
+                && DateTimeOffset.FromUnixTimeSeconds(exp.GetInt64()) < DateTimeOffset.UtcNow;
 
             return Result.Ok(new UserKey
             {
                 Key = string.Join('.', parts),
                 Type = keyType,
-                ExpirationDate = expirationDate,
-                Status = GetStatus(expirationDate),
+                Status = expired ? UserKeyStatus.Expired : UserKeyStatus.NotVerified,
             });
         }
         catch (Exception ex) when (ex is FormatException or JsonException or InvalidOperationException or ArgumentOutOfRangeException)
@@ -50,9 +48,6 @@ public static class UserKeysHelper
             return Result.Fail<UserKey>(Resources.InvalidUserKey);
         }
     }
-
-    public static UserKeyStatus GetStatus(DateTime? expirationDate) =>
-        expirationDate < DateTime.UtcNow ? UserKeyStatus.Expired : UserKeyStatus.NotVerified;
 
     private static string FromBase64Url(string value)
     {

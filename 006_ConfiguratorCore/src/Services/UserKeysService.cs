@@ -35,10 +35,10 @@ public class UserKeysService : ServiceEvent<UserKeyEventArgs>
     }
 
     /// <summary>
-    /// The first active key of the type, or none.
+    /// The first key of the type that has not expired, or none.
     /// </summary>
     public UserKey? FindUsableKey(UserKeyType type) =>
-        GetAllKeys().Value?.FirstOrDefault(key => key.Type == type && key.Status != UserKeyStatus.Expired);
+        GetAllKeys().Value?.FirstOrDefault(key => key.Type == type && key.Status is UserKeyStatus.Active or UserKeyStatus.NotVerified);
 
     public Result<UserKey> AddKey(UserKey key)
     {
@@ -72,7 +72,8 @@ public class UserKeysService : ServiceEvent<UserKeyEventArgs>
 
     private static UserKey WithCurrentStatus(UserKey key)
     {
-        key.Status = UserKeysHelper.GetStatus(key.ExpirationDate);
+        var parsed = UserKeysHelper.ParseKey(key.Key);
+        key.Status = parsed.IsSuccess ? parsed.Value.Status : UserKeyStatus.Unknown;
         return key;
     }
 }
