@@ -1,0 +1,129 @@
+using System.IO;
+using Configurator.Core.Bluetooth;
+using Configurator.Core.Communication.CommandExecutors;
+using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Core.Communication.Interfaces.CommandExecutors;
+using Configurator.Core.Configuration;
+using Configurator.Core.Formatters;
+using Configurator.Core.Helpers.Bluetooth;
+using Configurator.Core.LayoutModification;
+using Configurator.Core.Providers;
+using Configurator.Core.ServiceClients;
+using Configurator.Core.Services;
+using Configurator.Core.Services.PortTracking;
+using Configurator.Core.Storage;
+using Configurator.Logging.Base;
+using Configurator.Logging.NLog;
+using Configurator.ParameterEditor.Parameters;
+using Configurator.ParameterEditor.Parameters.Validators;
+using Configurator.Shared.Configuration;
+using Configurator.Shared.Configuration.ConfigurationInfo;
+using Configurator.Shared.Device;
+using Configurator.Shared.Monitoring;
+using Localization;
+using Localization.Helpers;
+using MetadataGenerator;
+using MetadataGenerator.Helpers;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+
+namespace Configurator.Core;
+
+/// <summary>
+/// Registers what the host needs from the core: the settings every part reads, and the services
+/// with the device, configuration, localization and storage parts they stand on.
+/// </summary>
+public static class ServiceCollectionExtensions
+{
+    private const string UserKeysFileName = "UserKeys.json";
+
+    public static IServiceCollection AddBasicConfiguration(this IServiceCollection services, bool isDesktopApplication,
+        bool isWebApplication, DralavoEnvironment dralavoEnvironment)
+    {
+        return services.AddSingleton(new BasicDralavoConfiguration
+        {
+            IsDesktopApplication = isDesktopApplication,
+            HideEvaluationMenus = isWebApplication,
+            Environment = dralavoEnvironment,
+        });
+    }
+
+    public static IServiceCollection AddCoreServices(this IServiceCollection services, IConfiguration configuration, IHostEnvironment environment)
+    {
+        var cultures = configuration.GetSection(Shared.Constants.AppSettings.SupportedCultures).Get<string[]>();
+        var applicationDirectory = Path.Combine(System.Environment.GetFolderPath(System.Environment.SpecialFolder.ApplicationData),
+            configuration[Shared.Constants.AppSettings.ApplicationDirectory] ?? environment.ApplicationName);
+
+        services
+            .AddSingleton(cultures is { Length: > 0 } ? new SupportedCultures(cultures[0], cultures) : SupportedCultures.Default)
+            .AddSingleton<ILoggerFactory, NLogLoggerFactory>()
+            .AddSingleton<IRequestMonitor, EmptyMonitor>()
+            .AddSingleton<CurrentDevice>()
+            .AddSingleton<ConfigurationsInfo>();
+
+        // Configurations and their translations
+        services
+            .AddSingleton<MetadataDocumentsCollector>()
+            .AddSingleton<IMetadataDocumentsCollector>(sp => sp.GetRequiredService<MetadataDocumentsCollector>())
+            .AddSingleton<IMetadataDocumentsCollectorInitializer>(sp => sp.GetRequiredService<MetadataDocumentsCollector>())
+            .AddSingleton<IComponentFilter, ComponentFilter>()
+            .AddSingleton<IFilesLoader, FilesLoader>()
+            .AddSingleton<ILayoutProvider, LayoutProvider>()
+            .AddSingleton<ConfigurationTranslatorFactory>()
+            .AddSingleton<IConfigurationTranslatorFactory>(sp => sp.GetRequiredService<ConfigurationTranslatorFactory>())
+            .AddSingleton<IConfigurationTranslatorFactorySetup>(sp => sp.GetRequiredService<ConfigurationTranslatorFactory>())
+            .AddSingleton<IResxDocumentsCollector, ResxDocumentsCollector>()
+            .AddSingleton<ILocalizationProvider, ResxLocalizationProvider>()
+            .AddSingleton<IConfigurationLoader, ConfigurationLoader>()
+            .AddSingleton<IHardwareVersionTypeProvider, HardwareVersionTypeProvider>()
+            .AddSingleton<IOpenConfiguration, OpenConfiguration>();
+
+        // Parameter editing
+        services
+            .AddSingleton<ParameterValidatorsFacade>()
+            .AddTransient<IDependencyTree, DependencyTree>()
+            .AddSingleton<Func<IDependencyTree>>(sp => sp.GetRequiredService<IDependencyTree>)
+            .AddSingleton<IComponentsUpdater, ComponentsUpdater>()
+            .AddSingleton<IDeviceGuideCreator, DeviceGuideCreator>()
+            .AddSingleton<IBluetoothLayout, BluetoothLayout>()
+            .AddSingleton<ParametersEditingService>()
+            .AddSingleton<CsvOperationService>()
+            .AddSingleton<ConfigurationService>()
+            .AddSingleton<LayoutGenerationService>()
+            .AddSingleton<LayoutRepositoryService>()
+            .AddSingleton<SearchService>()
+            .AddSingleton<HelpService>()
+            .AddSingleton<IBluetoothSensorsService, BluetoothSensorsService>();
+
+        // The connected device
+        services
+            .AddSingleton<ICommunication, CommandExecutor>()
+            .AddSingleton<IBluetooth30Handler, Bluetooth30Handler>()
+            .AddSingleton<IJsonStatusFormatter, JsonStatusFormatter>()
+            .AddSingleton<IStatusUpdateService, StatusUpdateService>()
+            .AddSingleton<IDallasUpdateService, DallasUpdateService>()
+            .AddSingleton<ILlsUpdateService, LlsUpdateService>()
+            .AddSingleton<IBluetoothUpdateService, BluetoothUpdateService>()
+            .AddSingleton<IBluetooth30Service, Bluetooth30Service>()
+            .AddSingleton<IPortTracker, PortTracker>()
+            .AddSingleton<IPortManager, PortManager>()
+            .AddSingleton<DynamicJobsService>()
+            .AddSingleton<DeviceService>()
+            .AddSingleton<FirmwareUpdateService>()
+            .AddSingleton<CommandsService>()
+            .AddSingleton<DataExportService>()
+            .AddSingleton<LlsCalibrationService>();
+
+        // The user
+        services
+            .AddSingleton<IUserKeysStorage>(new UserKeysStorage(Path.Combine(applicationDirectory, UserKeysFileName)))
+            .AddSingleton<UserKeysService>()
+            .AddSingleton<FotaClient>()
+            .AddSingleton<SettingsService>()
+            .AddSingleton<LocalizerService>()
+            .AddSingleton<StartupService>();
+
+        return services;
+    }
+}
