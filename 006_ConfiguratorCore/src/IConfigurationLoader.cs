@@ -19,7 +19,7 @@ namespace Configurator.Core
     {
         void Load();
 
-        void Load(ConfigurationInfo.ConfigurationSourceType sourceType, string? pathToSource = null);
+        void Load(ConfigurationSourceType sourceType, string? pathToSource = null);
 
         /// <summary>
         /// Never returns a null list.
