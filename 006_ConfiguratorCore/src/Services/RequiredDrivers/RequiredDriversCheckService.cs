@@ -2,7 +2,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Configurator.Shared.Constants;
 using Configurator.Shared.MessagePublisher;
-using Configurator.Shared.Models;
+using Configurator.Shared.Models.AutoUpdate;
 using Configurator.StaticResources;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.Hosting;
@@ -37,7 +37,7 @@ public class RequiredDriversCheckService : BackgroundService, IRequiredDriversCh
 
         Logger.Warn("USB serial driver is not installed");
         await _messagePublisher.SendRichTextClientNotificationAsync(NotificationType,
-            new RichTextNotification { Title = Resources.RequiredDriversMissing, Link = _driversUrl }, ct);
+            new RichTextNotification { Title = Resources.RequiredDriversMissing, Content = _driversUrl }, ct);
     }
 
     protected override Task ExecuteAsync(CancellationToken stoppingToken) => CheckRequiredDriversInstalledAsync(stoppingToken);
