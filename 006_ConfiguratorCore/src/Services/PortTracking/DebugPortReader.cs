@@ -37,7 +37,7 @@ public sealed class DebugPortReader : IDisposable
         _log = loggerFactory.GetLogger<DebugPortReader>(this);
         _writer = new DebugPortWriter(portName, _tokenSource.Token);
         _publisher = new DebugPortPublisher(portName, hubPublisher, _tokenSource.Token);
-        _serialPortLink = Link.SerialPort(loggerFactory);
+        _serialPortLink = (SerialPortLink)Link.SerialPort(loggerFactory);
         _packetsListener = DebugCommunicationFacade.CreateDebugPortListener(messageTableLocator,new DebugPortListenerOptions{
             ShowBinaryPacketDumpIfCantDecode = true});
         _packetsListener.OnPacketReceived += PacketsListener_OnPacketReceived;
