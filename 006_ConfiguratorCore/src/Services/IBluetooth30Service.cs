@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Configurator.Shared.Bluetooth;
 using Configurator.Shared.Web;
 using System.Collections.Concurrent;
 using System.Threading.Tasks;

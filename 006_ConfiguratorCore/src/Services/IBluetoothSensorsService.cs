@@ -1,7 +1,6 @@
 #region Using Directives
 
 using Configurator.ParameterEditor.Models.Response;
-using Configurator.Shared.Bluetooth;
 using Configurator.Shared.Web;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Configurator.Shared.Bluetooth;
 using Configurator.Shared.Models.FELayout;
 using Configurator.Shared.Web;
 using Configurator.StaticResources;

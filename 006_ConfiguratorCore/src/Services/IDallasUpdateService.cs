@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Configurator.Shared.Bluetooth;
 using System.Threading;
 
 #endregion
