@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Configurator.Core.Communication;
 using Configurator.Shared.Configuration.ConfigurationInfo;
 using Configurator.Shared.Extensions;
-using Configurator.Shared.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using NLog;
 

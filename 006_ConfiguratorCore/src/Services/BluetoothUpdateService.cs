@@ -150,12 +150,12 @@ namespace Configurator.Core.Services
             {
                 // Only online Eddystone and iBeacon entries are listed; other beacon types are
                 // skipped.
-                if (beacon.BeaconType == BeaconType.EddystoneOnline)
+                if (beacon.BeaconType == BeaconType.EddyStone)
                 {
                     bluetoothDevices.Add(BluetoothDevice.CreateEddystoneOnline("Eddystone", beacon));
                 }
 
-                if (beacon.BeaconType == BeaconType.iBeaconOnline)
+                if (beacon.BeaconType == BeaconType.IBeacon)
                 {
                     bluetoothDevices.Add(BluetoothDevice.CreateIBeaconOnline("iBeacon", beacon));
                 }
