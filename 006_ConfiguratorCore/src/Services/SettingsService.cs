@@ -9,8 +9,7 @@ using Configurator.StaticResources;
 namespace Configurator.Core.Services;
 
 /// <summary>
-/// The user's settings, with the options hidden for one device kept per hardware version, spec and
-/// online state, and the folders the program writes to.
+/// The user's settings and the folders the program writes to.
 /// </summary>
 public class SettingsService
 {
@@ -21,21 +20,18 @@ public class SettingsService
         _dataService = dataService;
     }
 
-    public async Task<UserSettings> GetUserSettingsAsync(string hwVersion, int specId, bool online)
-    {
-        var userSettings = await _dataService.GetUserSettingsAsync() ?? new UserSettings();
-        var deviceSettings = await _dataService.GetDeviceSettingsAsync(hwVersion, specId, online);
-        userSettings.HideOptions = deviceSettings?.HideOptions ?? new HideOptions { HwVersion = hwVersion, SpecId = specId, Online = online };
-        return userSettings;
-    }
+    /// <summary>
+    /// The settings are the user's, the same for every device.
+    /// </summary>
+    public async Task<UserSettings> GetUserSettingsAsync(string hwVersion, int specId, bool online) =>
+        await _dataService.GetUserSettingsAsync() ?? new UserSettings();
 
     /// <summary>
-    /// A folder given for a path must be one that can be named on this system.
+    /// A presets folder must be one that can be named on this system.
     /// </summary>
     public async Task<Result> SetUserSettingsAsync(UserSettings userSettings)
     {
-        var paths = new[] { userSettings.DeviceLogPath, userSettings.AccelerometerPath, userSettings.PresetsPath, userSettings.RecordsPath };
-        if (paths.Any(path => !string.IsNullOrEmpty(path) && path.IndexOfAny(Path.GetInvalidPathChars()) >= 0))
+        if (!string.IsNullOrEmpty(userSettings.PresetsPath) && userSettings.PresetsPath.IndexOfAny(Path.GetInvalidPathChars()) >= 0)
         {
             return Result.Fail(Resources.NotValidDirectory);
         }
@@ -46,15 +42,14 @@ public class SettingsService
 
     public async Task SetHideOptionsAsync(HideOptions hideOptions)
     {
-        var deviceSettings = await _dataService.GetDeviceSettingsAsync(hideOptions.HwVersion, hideOptions.SpecId, hideOptions.Online)
-                             ?? new DeviceSettings(hideOptions.HwVersion, hideOptions.SpecId, hideOptions.Online);
-        deviceSettings.HideOptions = hideOptions;
-        await _dataService.SetDeviceSettingsAsync(deviceSettings);
+        var userSettings = await _dataService.GetUserSettingsAsync() ?? new UserSettings();
+        userSettings.HideOptions = hideOptions;
+        await _dataService.SetUserSettingsAsync(userSettings);
     }
 
     /// <summary>
-    /// The program's own log is where its log files are written; the others are the user's folders,
-    /// or a folder of that name under the user's documents when none is set.
+    /// The program's own log is where its log files are written, presets go where the user set;
+    /// anything else goes to a folder of its name under the user's documents.
     /// </summary>
     public async Task<string> GetLogPathAsync(PathType pathType)
     {
@@ -63,17 +58,9 @@ public class SettingsService
             return LogCleaner.GetLogDirectories().FirstOrDefault() ?? AppContext.BaseDirectory;
         }
 
-        var userSettings = await _dataService.GetUserSettingsAsync() ?? new UserSettings();
-        var path = pathType switch
-        {
-            PathType.DeviceLog => userSettings.DeviceLogPath,
-            PathType.Accelerometer => userSettings.AccelerometerPath,
-            PathType.Presets => userSettings.PresetsPath,
-            _ => userSettings.RecordsPath,
-        };
-
-        return string.IsNullOrWhiteSpace(path)
+        var presetsPath = pathType == PathType.Presets ? (await _dataService.GetUserSettingsAsync())?.PresetsPath : null;
+        return string.IsNullOrWhiteSpace(presetsPath)
             ? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Configurator", pathType.ToString())
-            : path;
+            : presetsPath;
     }
 }
