@@ -22,9 +22,25 @@ public class InternalStatus
         Group = group;
     }
 
+    public InternalStatus(string name, object value, int id, InternalStatusGroup group)
+        : this(name, value, group)
+    {
+        Id = id;
+    }
+
+    /// <summary>
+    /// The IO id of a status taken from an IO item; 0 for the device's own statuses.
+    /// </summary>
+    public int Id { get; }
+
     public string Name { get; }
 
     public object Value { get; set; }
 
     public InternalStatusGroup Group { get; }
+
+    /// <summary>
+    /// A copy whose value can change without touching this one.
+    /// </summary>
+    public InternalStatus Clone() => new(Name, Value, Id, Group);
 }

@@ -18,6 +18,21 @@ namespace Configurator.Shared.DeviceInternalStatuses
         Sockets,
         IoInfo,
         ObdLvcanInfo,
-        Maintanence
+        Maintanence,
+
+        // The names other parts read for the same groups.
+        None = Internal,
+        Gps = GnssStatus,
+        GnssSv = SatellitesVisible,
+        GnssInUse = SatellitesInUse,
+        GpsInfo = Location,
+        ModemFunctionality = GsmStatus,
+        DataTransfer = GprsTraffic,
+        DataSending = Records,
+        SmsTransfer = SmsCount,
+        Socket0 = Sockets,
+        IoExternalStatuses = IoInfo,
+        Obd = ObdLvcanInfo,
+        Protocol = Maintanence
     }
 }

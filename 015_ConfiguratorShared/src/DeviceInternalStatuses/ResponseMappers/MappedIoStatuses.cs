@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Configurator.LayoutModels.Lls;
 using Configurator.Shared.Models.DeviceStatus;
 using Jalterex.Tms.ProtoMessages;
 
@@ -12,6 +13,28 @@ public record MappedIoStatuses : IoStatuses
     public List<InternalStatus> IoItemStatuses { get; set; } = new();
 
     public List<InternalStatus> IoExternalStatuses { get; set; } = new();
+
+    public List<InternalStatus> FmsIoStatuses { get; set; } = new();
+
+    public List<InternalStatus> TachographIoStatuses { get; set; } = new();
+
+    public List<LlsSensor> LlsSensorsStatuses { get; set; } = new();
+
+    public List<LockInternalStatuses> Tst100LockStatuses { get; set; } = new();
+}
+
+/// <summary>
+/// The lock state and battery level of one lock, with the IO ids they are read from.
+/// </summary>
+public class LockInternalStatuses
+{
+    public int LockStatusId { get; set; }
+
+    public int LockStatusValue { get; set; }
+
+    public int BatteryLevelStatusId { get; set; }
+
+    public int BatteryLevelStatusValue { get; set; }
 }
 
 /// <summary>

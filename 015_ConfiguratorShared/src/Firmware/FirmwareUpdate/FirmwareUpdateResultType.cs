@@ -84,6 +84,16 @@ namespace Configurator.Shared.Firmware.FirmwareUpdate
         [Description("FailedToTransmitFirmwareImage")]
         FailedToTransmitFirmwareImage,
         [Description("FailedToReconnectToDevice")]
-        FailedToReconnectToDevice
+        FailedToReconnectToDevice,
+
+        // The names other parts read for the same results.
+        Success = Ok,
+        Successful = Ok,
+        FwUpdateError = UpdatedFailed,
+        FwUpdateInvalidIMEICheck = InvalidImei,
+        DeviceError = FailedToOpenLinkToDevice,
+        DeviceIsNotInBootMode = FailedToEnterBootMode,
+        PacketTransmissionError = FailedToTransmitFirmwareImage,
+        DeviceRestartError = FailedToReconnectToDevice
     }
 }

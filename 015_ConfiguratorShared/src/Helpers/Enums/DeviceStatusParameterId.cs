@@ -16,5 +16,11 @@ namespace Configurator.Shared.Helpers.Enums
         ChipID = 803,
         TetraFeatures = 810,
         CanConfigInfo = 823,
+
+        // The names other parts read for the same ids.
+        LvcanAdapterPresence = LvcanPresence,
+        TetraFeatureBits = TetraFeatures,
+        MainChipId = ChipID,
+        DeviceDescriptionName = CanConfigInfo,
     }
 }
