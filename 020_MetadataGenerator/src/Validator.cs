@@ -48,7 +48,7 @@ namespace MetadataGenerator
             var deserializationResult = _xmlSerializer.DeserializeFromFile(objType, filePath);
             var file1 = File.ReadLines(filePath).ToArray();
             // Serialized output is split on CRLF only, so LF-only output would arrive as one line.
-            var file2 = _xmlSerializer.Serialize(objType, deserializationResult).Split(new[] {"\r\n"}, StringSplitOptions.None);
+            var file2 = _xmlSerializer.Serialize(objType, deserializationResult.Value).Split(new[] {"\r\n"}, StringSplitOptions.None);
 
             string line1;
             string line2;
@@ -78,7 +78,7 @@ namespace MetadataGenerator
             if (hasError)
             {
                 _reportWriter.WriteObject($"{Directory.GetParent(filePath).Name}{Path.GetFileNameWithoutExtension(filePath)}_orig", File.ReadAllText(filePath));
-                _reportWriter.WriteObject($"{Directory.GetParent(filePath).Name}{Path.GetFileNameWithoutExtension(filePath)}_ser", _xmlSerializer.Serialize(objType, deserializationResult));
+                _reportWriter.WriteObject($"{Directory.GetParent(filePath).Name}{Path.GetFileNameWithoutExtension(filePath)}_ser", _xmlSerializer.Serialize(objType, deserializationResult.Value));
             }
         }
 
