@@ -269,14 +269,14 @@ namespace MetadataGenerator
             if (software?.Eol == true)
             {
                 Log.Info($"Software `{software.Version}` for FW `{software.Title}` is EOL");
-                return ConfigurationSupport.EndOfLife;
+                return ConfigurationSupport.Eol;
             }
 
             // Only ids above the standard spec are looked up; lower ids count as supported.
             if (specId > (int)SpecIds.StandardSpecId && !_documentsCollector.IsSpecAvailable(specId))
             {
                 Log.Info($"{specId} is not supported");
-                return ConfigurationSupport.UnsupportedSpec;
+                return ConfigurationSupport.Unsupported;
             }
 
             return ConfigurationSupport.Supported;
