@@ -2,7 +2,6 @@ using System.Threading;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.Base.Communication;
 using System.Threading.Tasks;
-using Configurator.Shared.Communication.DeviceRecognition;
 using Configurator.Shared.Device;
 using Configurator.Shared.Web;
 

@@ -19,7 +19,6 @@ using Configurator.Shared.Conventions;
 using Configurator.Shared.Device;
 using Configurator.Shared.Device.DeviceFeatures;
 using Configurator.Shared.Helpers.Enums;
-using Configurator.Shared.Helpers.Texts;
 using Configurator.Shared.Web;
 using EnsureThat;
 using System;

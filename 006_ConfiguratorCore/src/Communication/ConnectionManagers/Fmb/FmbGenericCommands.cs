@@ -16,7 +16,6 @@ using System.Threading.Tasks;
 using Configurator.Shared.Communication;
 using Configurator.Shared.Communication.Commands;
 using Configurator.Shared.Communication.Commands.AdvancedCommands;
-using Configurator.Shared.Communication.Commands.AdvancedCommands.Parsers;
 using Configurator.Shared.Communication.Models;
 using Configurator.Shared.Communication.Responses.AdvancedResponses;
 using Configurator.Shared.Communication.Responses.AdvancedResponses.Parsers;

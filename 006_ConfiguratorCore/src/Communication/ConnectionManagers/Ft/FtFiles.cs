@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Configurator.Core.Communication.Interfaces;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.FtCommon;
-using Configurator.LayoutModels.ConfigurationModels;
 using Configurator.Shared.Communication;
 using Configurator.Shared.Communication.Models.FileManagement;
 using Configurator.Shared.Communication.Responses.AdvancedResponses.Parsers;
