@@ -59,9 +59,9 @@ public class ConfigurationService
 
 	public async Task<Result> StoreConfigurationToFileAsync(int id, IEnumerable<ParameterToSave>? parameters, string filepath, bool modifiedOnly, bool skipPasswords, CancellationToken cancellationToken)
 	{
-		// The configuration is reloaded from the device, so an export reflects device values plus
-		// the overrides passed in.
-		var deviceConfiguration = await _dataService.GetDeviceConfigurationAsync(id, forceLoadFromDevice: true);
+		// The configuration is read with its parameters, so an export reflects the stored values
+		// plus the overrides passed in.
+		var deviceConfiguration = await _dataService.GetDeviceConfigurationAsync(id, includeParameterEntities: true);
 		if (deviceConfiguration == null)
 		{
 			return Result.Fail(Resources.GetParametersFail);
@@ -131,7 +131,7 @@ public class ConfigurationService
 
 	public async Task<Result<Stream>> StoreConfigurationToStreamAsync(int configurationId, bool modifiedOnly, bool skipPasswords, IEnumerable<ParameterToSave>? parameters = null)
 	{
-		var deviceConfiguration = await _dataService.GetDeviceConfigurationAsync(configurationId, forceLoadFromDevice: true);
+		var deviceConfiguration = await _dataService.GetDeviceConfigurationAsync(configurationId, includeParameterEntities: true);
 		if (deviceConfiguration == null)
 		{
 			return Result.Fail<Stream>(Resources.GetParametersFail);
@@ -586,9 +586,9 @@ public class ConfigurationService
 
 	private async Task<ParameterObjectWithType[]> FindModifiedPasswordAsync(List<ParameterObjectWithType> modifiedParameters, int configurationId)
 	{
-		// The cached configuration is used, not a fresh device read. The code assumes it and its
-		// Layout are present; a null Layout will throw here.
-		var configuration = await _dataService.GetDeviceConfigurationAsync(configurationId, forceLoadFromDevice: false);
+		// Only the layout is needed, so the parameters are not read. The code assumes the
+		// configuration and its Layout are present; a null Layout will throw here.
+		var configuration = await _dataService.GetDeviceConfigurationAsync(configurationId, includeParameterEntities: false);
 
 		// remove password parameters from modified parameters list (just to be sure)
 		var passwordParameters = modifiedParameters
