@@ -9,4 +9,9 @@ public class BasicDralavoConfiguration
     public DralavoEnvironment Environment { get; set; }
 
     public bool IsDesktopApplication { get; set; }
+
+    /// <summary>
+    /// Leaves out the menus meant only for evaluation devices.
+    /// </summary>
+    public bool HideEvaluationMenus { get; set; }
 }

@@ -37,5 +37,18 @@ public enum DynamicFeature
     EnableFtPasswords,
     FtFirmwareMessageTablesFolders,
     ExperimentalConfigurations,
-    CustomClientAppSourcePath
+    CustomClientAppSourcePath,
+
+    // Read by name from the features file and by feature gates, so each keeps its own value.
+    DesktopApplication,
+    DisplayMenuBar,
+    EnableVerboseLogs,
+    ShowDebugOptions,
+    ReactDevelopmentServerUrl,
+    AllowDeviceDiscoveryLogging,
+    CommonFamilyNameInAssembly,
+    DontFilterFamilies,
+    PasswordBoxWhenValueProtection,
+    FOTA_TESTING,
+    UTE_CLOUD_CONFIGURATIONS_DISABLED
 }

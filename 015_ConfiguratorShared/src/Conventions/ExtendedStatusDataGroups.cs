@@ -16,6 +16,11 @@ namespace Configurator.Shared.Conventions
         ManualCanIo = 0x0080,
         TachographIo = 0x0100,
         BeaconsList = 0x0200,
-        All = 0xFFFF
+        All = 0xFFFF,
+
+        // The names other parts read for the same values.
+        Everything = All,
+        StatusFmb64xCan = FmsIo,
+        StatusTco = TachographIo
     }
 }

@@ -25,6 +25,9 @@ namespace Configurator.Shared.Conventions
         ModemSupportsJamming = 13,
         BlueNrgSupported = 14,
         ObdOemActivation = 15,
-        Adas = 16
+        Adas = 16,
+
+        // The names other parts read for the same values.
+        Bluetooth = BleFunctionality
     }
 }

@@ -9,6 +9,13 @@ namespace Configurator.Shared.Conventions
         EnablePinProtection,
         ChangePin,
         EnterPin,
-        ToggleActiveSim
+        ToggleActiveSim,
+
+        // The names other parts read for the same values.
+        DISABLE_PIN = DisablePinProtection,
+        ENABLE_PIN = EnablePinProtection,
+        CHANGE_PIN = ChangePin,
+        ENTER_PIN = EnterPin,
+        ACTIVE_SIM_SLOT = ToggleActiveSim
     }
 }

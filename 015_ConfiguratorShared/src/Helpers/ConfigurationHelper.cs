@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 using Configurator.Base.Device;
 using Configurator.Shared.Configuration.ConfigurationInfo;
@@ -26,6 +27,19 @@ public static class ConfigurationHelper
            ?? new EmbeddedConfigurationDetails();
 
     public static DateTime? GetEmbeddedConfigurationPublishTime() => GetEmbeddedConfigurationDetails().PublishTime;
+
+    /// <summary>
+    /// Every known family once, Unknown left out.
+    /// </summary>
+    internal static readonly DeviceFamily[] ConfigurableFamilies =
+        Enum.GetValues<DeviceFamily>().Distinct().Where(f => f != DeviceFamily.Unknown).ToArray();
+
+    /// <summary>
+    /// Each family with the name its configurations are kept under. The names are the family
+    /// names either way: nothing here tells a shared assembly name apart from them.
+    /// </summary>
+    public static IEnumerable<(DeviceFamily Family, string Name)> GetActiveFamiliesWithNames(bool commonFamilyNameInAssembly)
+        => ConfigurableFamilies.Select(f => (f, f.ToString()));
 
     /// <summary>
     /// Null when the folder has no manifest or it cannot be read.

@@ -7,6 +7,9 @@ namespace Configurator.Shared.DeviceInternalStatuses.Sockets
     {
         DisabledServer = 0,
         BackupServer = 1,
-        DuplicateServer = 2
+        DuplicateServer = 2,
+
+        // The names other parts read for the same values.
+        None = DisabledServer
     }
 }

@@ -7,5 +7,8 @@ namespace Configurator.Shared.Helpers.Enums
     {
         LlsFuel = 0,
         DallasTemperature = 1,
+
+        // The names other parts read for the same values.
+        LLS = LlsFuel,
     }
 }

@@ -5,4 +5,4 @@ namespace Configurator.Shared.Models.AutoUpdate;
 /// <summary>
 /// Whether a program update is available, and its release date, download size and version.
 /// </summary>
-public record DralavoUpdateInfo(bool IsUpdateAvailable, DateTime ReleaseDate, string Size = null, string Version = null);
+public record DralavoUpdateInfo(bool Available, DateTime ReleaseDate, string Size = null, string Version = null);

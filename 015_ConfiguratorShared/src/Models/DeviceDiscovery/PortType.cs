@@ -7,6 +7,10 @@ namespace Configurator.Shared.Models.DeviceDiscovery
     {
         Unknown = 0,
         Device,
-        Debug
+        Debug,
+
+        // The names other parts read for the same values.
+        ComPort = Device,
+        DebugPort = Debug
     }
 }

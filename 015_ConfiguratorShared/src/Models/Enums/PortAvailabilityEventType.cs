@@ -8,6 +8,9 @@ namespace Configurator.Shared.Models.Enums
         Arrived,
         Connected,
         Disconnected,
-        Removed
+        Removed,
+
+        // The names other parts read for the same values.
+        Added = Arrived
     }
 }

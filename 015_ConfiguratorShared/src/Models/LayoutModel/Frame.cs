@@ -28,6 +28,16 @@ public class Frame : Switchable, ILayoutElement, IDependable
 
     public List<LinkBox> LinkBoxes { get; set; }
 
+    /// <summary>
+    /// IO item counts of an IO container frame: how many are turned on, of how many, and the
+    /// parameters that set their priority.
+    /// </summary>
+    public int TurnedOnCount { get; set; }
+
+    public int TotalCount { get; set; }
+
+    public IEnumerable<int> PriorityParameterIds { get; set; }
+
     public string DependenceName { get; set; }
 
     public string VisibilityDependOn { get; set; }
@@ -51,6 +61,16 @@ public class Frame : Switchable, ILayoutElement, IDependable
     public string DependsOnList { get; set; }
 
     public List<ListValue> NotEmptyDependentItems { get; set; }
+
+    /// <summary>
+    /// Puts blocks, their segments and the group boxes in them in Index order.
+    /// </summary>
+    public void OrderComponents()
+    {
+        Blocks = Blocks.OrderBy(b => b.Index).ToList();
+        foreach (var block in Blocks)
+            block.OrderComponents();
+    }
 
     [JsonIgnore]
     public IEnumerable<ILayoutElement> ChildElements =>

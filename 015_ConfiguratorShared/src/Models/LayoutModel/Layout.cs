@@ -3,6 +3,7 @@ using Configurator.Base.Device;
 using Configurator.LayoutModels;
 using Configurator.LayoutModels.Extensions;
 using Configurator.Shared.Configuration;
+using Configurator.Shared.Web;
 
 namespace Configurator.Shared.Models.LayoutModel;
 
@@ -45,6 +46,8 @@ public class Layout : ILayoutElement
 
     [JsonIgnore]
     public IEnumerable<ILayoutElement> ChildElements => MenuItems;
+
+    public void TranslateWithChildren(IConfigurationTranslator translator) => LayoutTranslation.Translate(this, translator);
 
     public IEnumerable<Frame> FindAllFrames() => MenuItems.SelectMany(menuItem => menuItem.Frames);
 

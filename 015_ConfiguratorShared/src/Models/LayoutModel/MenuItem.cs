@@ -13,6 +13,13 @@ public class MenuItem : Localized, ILayoutElement
 
     public List<Frame> Frames { get; set; } = new();
 
+    public void OrderComponents()
+    {
+        Frames = Frames.OrderBy(f => f.Index).ToList();
+        foreach (var frame in Frames)
+            frame.OrderComponents();
+    }
+
     [JsonIgnore]
     public IEnumerable<ILayoutElement> ChildElements => Frames;
 }

@@ -37,7 +37,7 @@ public class Segment : ILayoutElement
 
     public Schedule Schedule { get; set; }
 
-    public IoItem IOItem { get; set; }
+    public IoItem IoItem { get; set; }
 
     public IoItem CanItem { get; set; }
 
@@ -64,7 +64,7 @@ public class Segment : ILayoutElement
     [JsonIgnore]
     public IEnumerable<ILayoutElement> ChildElements => new ILayoutElement[]
         {
-            Component, GroupBox, Modal, EcoCalculator, LlsCalibration, Schedule, IOItem, CanItem, Table,
+            Component, GroupBox, Modal, EcoCalculator, LlsCalibration, Schedule, IoItem, CanItem, Table,
             PasswordBox, RangeSlider, BluetoothView, ManualGeofence, GeoCoordinates, LinkBox, Label
         }
         .Where(element => element != null);

@@ -9,6 +9,7 @@ namespace Configurator.Shared.Models.LayoutModel
     public enum UIWidgetType
     {
         CanConfiguration,
-        AinLlsCalibration
+        AinLlsCalibration,
+        CanbusConfigurationHeader
     }
 }

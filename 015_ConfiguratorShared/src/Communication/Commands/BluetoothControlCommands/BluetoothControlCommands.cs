@@ -14,6 +14,10 @@ public enum BtScan
     StartScan,          /// <summary> Start scanning procedure </summary>
     GetScanState,       /// <summary> Get scanning procedure state </summary>
     EnableDiscoverable, /// <summary> Enable Discoverable flag </summary>
+
+    // The names other parts read for the same subcommands.
+    GetState = GetScanState,
+    StartWithDiscoverable = EnableDiscoverable,
 }
 
 /// <summary>
@@ -24,6 +28,10 @@ public enum BtPair
     GetPairingStatus,  /// <summary> Get pairing status </summary>
     StartPairingByAddress,  /// <summary> Start pairing procedure by device address </summary>
     EnterPin,               /// <summary> Enter pairing PIN </summary> 
+
+    // The names other parts read for the same subcommands.
+    GetState = GetPairingStatus,
+    StartPairing = StartPairingByAddress,
 }
 
 /// <summary>
@@ -35,6 +43,12 @@ public enum BtCtrl
     GetPaired,          /// <summary> Get paired channel status list </summary>
     ClearAllPaired,     /// <summary> Clear all paired list </summary>
     ClearPairedByAddress,   /// <summary> Remove specified device from the paired list by the device address </summary>
+
+    // The names other parts read for the same subcommands.
+    DiscoveredList = GetDiscovered,
+    PairedList = GetPaired,
+    ClearPairedList = ClearAllPaired,
+    ClearPaired = ClearPairedByAddress,
 }
 
 /// <summary>

@@ -10,6 +10,10 @@ namespace Configurator.Shared.Helpers.Enums.FileManagement
         DownloadFile = 2,
         ListDirectory = 3,
         FileInfo = 4,
+
+        // The names other parts read for the same values.
+        DeleteFile = RemoveFile,
+        GetFile = DownloadFile,
     }
 
     /// <summary>
@@ -24,6 +28,14 @@ namespace Configurator.Shared.Helpers.Enums.FileManagement
         FileCrc = 5,
         Upload = 6,
         Download = 7,
+
+        /// <summary>
+        /// Asks for the directory listing of the dump files.
+        /// </summary>
+        GetDirParamters = 8,
+
+        // The names other parts read for the same values.
+        FullFilePath = RequestingPath,
     }
 
     /// <summary>
@@ -41,6 +53,11 @@ namespace Configurator.Shared.Helpers.Enums.FileManagement
         DeviceCertificate = 3,
 
         DevicePrivateKey = 4,
+
+        // The names other parts read for the same values.
+        ServerFile = RootCertificate,
+        ClientFile = DeviceCertificate,
+        ServerCrlFile = DevicePrivateKey,
     }
 
     /// <summary>

@@ -11,4 +11,9 @@ public enum ProgramNumberState
     AutoScanInProgress,
     Complete,
     Timeout,
+
+    // The names other parts read for the same states.
+    Unknown = InvalidResponse,
+    Nack = CanBusNotConnected,
+    Done = Complete,
 }

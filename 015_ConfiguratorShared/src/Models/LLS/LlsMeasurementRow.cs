@@ -1,0 +1,13 @@
+using Configurator.LayoutModels.Lls;
+
+namespace Configurator.Shared.Models.LLS;
+
+/// <summary>
+/// One row of a fuel level sensor calibration: the measurement taken for each sensor, by sensor id.
+/// </summary>
+public class LlsMeasurementRow
+{
+    public int Id { get; set; }
+
+    public Dictionary<int, LlsMeasurement> Measurements { get; set; } = new();
+}
