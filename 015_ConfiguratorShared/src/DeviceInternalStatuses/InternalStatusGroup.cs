@@ -19,9 +19,20 @@ namespace Configurator.Shared.DeviceInternalStatuses
         IoInfo,
         ObdLvcanInfo,
         Maintanence,
-        // The names 006's status mappers give the same groups.
-        None = Internal, Gps = GnssStatus, GnssSv = SatellitesVisible, GnssInUse = SatellitesInUse, GpsInfo = Location,
-        ModemFunctionality = GsmStatus, DataTransfer = GprsTraffic, DataSending = Records, SmsTransfer = SmsCount,
-        Socket0 = Sockets, IoExternalStatuses = IoInfo, Obd = ObdLvcanInfo, Protocol = Maintanence + 1
+
+        // The names other parts read for the same groups.
+        None = Internal,
+        Gps = GnssStatus,
+        GnssSv = SatellitesVisible,
+        GnssInUse = SatellitesInUse,
+        GpsInfo = Location,
+        ModemFunctionality = GsmStatus,
+        DataTransfer = GprsTraffic,
+        DataSending = Records,
+        SmsTransfer = SmsCount,
+        Socket0 = Sockets,
+        IoExternalStatuses = IoInfo,
+        Obd = ObdLvcanInfo,
+        Protocol = Maintanence
     }
 }
