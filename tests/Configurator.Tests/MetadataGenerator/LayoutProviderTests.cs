@@ -36,11 +36,12 @@ public class LayoutProviderTests
             </CollectionConfigurations>
             """,
         ["Lists.xml"] = "<ListConfigurations />",
+        ["Validations.xml"] = """<Validations><Validation Name="Apn" Regex="^[a-z.]*$" /></Validations>""",
         ["Dialogs.xml"] = """<Dialogs><Dialog Name="Pairing"><DialogNode Name="Start" BindToParameter="100" /></Dialog></Dialogs>""",
         ["Layout.xml"] = """
             <LayoutMetadata>
               <MenuItem Name="System"><Frame Name="Sleep"><Block Name="Settings">
-                <Segment ParameterId="100" /><Segment ParameterId="101" /><Segment ParameterId="102" /><Segment ParameterId="103" /><Segment ParameterId="104" />
+                <Segment ParameterId="100" /><Segment ParameterId="101" Validate="Apn" /><Segment ParameterId="102" /><Segment ParameterId="103" /><Segment ParameterId="104" />
                 <Segment><BluetoothView Dialog="Pairing" /></Segment>
               </Block></Frame></MenuItem>
             </LayoutMetadata>
@@ -58,31 +59,34 @@ public class LayoutProviderTests
         return folder;
     }
 
-    private static LayoutProvider CreateProvider(string folder)
+    private static (LayoutProvider Provider, MetadataDocumentsCollector Collector) Create(string folder)
     {
         var parser = new UiItemsParser();
         var filter = new ComponentFilter();
         var features = new SimpleDynamicFeaturesChecker();
         var dralavoConfiguration = new BasicDralavoConfiguration();
         var collector = new MetadataDocumentsCollector(new XmlHelper(), filter, new FilesLoader(), features,
-            Options.Create(new ConfigurationOptions { FilteredFamilies = [] }), new ConfigurationsInfo(), dralavoConfiguration);
+            Options.Create(new ConfigurationOptions()), new ConfigurationsInfo(), dralavoConfiguration);
         Assert.Equal(folder, collector.InitFromFileSystem(DeviceFamily.FMB, "FMB", ConfigurationSourceType.External, folder));
 
         var fillHelper = new LayoutFillHelper(parser, new GroupBoxFillHelper(collector, parser),
             new SegmentElementsFillHelper(parser), new ScheduleFillHelper(parser), collector);
-        return new LayoutProvider(new ComponentProcessingHelper(), fillHelper, filter, collector,
-            new LayoutCleanHelper(null, dralavoConfiguration, features), parser);
+        return (new LayoutProvider(new ComponentProcessingHelper(), fillHelper, filter, collector,
+            new LayoutCleanHelper(null, dralavoConfiguration, features), parser), collector);
     }
 
     [Fact]
     public void Builds_the_layout_of_a_hardware_version_from_its_configuration_documents()
     {
-        var layout = CreateProvider(WriteDocuments()).Provide("FMB:1", new Version(1, 0)).Value;
+        var (provider, collector) = Create(WriteDocuments());
+        var layout = provider.Provide("FMB:1", new Version(1, 0)).Value;
 
         Assert.Equal(("FMB:1", "FMB001", "1.0", DeviceFamily.FMB), (layout.HwVersion, layout.FmType, layout.Version, layout.DeviceFamily));
         var segments = layout.MenuItems.Single().Frames.Single().Blocks.Single().Segments;
         Assert.Equal(["100", "101", "102", "103"], segments.Select(s => s.Component?.ParameterId).OfType<string>());
         Assert.IsType<NumberInput>(segments[0].Component);
+        Assert.Equal("Apn", segments[1].Component.Validate);
+        Assert.Equal("^[a-z.]*$", collector.GetAllValidationModels()[DeviceFamily.FMB].Validations.Single(v => v.Name == "Apn").Regex);
         Assert.Equal([0, 1], segments[2].Component.CollectionConfig.CollectionItems.Select(i => i.Value));
         Assert.Equal(100, segments.Single(s => s.BluetoothView != null).BluetoothView.BluetoothDialog.Nodes.Single().BindToParameter);
     }
@@ -90,7 +94,7 @@ public class LayoutProviderTests
     [Fact]
     public void Components_and_collection_items_of_an_attribute_the_hardware_lacks_are_dropped()
     {
-        var layout = CreateProvider(WriteDocuments()).Provide("FMB:2", new Version(1, 0)).Value;
+        var layout = Create(WriteDocuments()).Provider.Provide("FMB:2", new Version(1, 0)).Value;
 
         var segments = layout.MenuItems.Single().Frames.Single().Blocks.Single().Segments;
         Assert.Equal(["100", "101", "102"], segments.Select(s => s.Component?.ParameterId).OfType<string>());
@@ -100,7 +104,7 @@ public class LayoutProviderTests
     [Fact]
     public void Unknown_hardware_and_software_versions_fail()
     {
-        var provider = CreateProvider(WriteDocuments());
+        var provider = Create(WriteDocuments()).Provider;
 
         Assert.True(provider.Provide("FMB:9", new Version(1, 0)).IsFailure);
         Assert.True(provider.Provide("FMB:1", new Version(0, 5)).IsFailure);
