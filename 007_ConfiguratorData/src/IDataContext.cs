@@ -96,7 +96,7 @@ namespace Configurator.Data
         /// Save localizations to database.
         /// </summary>
         /// <param name="localizations"></param>
-        void SaveLocalizations(List<Localization> localizations);
+        void SaveLocalizations(List<Localization.Models.LocalizationRoot> localizations);
 
         /// <summary>
         /// Gets current session or creates a new one.

@@ -1,5 +1,6 @@
 using Configurator.LayoutModels.DeviceGuide;
 using Configurator.Shared.Models;
+using Configurator.Shared.Models.Fota;
 using Configurator.Shared.Models.Settings;
 using Configurator.Shared.Options;
 using Microsoft.Extensions.Configuration;
@@ -42,6 +43,11 @@ namespace Configurator.Data
         public DeviceConfiguration? Configuration { get; set; }
         public UserSettings UserSettings { get; set; }
         public DeviceGuide? DeviceGuide { get; set; }
+        public string? Language { get; set; }
+        /// <summary>
+        /// The firmware-over-the-air sign-in of the session, kept in memory only.
+        /// </summary>
+        public (string Token, User User, DateTimeOffset Expiration)? FotaCredentials { get; set; }
 
 
         // _settingsPath is the path of the user settings file of the session.

@@ -15,7 +15,7 @@ namespace Configurator.Data
     /// <summary>
     /// This class manages data store sessions.
     /// </summary>
-    public sealed class InMemoryDataStoreManager : IDisposable
+    public sealed partial class InMemoryDataStoreManager : IDisposable
     {
         private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
         private readonly string _pathToSettingsDirectory;
