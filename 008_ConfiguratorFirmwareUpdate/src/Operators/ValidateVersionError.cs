@@ -13,5 +13,7 @@ public enum ValidateVersionError
     WrongVersion,
     WrongDeviceId,
     WrongSpecId,
+    IdentificationFailed,
+    DifferentDeviceType,
     Error
 }

@@ -22,8 +22,8 @@ public sealed record FirmwareUpdateResult(FirmwareUpdateResultType Type, string 
 
     public static FirmwareUpdateResult ConvertFromValidateVersionException(ValidateVersionException exception) => WithType(exception.Error switch
     {
-        ValidateVersionError.Timeout => FirmwareUpdateResultType.CantReadWrite,
-        ValidateVersionError.NotAllowedImei => FirmwareUpdateResultType.InvalidImei,
+        ValidateVersionError.Timeout or ValidateVersionError.IdentificationFailed => FirmwareUpdateResultType.CantReadWrite,
+        ValidateVersionError.NotAllowedImei or ValidateVersionError.DifferentDeviceType => FirmwareUpdateResultType.InvalidImei,
         ValidateVersionError.NotAllowedVersion or ValidateVersionError.NotAllowedUpdate => FirmwareUpdateResultType.FwUpdateNotAllowed,
         ValidateVersionError.NotCompatible or ValidateVersionError.WrongVersion => FirmwareUpdateResultType.FwNotMatch,
         ValidateVersionError.WrongDeviceId => FirmwareUpdateResultType.NotAcceptedDevIdMismatch,
