@@ -192,22 +192,22 @@ internal sealed class FlashOperation : Operation<FirmwareUpdateResultType>
 
             if (!await IsOpenDeviceSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.FailedToOpenLinkToDevice;
+                return FirmwareUpdateResultType.DeviceError;
             }
 
             if (!await IsEnterBootModeSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.FailedToEnterBootMode;
+                return FirmwareUpdateResultType.DeviceIsNotInBootMode;
             }
 
             if (!await IsTransmitPacketsSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.FailedToTransmitFirmwareImage;
+                return FirmwareUpdateResultType.PacketTransmissionError;
             }
 
             if (!await IsFinishProcessSuccessfull(link, device, cancellationToken))
             {
-                return FirmwareUpdateResultType.FailedToReconnectToDevice;
+                return FirmwareUpdateResultType.DeviceRestartError;
             }
 
             return FirmwareUpdateResultType.Ok;
@@ -226,7 +226,7 @@ internal sealed class FlashOperation : Operation<FirmwareUpdateResultType>
         }
 
         // The device must answer before the image is split, so a missing device reports
-        // FailedToOpenLinkToDevice and no packets are built.
+        // DeviceError and no packets are built.
         if (await WaitForDeviceOperator.WaitForDeviceAsync(link, device, cancellationToken) == null)
         {
             return false;
