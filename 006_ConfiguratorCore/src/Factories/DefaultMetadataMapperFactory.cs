@@ -5,7 +5,6 @@ using Configurator.LayoutModels.Dialogs;
 using Configurator.LayoutModels.Enums;
 using Configurator.LayoutModels.Geofence;
 using Configurator.LayoutModels.Lls;
-using Configurator.LayoutModels.Start;
 using Configurator.Shared.Parameters;
 using MetadataGenerator.Base;
 using MetadataGenerator.Base.GeozoneItems;

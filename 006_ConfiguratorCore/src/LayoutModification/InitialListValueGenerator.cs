@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Configurator.Shared.Models.LayoutModel;
-using Configurator.Shared.Models.LayoutModel.Sections;
 using Configurator.Shared.Models;
 using Configurator.LayoutModels.List;
 using Configurator.LayoutModels;

@@ -1,5 +1,4 @@
 using AutoMapper;
-using Configurator.Shared.Providers;
 using MetadataGenerator.Helpers;
 using MetadataGenerator.Hardware;
 

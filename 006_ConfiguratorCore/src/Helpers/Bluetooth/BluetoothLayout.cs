@@ -14,7 +14,6 @@ using Configurator.Shared.Models.LayoutModel.Presets;
 using Configurator.Shared.Web;
 using Localization;
 using MetadataGenerator.Helpers;
-using MetadataGenerator.Models.Pedometer;
 using NLog;
 using System;
 using System.Collections.Generic;
@@ -158,7 +157,7 @@ public class BluetoothLayout : IBluetoothLayout
     private static void CorrectIBeaconEdystoneListValues(BluetoothModal modal)
     {
         if (!BluetoothSensorsTable.PublicSensorsTable.TryGetValue(modal.Name, out var bannedMac) ||
-            (bannedMac.Type != BluetoothSensorType.Ibeacon &&
+            (bannedMac.Type != BluetoothSensorType.IBeacon &&
              bannedMac.Type != BluetoothSensorType.Eddystone))
         {
             return;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Configurator.Core.DeviceInternalStatus.Interfaces;
 using Configurator.Core.DeviceInternalStatus.Mappers;
 using Configurator.Shared.DeviceInternalStatuses;
-using Configurator.Shared.DeviceStatus.Interfaces;
 using Configurator.Shared.Models.DeviceStatus;
 
 namespace Configurator.Core.Models.DeviceStatusMappers

@@ -1,12 +1,13 @@
 using System.Text.Json.Serialization;
 using Configurator.LayoutModels;
+using Configurator.LayoutModels.Disablable;
 using Configurator.LayoutModels.List;
 using Configurator.LayoutModels.Search;
 using Configurator.Shared.Web.Extensions;
 
 namespace Configurator.Shared.Models.LayoutModel;
 
-public class Frame : Switchable, ILayoutElement, IDependable
+public class Frame : Switchable, ILayoutElement, IDisablable
 {
     public int Index { get; set; }
 
