@@ -45,7 +45,7 @@ namespace Configurator.Core.DeviceInternalStatus.Mappers
                     }
                 }
 
-                beaconsModel.BeaconViewType = BeaconViewType.Regular;
+                beaconsModel.BeaconViewType = BeaconViewType.SingleBeacons;
                 return beaconsModel;
             }
 
@@ -61,7 +61,7 @@ namespace Configurator.Core.DeviceInternalStatus.Mappers
                     }
                 }
 
-                beaconsModel.BeaconViewType = BeaconViewType.Universal;
+                beaconsModel.BeaconViewType = BeaconViewType.UniversalBeacons;
                 return beaconsModel;
             }
 

@@ -24,10 +24,10 @@ namespace Configurator.Core.DeviceInternalStatus.Parsers
 
                 using (BeaconReader beaconReader = new(statusData.ByteValue))
                 {
-                    // The first byte is a flag set. The BeaconType flag chooses a 20-byte id;
+                    // The first byte is a flag set. The IBeacon flag chooses a 20-byte id;
                     // without it the id is 16 bytes.
                     var bytes = (BeaconBytes)beaconReader.ReadByte();
-                    if (bytes.HasFlag(BeaconBytes.BeaconType))
+                    if (bytes.HasFlag(BeaconBytes.IBeacon))
                     {
                         beacon = new Beacon
                         {
