@@ -217,9 +217,9 @@ namespace Configurator.Core.LayoutModification
                 // Any existing tooltip is replaced, and its search path stays null until the
                 // tooltip pass fills it in.
                 targetIoPhone.DisabledTooltip = new LayoutModels.Disablable.DisabledTooltip(
-                    text: targetIoPhone.DependenceName,
-                    searchPath: null,
-                    avlId: listConfiguration?.StartId ?? 0);
+                    dependenceName: targetIoPhone.DependenceName,
+                    containingCollectionName: null,
+                    goTo: listConfiguration?.StartId ?? 0);
             }
         }
 
