@@ -12,4 +12,5 @@ public enum DeviceType
     FMB = 4,
     TSM = 5,
     FT = 6,
+    Ft = FT,
 }

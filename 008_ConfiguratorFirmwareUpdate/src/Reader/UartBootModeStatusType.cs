@@ -9,5 +9,12 @@ public enum UartBootModeStatusType
     FotaRunning,
     NoSdCard,
     AnotherPortRunning,
-    NoFreeSpace
+    NoFreeSpace,
+
+    // The names the firmware update and the status readers use for the same statuses.
+    Undefined = Ok,
+    Unknown = Ok,
+    FotaUpgrade = FotaRunning,
+    SdCardErr = NoSdCard,
+    OtherUpgrade = AnotherPortRunning
 }
