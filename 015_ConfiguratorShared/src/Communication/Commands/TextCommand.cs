@@ -56,9 +56,16 @@ public sealed class DisableLogCommand() : TextCommand(":cfg_log:0\r")
     public static readonly DisableLogCommand Default = new();
 }
 
+/// <summary>
+/// The reply is ResponseBase followed by the status number, ValueLength digits.
+/// </summary>
 public sealed class UartBootModeStatusCommand() : TextCommand(":cfg_uartboot\r")
 {
     public static readonly UartBootModeStatusCommand Default = new();
+
+    public string ResponseBase => "<UARTBOOT>";
+
+    public int ValueLength => 1;
 }
 
 /// <summary>

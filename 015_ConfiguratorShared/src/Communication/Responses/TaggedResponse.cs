@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Configurator.Base.Communication;
 using Configurator.Base.Functional;
+using Configurator.Shared.Web;
+using Configurator.StaticResources;
 
 namespace Configurator.Shared.Communication.Responses
 {
@@ -70,7 +72,9 @@ namespace Configurator.Shared.Communication.Responses
         /// <summary>
         /// "&lt;SETPARAM_RESULT&gt;count", the number of parameters the device took.
         /// </summary>
-        public static Maybe<List<ResponseValue>> GetResponseValues(Response response) =>
-            TaggedResponse.GetValues(response, "<SETPARAM_RESULT>");
+        public static Result<List<ResponseValue>> GetResponseValues(Response response) =>
+            TaggedResponse.GetValues(response, "<SETPARAM_RESULT>") is { } values
+                ? Result.Ok(values)
+                : Result.Fail<List<ResponseValue>>(Resources.InvalidResponse);
     }
 }
