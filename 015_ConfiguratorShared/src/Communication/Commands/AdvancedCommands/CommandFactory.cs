@@ -47,9 +47,9 @@ public sealed class CommandFactory
         return CreateCommand(ProtocolId.Du, commandId, Array.Empty<byte>(), timeoutOverride, responseId);
     }
 
-    public Maybe<AdvancedCommand> CreateCommand(CommandId commandId, byte[] payloadBytes, int timeoutOverride = 0, ResponseId? responseId = null)
+    public Maybe<AdvancedCommand> CreateCommand(CommandId commandId, byte[] payloadBytes, int timeout = 0, ResponseId? responseId = null)
     {
-        return CreateCommand(ProtocolId.Du, commandId, payloadBytes, timeoutOverride, responseId);
+        return CreateCommand(ProtocolId.Du, commandId, payloadBytes, timeout, responseId);
     }
 
     public Maybe<AdvancedCommand> CreateCommand(ProtocolId protocolId, CommandId commandId, byte[] payloadBytes, int timeoutOverride = 0, ResponseId? responseId = null)
