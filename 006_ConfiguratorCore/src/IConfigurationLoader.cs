@@ -5,7 +5,6 @@ using System.Xml.Serialization;
 using Configurator.Core.Communication;
 using Configurator.Shared.Configuration.ConfigurationInfo;
 using Configurator.Shared.Extensions;
-using Configurator.Shared.Logging;
 using Microsoft.Extensions.DependencyInjection;
 using NLog;
 
@@ -19,7 +18,7 @@ namespace Configurator.Core
     {
         void Load();
 
-        void Load(ConfigurationInfo.ConfigurationSourceType sourceType, string? pathToSource = null);
+        void Load(ConfigurationSourceType sourceType, string? pathToSource = null);
 
         /// <summary>
         /// Never returns a null list.
