@@ -1,3 +1,4 @@
+using Configurator.Core.Communication.ConnectionManagers;
 using Configurator.Core.Communication.Interfaces.CommandExecutors;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.Core.Portation;

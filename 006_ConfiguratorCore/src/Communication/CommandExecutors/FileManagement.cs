@@ -148,7 +148,7 @@ internal class FileManagement(
             .OnSuccess(async cm => await cm.FileManagement.DownloadFileFromPath(
                 fileInDevicePath,
                 fileChunkTransferStatusDelegate,
-                webserverTransferEntity: false,
+                shouldReceiveAdditionalResponses: false,
                 ct))
             .ConfigureAwait(false);
         if (downloadItemResult.IsFailure)
@@ -226,7 +226,7 @@ internal class FileManagement(
                     .DownloadFileFromPath(
                         certFilePath,
                         fileChunkTransferStatusDelegate,
-                        webserverTransferEntity: false,
+                        shouldReceiveAdditionalResponses: false,
                         ct));
 
             // Only the file name, without the device directory, is used for error text and for the
@@ -246,7 +246,7 @@ internal class FileManagement(
                     certFilePath));
             }
 
-            files.Add(new DownloadedFile(name: fileName, bytes: downloadedItem.GetFileBytes()));
+            files.Add(new DownloadedFile(fileName, downloadedItem.GetFileBytes()));
 
             await _connectionManager
                 .Get()
@@ -403,7 +403,7 @@ internal class FileManagement(
             .OnSuccess(async cm => await cm.FileManagement.DownloadFileFromPath(
                 fullDeviceFilePath,
                 fileChunkTransferStatusDelegate,
-                webserverTransferEntity: false,
+                shouldReceiveAdditionalResponses: false,
                 _linkCancellationToken.Get(ct).Token));
 
         if (result.IsFailure)

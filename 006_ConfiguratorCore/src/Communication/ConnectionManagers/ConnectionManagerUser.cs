@@ -1,4 +1,5 @@
 using Configurator.Base.Communication;
+using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.Shared.Device;
 using Configurator.Shared.Web;

@@ -2,6 +2,7 @@ using Communication.Base.Interfaces;
 using Configurator.Base.Communication;
 using Configurator.Base.Functional;
 using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.FtCommon;
 using Configurator.Logging.Base;

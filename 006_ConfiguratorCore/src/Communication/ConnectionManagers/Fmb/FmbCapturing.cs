@@ -111,7 +111,7 @@ internal partial class FmbCapturing : ICapturingManagement
 
         // No token is passed here, so the disable command is still sent after the capture token
         // has been cancelled.
-        await _link.FmbWriteAsync(DisableLogCommand.Default).ConfigureAwait(false);
+        await _link.FmbWriteAsync(DisableLogCommand.Default, CancellationToken.None).ConfigureAwait(false);
 
         // Always succeeds, even if nothing was captured.
         return Result.Ok(sb);

@@ -21,7 +21,6 @@ using Configurator.Shared.Communication.Responses.AdvancedResponses;
 using Configurator.Shared.Communication.Responses.AdvancedResponses.Parsers;
 using Configurator.Shared.Device;
 using Configurator.Shared.Helpers.Enums;
-using Configurator.Shared.Logging;
 using Configurator.Shared.MessagePublisher;
 using Configurator.Shared.Models;
 using EnsureThat;

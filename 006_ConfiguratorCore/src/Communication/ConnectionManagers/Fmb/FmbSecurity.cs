@@ -18,7 +18,6 @@ using System;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Configurator.Shared.Conventions.CommunicationConstants;
 
 namespace Configurator.Core.Communication.ConnectionManagers.Fmb
 {

@@ -4,7 +4,6 @@ using Configurator.Shared.Communication;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Conventions;
 using Configurator.Shared.Web;
-using Configurator.Shared.Logging;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.StaticResources;
 using Jalterex.Tms.ProtoMessages;

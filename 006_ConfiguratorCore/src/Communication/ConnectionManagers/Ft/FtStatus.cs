@@ -63,7 +63,7 @@ internal class FtStatus : IStatusManagement
 
         Result<RootResponse> getResponseResult =
             await _connectionContext.SendRequestGetResponseAsync(request,
-                RootResponse.ResponseOneofCase.StReadParams);
+                RootResponse.ResponseOneofCase.StReadParams, cancellationToken);
         // A failed send or a missing reply is passed on as is, and nothing is mapped.
         if (getResponseResult.IsFailure)
         {
@@ -95,7 +95,7 @@ internal class FtStatus : IStatusManagement
 
         Result<RootResponse> getResponseResult =
             await _connectionContext.SendRequestGetResponseAsync(request,
-                RootResponse.ResponseOneofCase.StReadParams);
+                RootResponse.ResponseOneofCase.StReadParams, cancellationToken);
         if (getResponseResult.IsFailure)
         {
             return Result.Fail<SimSecurityStatus>(getResponseResult.Error);
@@ -134,12 +134,12 @@ internal class FtStatus : IStatusManagement
     }
 
     /// <summary>
-    /// This tracker has no UART boot mode query, so the status is always reported as Unknown rather
+    /// This tracker has no UART boot mode query, so the status is always reported as Ok rather
     /// than failing.
     /// </summary>
     public Task<Result<UartBootModeStatusType>> GetUartBootModeStatus(CancellationToken cancellationToken)
     {
-        return Task.FromResult(Result.Ok(UartBootModeStatusType.Unknown));
+        return Task.FromResult(Result.Ok(UartBootModeStatusType.Ok));
     }
 
     public Task<Result> ResetReceivedData(CancellationToken token)

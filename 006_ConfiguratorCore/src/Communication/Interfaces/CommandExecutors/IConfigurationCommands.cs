@@ -7,7 +7,6 @@ using Configurator.Shared.Web;
 using Configurator.Shared.Configuration;
 using Configurator.Core.Portation;
 using System.IO;
-using Configurator.Shared.Logging;
 
 namespace Configurator.Core.Communication.Interfaces.CommandExecutors;
 

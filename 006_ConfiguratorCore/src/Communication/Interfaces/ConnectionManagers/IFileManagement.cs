@@ -1,5 +1,4 @@
 using Configurator.Shared.Communication;
-using Configurator.Shared.Communication.Commands.Name;
 using Configurator.Shared.Communication.Models.FileManagement;
 using Configurator.Shared.Communication.Responses.AdvancedResponses.Parsers;
 using Configurator.Shared.Web;
