@@ -18,7 +18,7 @@ public static class LogFormatHelpers
         return bytes.All(b => b <= 127) ? ToAsciiDumpString(bytes) : ToHexString(bytes);
     }
 
-    public static string ToHexString(IEnumerable<byte> bytes)
+    public static string ToHexString(this IEnumerable<byte> bytes)
     {
         return String.Join("-", bytes.Select(ToHexString));
     }

@@ -208,7 +208,7 @@ internal class FtSecurity : ISecurityManagement
             RequestId = CommonFt.GetNextRequestId(),
             CfgsecSetKey = new CfgSecSetKeyRequest
             {
-                KeyNo = keyNo,
+                KeyNo = (CfgSecKey)keyNo,
                 Key = string.Empty
             }
         };
@@ -394,7 +394,7 @@ internal class FtSecurity : ISecurityManagement
             RequestId = CommonFt.GetNextRequestId(),
             CfgsecSetKey = new CfgSecSetKeyRequest
             {
-                KeyNo = keyNo,
+                KeyNo = (CfgSecKey)keyNo,
                 Key = keyword
             }
         };
@@ -469,7 +469,7 @@ internal class FtSecurity : ISecurityManagement
         var request = new RootRequest
         {
             RequestId = CommonFt.GetNextRequestId(),
-            CfgsecSetKey = new CfgSecSetKeyRequest { KeyNo = keyType, Key = password }
+            CfgsecSetKey = new CfgSecSetKeyRequest { KeyNo = (CfgSecKey)keyType, Key = password }
         };
 
         Result<RootResponse> rootResponseResult = await _connectionContext.SendRequestGetAckResponseAsync(request, cancellationToken);
