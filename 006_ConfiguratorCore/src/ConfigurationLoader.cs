@@ -23,15 +23,17 @@ public class ConfigurationLoader : IConfigurationLoader
 {
     private static readonly Logger Logger = LogManager.GetCurrentClassLogger();
 
+    private readonly IMetadataDocumentsCollector _collector;
     private readonly IMetadataDocumentsCollectorInitializer _collectorInitializer;
     private readonly IConfigurationTranslatorFactorySetup _translatorFactorySetup;
     private readonly ConfigurationsInfo _configurationsInfo;
     private readonly IDynamicFeaturesChecker _dynamicFeaturesChecker;
     private readonly CloudConfigurationOptions _cloudConfigurationOptions;
 
-    public ConfigurationLoader(IMetadataDocumentsCollectorInitializer collectorInitializer, IConfigurationTranslatorFactorySetup translatorFactorySetup,
+    public ConfigurationLoader(IMetadataDocumentsCollector collector, IMetadataDocumentsCollectorInitializer collectorInitializer, IConfigurationTranslatorFactorySetup translatorFactorySetup,
         ConfigurationsInfo configurationsInfo, IDynamicFeaturesChecker dynamicFeaturesChecker, IOptions<CloudConfigurationOptions> cloudConfigurationOptions)
     {
+        _collector = collector;
         _collectorInitializer = collectorInitializer;
         _translatorFactorySetup = translatorFactorySetup;
         _configurationsInfo = configurationsInfo;
@@ -60,7 +62,7 @@ public class ConfigurationLoader : IConfigurationLoader
     public void Load(ConfigurationSourceType sourceType, string? pathToSource = null)
     {
         Logger.Info($"Loading {sourceType} configurations {pathToSource}");
-        _collectorInitializer.ResetCollectorData();
+        _collector.ResetCollectorData();
 
         var commonFamilyName = _dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.CommonFamilyNameInAssembly);
         foreach (var (deviceFamily, familyName) in ConfigurationHelper.GetActiveFamiliesWithNames(commonFamilyName))

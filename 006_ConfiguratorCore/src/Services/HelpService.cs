@@ -2,16 +2,13 @@ namespace Configurator.Core.Services;
 
 using Configurator.Data;
 using Configurator.LayoutModels.Extensions;
-using Configurator.LayoutModels.Models;
 using Configurator.ParameterEditor.Extensions;
-using Configurator.ParameterEditor.Models.FEServices;
 using Configurator.ParameterEditor.Models.Parameters;
 using Configurator.Shared.Models.FELayout;
 using Configurator.Shared.Models.LayoutModel;
 using Configurator.Shared.Web;
 using Configurator.StaticResources;
 using global::Localization;
-using Localization.Client.Layout;
 using Component = Configurator.LayoutModels.Component;
 using Layout = Configurator.Shared.Models.LayoutModel.Layout;
 
@@ -33,9 +30,9 @@ public class HelpService
     /// </summary>
     public async Task<Result<string>> GetParameterHelpAsync(int configurationId, int parameterId)
     {
-        var parameterContext = await _dataService.Parameters.GetParameterContext(configurationId, parameterId);
+        var parameterContext = await _dataService.GetParameterContextAsync(configurationId, parameterId);
 
-        Layout layout = await _dataService.Layout.GetLayout(configurationId);
+        Layout layout = await _dataService.GetLayoutAsync(configurationId);
         var translator = _configurationTranslatorFactory.GetConfigurationTranslator(layout.DeviceFamily);
 
         var localizationKey = layout.FindLocalizedElementKeyByParameterId(parameterId);
@@ -46,7 +43,7 @@ public class HelpService
         }
 
         ParameterContext context = parameterContext;
-        ParameterMetadata parameterProperties = context.ParameterMetadata;
+        ParameterMetadata parameterProperties = context.ParameterProperties;
 
         string tooltipValue = GetParameterTooltip(translator, localizationKey, parameterId);
 
@@ -70,7 +67,7 @@ public class HelpService
 
     public async Task<Result<string>> GetBlockHelpAsync(int configurationId, string blockName)
     {
-        Layout layout = await _dataService.Layout.GetLayout(configurationId);
+        Layout layout = await _dataService.GetLayoutAsync(configurationId);
         var translator = _configurationTranslatorFactory.GetConfigurationTranslator(layout.DeviceFamily);
 
         // The block name is the fallback when no tooltip translation exists.
@@ -85,7 +82,7 @@ public class HelpService
         int parameterColumnId = tableColumn.ParameterMetadataId;
         string parameterColumnText = $" - {Resources.ConfigurationParameterColumn} ({tableColumn.Text}), {Resources.Parameter}: {parameterColumnId}";
 
-        ParameterContext? parameterContext = await _dataService.Parameters.GetParameterContext(configurationId, parameterColumnId);
+        ParameterContext? parameterContext = await _dataService.GetParameterContextAsync(configurationId, parameterColumnId);
 
         if (parameterContext == null)
         {
@@ -94,7 +91,7 @@ public class HelpService
             return Result<string>.Success(tooltip + parameterColumnText);
         }
 
-        ParameterMetadata parameterProperties = parameterContext.ParameterMetadata;
+        ParameterMetadata parameterProperties = parameterContext.ParameterProperties;
         string resultText = $"{tooltip}\n";
 
         // The lookup key is built from localized resource text, so it falls back to an empty label

@@ -25,16 +25,15 @@ using Configurator.Shared.Interfaces;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.ApiRequest;
 using Configurator.Shared.Models.LayoutModel;
-using Configurator.Shared.Models.Parameters;
 using Configurator.Shared.Models.Settings;
 using Configurator.Shared.Monitoring;
 using Configurator.Shared.Web;
-using Configurator.Shared.Web.ProtoDocs;
 using EnsureThat;
 using Localization;
 using Localization.Client;
 using LayoutModel = Configurator.Shared.Models.LayoutModel;
 using Parameter = Configurator.Shared.Web.ParameterObject;
+using FileOptions = Configurator.Core.Models.FileOptions;
 
 
 namespace Configurator.Core.Services

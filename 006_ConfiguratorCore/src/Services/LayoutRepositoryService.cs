@@ -177,7 +177,7 @@ namespace Configurator.Core.Services
                 {
                     // Only the items that belong to this one zone are kept, so defaults and saving
                     // affect no other zone.
-                    var geoItemsByZoneId = geoItems.Select(x => x.GetGeozoneGeoItemsByGeozoneId(geozoneId)).ToList();
+                    var geoItemsByZoneId = geoItems.Select(x => GeozoneBuilder.GetGeozoneGeoItemsByGeozoneId(x, geozoneId)).ToList();
 
                     var parameterIds = geoItemsByZoneId.Select(element => element.ParameterId).ToList();
 
@@ -239,7 +239,7 @@ namespace Configurator.Core.Services
         // Zones are tried from id 0 upward, so the lowest free zone is returned.
         foreach (var geozoneId in Enumerable.Range(0, geozoneLimit))
         {
-            foreach (var geoPriority in geoItems.SelectMany(x => x.GetGeoItemByGeozoneId<GeoPriority>(geozoneId)))
+            foreach (var geoPriority in geoItems.SelectMany(x => GeozoneBuilder.GetGeoItemByGeozoneId<GeoPriority>(x, geozoneId)))
             {
                 // A priority with no stored context is treated as unknown, not as free, and is
                 // skipped.

@@ -1,7 +1,7 @@
 using System.Globalization;
 using Configurator.Data;
 using Configurator.LayoutModels.Localization;
-using Configurator.Shared.Models.Localization;
+using Localization.Models;
 using Localization;
 using Localization.Helpers;
 

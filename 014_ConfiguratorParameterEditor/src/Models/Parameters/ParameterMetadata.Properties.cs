@@ -27,4 +27,9 @@ public partial class ParameterMetadata : Dependable
     public string TableLocalizationKey { get; set; }
     public string ColumnLocalizationKey { get; set; }
     public string ValueConverter { get; set; }
+
+    /// <summary>
+    /// Empty when values are shown as stored, else the limits as the converter shows them.
+    /// </summary>
+    public string ValueFormat => ValueConverter == null ? "" : Extensions.ValueFormat.GetFormattedMinMax(this, " - ");
 }
