@@ -12,6 +12,7 @@ using Configurator.Core.ServiceClients;
 using Configurator.Core.Services;
 using Configurator.Core.Services.PortTracking;
 using Configurator.Core.Storage;
+using Configurator.Data;
 using Configurator.Logging.Base;
 using Configurator.Logging.NLog;
 using Configurator.ParameterEditor.Parameters;
@@ -60,7 +61,9 @@ public static class ServiceCollectionExtensions
             .AddSingleton<ILoggerFactory, NLogLoggerFactory>()
             .AddSingleton<IRequestMonitor, EmptyMonitor>()
             .AddSingleton<CurrentDevice>()
-            .AddSingleton<ConfigurationsInfo>();
+            .AddSingleton<ConfigurationsInfo>()
+            .AddSingleton<InMemoryDataStoreManager>()
+            .AddScoped<IDataService, DataService>();
 
         // Configurations and their translations
         services
@@ -86,15 +89,15 @@ public static class ServiceCollectionExtensions
             .AddSingleton<Func<IDependencyTree>>(sp => sp.GetRequiredService<IDependencyTree>)
             .AddSingleton<IComponentsUpdater, ComponentsUpdater>()
             .AddSingleton<IDeviceGuideCreator, DeviceGuideCreator>()
-            .AddSingleton<IBluetoothLayout, BluetoothLayout>()
-            .AddSingleton<ParametersEditingService>()
-            .AddSingleton<CsvOperationService>()
-            .AddSingleton<ConfigurationService>()
-            .AddSingleton<LayoutGenerationService>()
-            .AddSingleton<LayoutRepositoryService>()
-            .AddSingleton<SearchService>()
-            .AddSingleton<HelpService>()
-            .AddSingleton<IBluetoothSensorsService, BluetoothSensorsService>();
+            .AddScoped<IBluetoothLayout, BluetoothLayout>()
+            .AddScoped<ParametersEditingService>()
+            .AddScoped<CsvOperationService>()
+            .AddScoped<ConfigurationService>()
+            .AddScoped<LayoutGenerationService>()
+            .AddScoped<LayoutRepositoryService>()
+            .AddScoped<SearchService>()
+            .AddScoped<HelpService>()
+            .AddScoped<IBluetoothSensorsService, BluetoothSensorsService>();
 
         // The connected device
         services
@@ -112,7 +115,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton<DeviceService>()
             .AddSingleton<FirmwareUpdateService>()
             .AddSingleton<CommandsService>()
-            .AddSingleton<DataExportService>()
+            .AddScoped<DataExportService>()
             .AddSingleton<LlsCalibrationService>();
 
         // The user
@@ -120,9 +123,9 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IUserKeysStorage>(new UserKeysStorage(Path.Combine(applicationDirectory, UserKeysFileName)))
             .AddSingleton<UserKeysService>()
             .AddSingleton<FotaClient>()
-            .AddSingleton<SettingsService>()
-            .AddSingleton<LocalizerService>()
-            .AddSingleton<StartupService>();
+            .AddScoped<SettingsService>()
+            .AddScoped<LocalizerService>()
+            .AddScoped<StartupService>();
 
         return services;
     }

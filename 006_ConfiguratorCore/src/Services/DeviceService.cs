@@ -21,6 +21,7 @@ using Configurator.Shared.Web;
 using MetadataGenerator;
 using NLog;
 using Configurator.Shared.Configuration;
+using Configurator.Shared.Helpers.Enums;
 
 namespace Configurator.Core.Services
 {
@@ -616,7 +617,7 @@ namespace Configurator.Core.Services
             // the caller's token.
             using var delayCTSource = AsyncUtils.LimitByTimeout(ct, GetSingleStatusParameterTimeoutMs);
 
-            var mainChipIdRes = await _communication.Status.GetSingleStatusParameter((ushort)DeviceStatusParameterCode.MainChipId, delayCTSource.Token);
+            var mainChipIdRes = await _communication.Status.GetSingleStatusParameter((ushort)DeviceStatusParameterId.MainChipId, delayCTSource.Token);
 
             if (!mainChipIdRes.IsSuccess)
             {
@@ -634,7 +635,7 @@ namespace Configurator.Core.Services
                 return Result.Ok(hexValue);
             }
 
-            var err = $"Unknown format for status parameter {(ushort)DeviceStatusParameterCode.MainChipId}: `{hexValue}`";
+            var err = $"Unknown format for status parameter {(ushort)DeviceStatusParameterId.MainChipId}: `{hexValue}`";
             Logger.Error(err);
             return Result.Fail<string>(err);
         }
@@ -656,7 +657,7 @@ namespace Configurator.Core.Services
 
             using var delayCTSource = AsyncUtils.LimitByTimeout(ct, GetSingleStatusParameterTimeoutMs);
 
-            var deviceDescNameRes = await _communication.Status.GetSingleStatusParameter((ushort)DeviceStatusParameterCode.DeviceDescriptionName, delayCTSource.Token);
+            var deviceDescNameRes = await _communication.Status.GetSingleStatusParameter((ushort)DeviceStatusParameterId.DeviceDescriptionName, delayCTSource.Token);
 
             if (!deviceDescNameRes.IsSuccess)
             {
