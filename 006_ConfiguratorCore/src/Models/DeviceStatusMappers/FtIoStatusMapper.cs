@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Configurator.Shared.DeviceInternalStatuses.ResponseMappers;
 using Configurator.Shared.Models.DeviceStatus;
 using Jalterex.Tms.ProtoMessages;
 
