@@ -1,0 +1,59 @@
+using System.Text;
+using Configurator.Base.Converters;
+using Configurator.Core.DeviceInternalStatus;
+using Configurator.Core.Models.DeviceStatusMappers;
+using Configurator.Shared.Communication;
+using Configurator.Shared.Communication.Responses.AdvancedResponses;
+using Configurator.Shared.Conventions;
+using Configurator.Shared.Device;
+using Configurator.StaticResources;
+using Jalterex.Tms.ProtoMessages;
+using Xunit;
+using StorageStatus = Jalterex.Tms.ProtoMessages.STParamStorageStatus.Types.StorageStatus;
+
+namespace Configurator.Tests.ConfiguratorCore;
+
+public class StatusMappingTests
+{
+    [Fact]
+    public void An_fmb_status_reply_becomes_the_status_window_and_updates_the_device_features()
+    {
+        var device = new CurrentDevice();
+        List<ResponseValueT<uint, StatusData>> reply =
+        [
+            new(0x300, new StatusData(10, Encoding.ASCII.GetBytes("FMB920"))),
+            new(0x301, new StatusData(10, Encoding.ASCII.GetBytes("352093081234567"))),
+            new(0x30A, new StatusData(4, EndianBitConverter.Big.GetBytes(3u << 20))),
+            new(0x30B, new StatusData(4, EndianBitConverter.Big.GetBytes(8u << 20))),
+            new(0x100, new StatusData(0, [1])),
+            new(0x310, new StatusData(7, EndianBitConverter.Big.GetBytes((ulong)StatusProtocolFeatures.DynamicDouts)))
+        ];
+
+        var statuses = StatusesMapper.GetStatuses(FmbStatusMapper.Map(reply, device), new DeviceInfo(null)).Value;
+
+        Assert.Equal(("FMB920", "352093081234567", $"5 / 8 {Resources.MB}"),
+            (statuses.DeviceInfo[Resources.DeviceName], statuses.DeviceInfo[Resources.DeviceImei], statuses.DeviceInfo[Resources.ExtStorageUsedTotal]));
+        Assert.Equal(Resources.FixStatus, statuses.GnssInfo[0][Resources.GnssStatus][Resources.FixStatus]);
+        Assert.True(device.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.DynamicDouts));
+    }
+
+    [Fact]
+    public void An_ft_status_report_becomes_the_status_window_with_its_io_values()
+    {
+        var storage = new STParamStorageStatus { Storages = { new StorageStatus { FreeSpaceBytes = 1 << 20, TotalSpaceBytes = 4 << 20 } } };
+        var io = new STParamIOElements { IoElements = { new STParamIOElements.Types.STParamIOValue { Id = 66, DoubleValue = 12.5 } } };
+        STParameter[] report =
+        [
+            new() { DevName = new STParamDeviceName { DeviceName = "FT3" } },
+            new() { Storage = storage },
+            new() { ModemSockets = new ModemSocketStatus() },
+            new() { IoElementsBase = io }
+        ];
+
+        var status = FtStatusMapper.Map(report.ToDictionary(p => p.ParamCase));
+        var statuses = StatusesMapper.GetStatuses(status, new DeviceInfo(null)).Value;
+
+        Assert.Equal(("FT3", $"3 / 4 {Resources.MB}"), (statuses.DeviceInfo[Resources.DeviceName], statuses.DeviceInfo[Resources.ExtStorageUsedTotal]));
+        Assert.Equal("12.5", statuses.IoInfo["66"]);
+    }
+}
