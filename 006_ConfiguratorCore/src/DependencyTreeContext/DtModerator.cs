@@ -24,11 +24,13 @@ namespace Configurator.Core.DependencyTreeContext
         private readonly IParameterMetadataMapper _parameterMetadataMapper;
         private readonly IDataService _dataService;
 
-        public DtModerator(IDependencyTree dependencyTree, IDependencyBuilder dependencyBuilder,
-            IParameterMetadataMapper parameterMetadataMapper, IDataService dataService)
+        /// <summary>
+        /// The builder is made over the same tree, which it fills.
+        /// </summary>
+        public DtModerator(IDependencyTree dependencyTree, IParameterMetadataMapper parameterMetadataMapper, IDataService dataService)
         {
             _dependencyTree = dependencyTree;
-            _dependencyBuilder = dependencyBuilder;
+            _dependencyBuilder = new DependencyBuilder(dependencyTree);
             _parameterMetadataMapper = parameterMetadataMapper;
             _dataService = dataService;
         }

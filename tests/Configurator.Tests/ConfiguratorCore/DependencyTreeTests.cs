@@ -2,7 +2,6 @@ using AutoMapper;
 using Configurator.Core.DependencyTreeContext;
 using Configurator.Core.Mappers;
 using Configurator.Core.Mappings;
-using Configurator.Core.Parameters.DependencyBuilder;
 using Configurator.LayoutModels;
 using Configurator.LayoutModels.Enums;
 using Configurator.Logging.Base;
@@ -22,7 +21,7 @@ public class DependencyTreeTests
         var loggerFactory = DummyLoggerFactoryProvider.Provide();
         var tree = new DependencyTree(loggerFactory, new ParameterValidatorsFacade(loggerFactory));
         var mapper = new Mapper(new MapperConfiguration(cfg => cfg.AddProfile<MetadataProfile>()));
-        var moderator = new DtModerator(tree, new DependencyBuilder(tree), new ParameterMetadataMapper(mapper), null);
+        var moderator = new DtModerator(tree, new ParameterMetadataMapper(mapper), null);
         var mode = new Component { ParameterId = 101, ParameterType = ParameterType.Int32, Min = 0, Max = 10 };
         var apn = new Component { ParameterId = 102, ParameterType = ParameterType.String, VisibilityDependOnId = "101", VisibilityDependOnValues = "1,2" };
         var frame = new Frame { DependenceName = "Gprs", VisibilityDependOnId = "101", VisibilityDependOnValues = "1" };
