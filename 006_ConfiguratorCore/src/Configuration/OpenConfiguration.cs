@@ -1,6 +1,8 @@
+using System.IO.Compression;
 using Configurator.Core.Configuration.CustomDeserializers;
-using Configurator.Shared.Helpers;
+using Configurator.Core.Portation;
 using Configurator.Shared.Web;
+using Configurator.StaticResources;
 using NLog;
 
 namespace Configurator.Core.Configuration
@@ -11,11 +13,11 @@ namespace Configurator.Core.Configuration
     public class OpenConfiguration : IOpenConfiguration
     {
         private static readonly Logger Log = LogManager.GetCurrentClassLogger();
-        private readonly IXmlHelper _xmlHelper;
+        private readonly IFileStore _fileStore;
 
-        public OpenConfiguration(IXmlHelper xmlHelper)
+        public OpenConfiguration(IFileStore fileStore)
         {
-            _xmlHelper = xmlHelper;
+            _fileStore = fileStore;
         }
 
         public Result<List<ParameterObject>> GetParameters(string configurationFilePath) =>
@@ -25,19 +27,20 @@ namespace Configurator.Core.Configuration
             ToParameters(GetConfiguration(configurationStream, fileName));
 
         public Result<ConfigurationFileObject> GetConfiguration(string configurationFilePath) =>
-            Logged(_xmlHelper.DecompressAndCustomDeserialize(configurationFilePath, new DefaultDeserializer()), configurationFilePath);
+            _fileStore.SemiColonSeparatedDeserialize(configurationFilePath, gzip: true);
 
-        public Result<ConfigurationFileObject> GetConfiguration(Stream configurationStream, string fileName) =>
-            Logged(_xmlHelper.DecompressAndCustomDeserialize(configurationStream, new DefaultDeserializer()), fileName);
-
-        private static Result<ConfigurationFileObject> Logged(Result<ConfigurationFileObject> result, string fileName)
+        public Result<ConfigurationFileObject> GetConfiguration(Stream configurationStream, string fileName)
         {
-            if (result.IsFailure)
+            try
             {
-                Log.Error("Failed to open configuration {FileName}: {Error}", fileName, result.Error);
+                using var decompressed = new GZipStream(configurationStream, CompressionMode.Decompress, leaveOpen: true);
+                return new DefaultDeserializer().Deserialize(decompressed);
             }
-
-            return result;
+            catch (Exception e)
+            {
+                Log.Error(e, "Failed to open configuration {FileName}", fileName);
+                return Result.Fail<ConfigurationFileObject>(Resources.FailedToDeserialize);
+            }
         }
 
         private static Result<List<ParameterObject>> ToParameters(Result<ConfigurationFileObject> result) =>
