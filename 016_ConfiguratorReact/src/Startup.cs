@@ -5,7 +5,6 @@ using Configurator.Core.Communication.Interfaces.CommandExecutors;
 using Configurator.Core.Options;
 using Configurator.Core.Services.RequiredDrivers;
 using Configurator.Shared.Configuration;
-using ConfiguratorReact.Addons;
 using ConfiguratorReact.Authentication;
 using ConfiguratorReact.ElectronNET;
 using ConfiguratorReact.ElectronNET.Updater;
@@ -151,7 +150,7 @@ public class Startup
         }
 
         // This one MUST stay above any major HTTP pipeline operations, but below error handling (UseDeveloperExceptionPage, UseHsts).
-        if (dynamicFeaturesChecker.HasFeatureFlag(Configurator.Shared.Configuration.DynamicFeature.EnableVerboseLogs))
+        if (dynamicFeaturesChecker.HasFeatureFlag(Configurator.Shared.Configuration.DynamicFeature.ForceTraceLog))
         {
             // This might seems redundant but normally logging from the point CreateDefaultBuilder is called triggers RedirectStartupLogToMainLog,
             // causing all logs into main log. To prevent this redirect is removed and we must reinitialize NLog with the same config (which does the same).
@@ -194,7 +193,7 @@ public class Startup
             spa.Options.SourcePath = "ClientApp";
             // A configured development server URL takes precedence and starts the React
             // development server regardless of the environment.
-            var reactDevelopmentServerUrl = dynamicFeaturesChecker.GetFeature<string>(Configurator.Shared.Configuration.DynamicFeature.ReactDevelopmentServerUrl);
+            var reactDevelopmentServerUrl = dynamicFeaturesChecker.GetFeature<string>(Configurator.Shared.Configuration.DynamicFeature.CustomClientAppSourcePath);
             if (!string.IsNullOrWhiteSpace(reactDevelopmentServerUrl))
             {
                 spa.Options.SourcePath = reactDevelopmentServerUrl;
@@ -226,9 +225,6 @@ public class Startup
 
     public async Task BootstrapElectron(IHostApplicationLifetime applicationLifetime)
     {
-        Electron.ReadAuth();
-        Electron.LoggerFactory = new NLogLoggerFactory();
-
         // Electron app events handlers
         // https://electronnet.github.io/electron.net/
         Electron.App.Ready += OnElectronApp_Ready;

@@ -37,5 +37,7 @@ public enum DynamicFeature
     EnableFtPasswords,
     FtFirmwareMessageTablesFolders,
     ExperimentalConfigurations,
-    CustomClientAppSourcePath
+    CustomClientAppSourcePath,
+    DesktopApplication,
+    DisplayMenuBar
 }

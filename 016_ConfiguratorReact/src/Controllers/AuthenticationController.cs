@@ -1,9 +1,8 @@
 using Microsoft.AspNetCore.Authorization;
-using Ensure = Ensure.That.Ensure;
+using Ensure = EnsureThat.Ensure;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.Logging;
 using Configurator.StaticResources;
-using Configurator.Shared.Enums;
 using Configurator.Shared.Exceptions;
 using Configurator.Shared.Models.Enums;
 using ConfiguratorReact.Authentication;

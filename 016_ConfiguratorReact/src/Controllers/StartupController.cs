@@ -34,7 +34,7 @@ namespace ConfiguratorReact.Controllers
         {
             var userInfo = await _startupService.GetUserInfoAsync();
 
-            var desktopVersion = await featureManager.IsEnabledAsync(nameof(StartupPageOptions.DesktopApplication));
+            var desktopVersion = await featureManager.IsEnabledAsync(nameof(Configurator.Shared.Constants.FeatureFlags.DesktopApplication));
             userInfo.DesktopVersion = desktopVersion;
 
             return Ok(userInfo);

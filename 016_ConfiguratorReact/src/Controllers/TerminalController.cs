@@ -17,7 +17,7 @@ namespace ConfiguratorReact.Controllers
     [Authorize]
     [ApiController]
     [Route("api/terminal")]
-    [FeatureGate(nameof(StartupPageOptions.DesktopApplication))]
+    [FeatureGate(nameof(Configurator.Shared.Constants.FeatureFlags.DesktopApplication))]
     public class TerminalController : ControllerBase
     {
         private readonly DeviceScanningService _deviceScanningService;

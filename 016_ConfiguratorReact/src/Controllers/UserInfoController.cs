@@ -30,7 +30,7 @@ namespace ConfiguratorReact.Controllers
         {
             var userInfo = await _startupService.GetUserInfoAsync();
 
-            var isDesktopVersion = await _featureManager.IsEnabledAsync(nameof(StartupPageOptions.DesktopApplication));
+            var isDesktopVersion = await _featureManager.IsEnabledAsync(nameof(Configurator.Shared.Constants.FeatureFlags.DesktopApplication));
             userInfo.DesktopVersion = isDesktopVersion;
 
             if (isDesktopVersion)

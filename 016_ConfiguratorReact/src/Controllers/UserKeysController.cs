@@ -13,7 +13,7 @@ namespace ConfiguratorReact.Controllers
     [ApiController]
     [Route("api/{lang}/userkeys")]
     [MiddlewareFilter(typeof(RequestLocalizationPipeline))]
-    [FeatureGate(nameof(StartupPageOptions.DesktopApplication))]
+    [FeatureGate(nameof(Configurator.Shared.Constants.FeatureFlags.DesktopApplication))]
     public class UserKeysController : ControllerBase
     {
         private readonly UserKeysService _userKeysService;

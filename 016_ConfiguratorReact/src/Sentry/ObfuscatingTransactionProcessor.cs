@@ -9,7 +9,7 @@ namespace ConfiguratorReact.Sentry
 		/// Blanks the host name, document root and query string before a transaction is sent to
 		/// Sentry.
 		/// </summary>
-		public Transaction Process(Transaction transaction)
+		public SentryTransaction Process(SentryTransaction transaction)
 		{
 			transaction.Request.Env["SERVER_NAME"] = string.Empty;
 			transaction.Request.Env["DOCUMENT_ROOT"] = string.Empty;

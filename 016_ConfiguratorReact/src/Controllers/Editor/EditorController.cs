@@ -6,7 +6,7 @@ using Configurator.LayoutModels;
 using Configurator.LayoutModels.Localization;
 using ConfiguratorReact.ExtensionMethods;
 using ConfiguratorReact.Middleware;
-using ConfiguratorReact.Settings.Constants;
+using static ConfiguratorReact.Settings.Constants;
 using Configurator.Shared.Device;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.ApiRequest;
