@@ -36,7 +36,7 @@ public class DralavoUpdaterService : IDralavoUpdaterService
     private DralavoUpdateInfo? _dralavoUpdateInfo;
     private ICollection<FEParagraph>? _releaseNotes;
     private Task? _checkForUpdatesTask;
-    private Task<string[]>? _downloadUpdatesTask;
+    private Task<string>? _downloadUpdatesTask;
 
     /// <summary>
     /// Constant switch; together with IsElectronActive it turns every update operation into a
@@ -238,7 +238,7 @@ public class DralavoUpdaterService : IDralavoUpdaterService
                 Log.Info("Starting update download...");
                 _downloadUpdatesTask = Electron.AutoUpdater.DownloadUpdateAsync();
                 var result = await _downloadUpdatesTask;
-                Log.Info("Finished update download, result: [ {0} ]", string.Join(", ", result));
+                Log.Info("Finished update download, result: [ {0} ]", result);
             }
             else
             {
