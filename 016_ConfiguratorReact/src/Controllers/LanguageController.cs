@@ -32,9 +32,9 @@ public class LanguageController : ControllerBase
     [ProducesResponseType(400, Type = typeof(ProblemDetails))]
     public IActionResult GetAvailableLanguages()
     {
-        // With ShowDebugOptions on, the service is asked for the debug languages as well as the
+        // With EnableHiddenLanguages on, the service is asked for the debug languages as well as the
         // normal ones.
-        var showDebugOptions = _dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.ShowDebugOptions);
+        var showDebugOptions = _dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.EnableHiddenLanguages);
 
         var availableLanguages = _languageService.GetAvailableLanguages(showDebugOptions);
         return Ok(availableLanguages);
