@@ -150,7 +150,7 @@ public class Startup
         }
 
         // This one MUST stay above any major HTTP pipeline operations, but below error handling (UseDeveloperExceptionPage, UseHsts).
-        if (dynamicFeaturesChecker.HasFeatureFlag(Configurator.Shared.Configuration.DynamicFeature.ForceTraceLog))
+        if (dynamicFeaturesChecker.HasFeatureFlag(Configurator.Shared.Configuration.DynamicFeature.EnableVerboseLogs))
         {
             // This might seems redundant but normally logging from the point CreateDefaultBuilder is called triggers RedirectStartupLogToMainLog,
             // causing all logs into main log. To prevent this redirect is removed and we must reinitialize NLog with the same config (which does the same).
@@ -193,7 +193,7 @@ public class Startup
             spa.Options.SourcePath = "ClientApp";
             // A configured development server URL takes precedence and starts the React
             // development server regardless of the environment.
-            var reactDevelopmentServerUrl = dynamicFeaturesChecker.GetFeature<string>(Configurator.Shared.Configuration.DynamicFeature.CustomClientAppSourcePath);
+            var reactDevelopmentServerUrl = dynamicFeaturesChecker.GetFeature<string>(Configurator.Shared.Configuration.DynamicFeature.ReactDevelopmentServerUrl);
             if (!string.IsNullOrWhiteSpace(reactDevelopmentServerUrl))
             {
                 spa.Options.SourcePath = reactDevelopmentServerUrl;

@@ -38,6 +38,17 @@ public enum DynamicFeature
     FtFirmwareMessageTablesFolders,
     ExperimentalConfigurations,
     CustomClientAppSourcePath,
+
+    // Read by name from the features file and by feature gates, so each keeps its own value.
     DesktopApplication,
-    DisplayMenuBar
+    DisplayMenuBar,
+    EnableVerboseLogs,
+    ShowDebugOptions,
+    ReactDevelopmentServerUrl,
+    AllowDeviceDiscoveryLogging,
+    CommonFamilyNameInAssembly,
+    DontFilterFamilies,
+    PasswordBoxWhenValueProtection,
+    FOTA_TESTING,
+    UTE_CLOUD_CONFIGURATIONS_DISABLED
 }

@@ -1,14 +1,10 @@
 namespace Configurator.Shared.Results;
 
 /// <summary>
-/// A value or an error, sent to the client whole; the error's paragraphs are shown under its title.
+/// A value, or an error told as a title and paragraphs.
 /// </summary>
-public class BackendResult<T>
+public record BackendResult<T>(T Value, BackendError Error = null)
 {
-    public T Value { get; init; }
-
-    public BackendError Error { get; init; }
-
     public bool IsError => Error != null;
 }
 
