@@ -168,7 +168,7 @@ namespace ConfiguratorReact.Controllers
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(400, Type = typeof(ProblemDetails))]
         public async Task<IActionResult> SetPassword([FromBody] string password, CancellationToken cancellationToken,
-            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.Primary)
+            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.PrimaryKey)
         {
             var result = await _configurationService.SetConfigurationPassword(password, keyNo, cancellationToken);
             return result.IsSuccess
@@ -180,7 +180,7 @@ namespace ConfiguratorReact.Controllers
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(400, Type = typeof(ProblemDetails))]
         public async Task<IActionResult> ChangePassword(Configurator.Shared.Models.ApiRequest.ChangePasswordRequest changePasswordRequest, CancellationToken cancellationToken,
-            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.Primary)
+            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.PrimaryKey)
         {
             var result = await _configurationService.ChangeConfigurationPassword(changePasswordRequest.CurrentPassword, changePasswordRequest.NewPassword, keyNo, cancellationToken);
 
@@ -193,7 +193,7 @@ namespace ConfiguratorReact.Controllers
         [ProducesResponseType(200, Type = typeof(string))]
         [ProducesResponseType(400, Type = typeof(ProblemDetails))]
         public async Task<IActionResult> RemovePassword([FromBody] string password, CancellationToken cancellationToken,
-            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.Primary)
+            [FromQuery] ConfigurationKeyType keyNo = ConfigurationKeyType.PrimaryKey)
         {
             var result = await _configurationService.RemoveConfigurationPassword(password, keyNo, cancellationToken);
 
@@ -419,7 +419,7 @@ namespace ConfiguratorReact.Controllers
             // payload and no device call.
             if (!string.IsNullOrEmpty(passwordInfo.Primary))
             {
-                var primaryKeyCheckResponse = await _configurationService.CheckConfigurationPassword(ConfigurationKeyType.Primary, passwordInfo.Primary, cancellationToken);
+                var primaryKeyCheckResponse = await _configurationService.CheckConfigurationPassword(ConfigurationKeyType.PrimaryKey, passwordInfo.Primary, cancellationToken);
                 // The first failing check is returned as is, so a wrong primary password stops the
                 // recovery password from being checked.
                 if (primaryKeyCheckResponse.Status != System.Net.HttpStatusCode.OK)
