@@ -46,6 +46,11 @@ namespace Configurator.Shared.Communication
     /// </summary>
     public class BluetoothControlInfoPairingState : BluetoothControlInfo
     {
+        // States the pairing loop acts on; 0 is pairing still in progress.
+        public const int NEED_CONFIRMATION = 1;
+        public const int PAIRED = 2;
+        public const int ABORTED = 3;
+
         public BluetoothControlInfoPairingState(int cmd, int subcmd, int state) : base(cmd, subcmd)
         {
             State = state;
