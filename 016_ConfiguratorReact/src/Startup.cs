@@ -5,7 +5,6 @@ using Configurator.Core.Communication.Interfaces.CommandExecutors;
 using Configurator.Core.Options;
 using Configurator.Core.Services.RequiredDrivers;
 using Configurator.Shared.Configuration;
-using ConfiguratorReact.Addons;
 using ConfiguratorReact.Authentication;
 using ConfiguratorReact.ElectronNET;
 using ConfiguratorReact.ElectronNET.Updater;
@@ -226,9 +225,6 @@ public class Startup
 
     public async Task BootstrapElectron(IHostApplicationLifetime applicationLifetime)
     {
-        Electron.ReadAuth();
-        Electron.LoggerFactory = new NLogLoggerFactory();
-
         // Electron app events handlers
         // https://electronnet.github.io/electron.net/
         Electron.App.Ready += OnElectronApp_Ready;
