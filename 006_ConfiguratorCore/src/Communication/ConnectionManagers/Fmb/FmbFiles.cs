@@ -75,7 +75,7 @@ internal class FmbFiles: IFileManagement
         // Built as an unstarted task so the guard decides when it runs; the inner .Result blocks
         // that task's thread until write, read and parse have all finished.
         var captureDumpTask = new Task<Result<DownloadChunk>>(()
-            => _commandFactory.CreateCommand(CommandId.Advanced, paramsBytes, timeoutOverride: 30000)
+            => _commandFactory.CreateCommand(CommandId.Advanced, paramsBytes, timeout: 30000)
                 .ToTaskResult(Resources.InvalidCommand)
                 .OnSuccess(command => _link.FmbWriteAsync(command, ct)
                         .OnSuccess(()

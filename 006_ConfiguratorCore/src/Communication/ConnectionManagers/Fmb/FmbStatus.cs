@@ -67,7 +67,7 @@ internal class FmbStatus : IStatusManagement
 
         // The mapping also takes the current device, so the same raw values can produce different
         // statuses on different devices.
-        return Result.Ok(FmbStatusMapper.Map(getDeviceStatusResponse.Value, _currentDevice));
+        return Result.Ok<CommonDeviceStatus>(FmbStatusMapper.Map(getDeviceStatusResponse.Value, _currentDevice));
     }
 
     public async Task<Result<CommonDeviceStatus>> GetExtendedDeviceStatusAsync(
@@ -82,7 +82,7 @@ internal class FmbStatus : IStatusManagement
             return Result.Fail<CommonDeviceStatus>(getExtendedStatusResponse.Error);
         }
 
-        return Result.Ok(FmbStatusMapper.Map(getExtendedStatusResponse.Value, _currentDevice));
+        return Result.Ok<CommonDeviceStatus>(FmbStatusMapper.Map(getExtendedStatusResponse.Value, _currentDevice));
     }
 
     /// <summary>
