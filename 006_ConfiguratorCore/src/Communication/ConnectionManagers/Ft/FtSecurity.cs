@@ -4,7 +4,6 @@ using Configurator.Shared.Communication;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Conventions;
 using Configurator.Shared.Web;
-using Configurator.Shared.Logging;
 using Configurator.Core.Communication.Interfaces.ConnectionManagers;
 using Configurator.StaticResources;
 using Jalterex.Tms.ProtoMessages;
@@ -209,7 +208,7 @@ internal class FtSecurity : ISecurityManagement
             RequestId = CommonFt.GetNextRequestId(),
             CfgsecSetKey = new CfgSecSetKeyRequest
             {
-                KeyNo = keyNo,
+                KeyNo = (CfgSecKey)keyNo,
                 Key = string.Empty
             }
         };
@@ -395,7 +394,7 @@ internal class FtSecurity : ISecurityManagement
             RequestId = CommonFt.GetNextRequestId(),
             CfgsecSetKey = new CfgSecSetKeyRequest
             {
-                KeyNo = keyNo,
+                KeyNo = (CfgSecKey)keyNo,
                 Key = keyword
             }
         };
@@ -470,7 +469,7 @@ internal class FtSecurity : ISecurityManagement
         var request = new RootRequest
         {
             RequestId = CommonFt.GetNextRequestId(),
-            CfgsecSetKey = new CfgSecSetKeyRequest { KeyNo = keyType, Key = password }
+            CfgsecSetKey = new CfgSecSetKeyRequest { KeyNo = (CfgSecKey)keyType, Key = password }
         };
 
         Result<RootResponse> rootResponseResult = await _connectionContext.SendRequestGetAckResponseAsync(request, cancellationToken);
