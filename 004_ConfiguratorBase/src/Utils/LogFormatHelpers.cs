@@ -29,7 +29,7 @@ public static class LogFormatHelpers
         return b.ToString("X02");
     }
 
-    public static string ToBareHexString(IEnumerable<byte> bytes)
+    public static string ToBareHexString(this IEnumerable<byte> bytes)
     {
         return String.Concat(bytes.Select(ToHexString));
     }

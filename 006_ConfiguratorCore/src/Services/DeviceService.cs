@@ -468,7 +468,7 @@ namespace Configurator.Core.Services
         /// </summary>
         private Result InitializeDeviceAsOnline(DeviceInfo deviceInfo, string portName, ConnectionType connectionType)
         {
-            return _layoutProvider.Provide(deviceInfo.HwVersion, specId: deviceInfo.SpecId)
+            return _layoutProvider.Provide(deviceInfo.HwVersion, deviceInfo.FirmwareVersion, specId: deviceInfo.SpecId)
                 .OnSuccess(layoutMetadata =>
                 {
                     var configCtx = new CurrentConfigurationContext
@@ -556,7 +556,7 @@ namespace Configurator.Core.Services
 
             Logger.Debug("Uploading file to the device: `" + filePathOnDevice + "`");
             using var stream = new MemoryStream(fileContents);
-            var uploadResult = await _communication.Files.UploadFileToDevice(stream, filePathOnDevice, ct: ct);
+            var uploadResult = await _communication.Files.UploadFileToDevice(stream, filePathOnDevice, false, ct);
 
             if (uploadResult.IsFailure)
             {

@@ -63,7 +63,7 @@ public class LlsCalibrationService
     {
         return Result.Ok(Lls.LlsMeasurements
             .OrderBy(row => row.Key)
-            .Select(row => new LlsMeasurementRow { RowId = row.Key, UserValue = row.Value.UserValue, DeviceValue = row.Value.DeviceValue })
+            .Select(row => new LlsMeasurementRow { Id = row.Key, Measurements = { [row.Key] = row.Value } })
             .ToList());
     }
 
@@ -114,9 +114,9 @@ public class LlsCalibrationService
     {
         var text = new StringBuilder();
         text.AppendLine("Row;UserValue;DeviceValue");
-        foreach (var row in GetLlsMeasurements().Value)
+        foreach (var (rowId, row) in Lls.LlsMeasurements.OrderBy(row => row.Key))
         {
-            text.AppendLine(FormattableString.Invariant($"{row.RowId};{row.UserValue};{row.DeviceValue}"));
+            text.AppendLine(FormattableString.Invariant($"{rowId};{row.UserValue};{row.DeviceValue}"));
         }
 
         var c = Lls.LlsCoefficients;

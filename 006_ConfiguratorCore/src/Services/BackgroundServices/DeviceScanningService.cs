@@ -41,14 +41,10 @@ public class DeviceScanningService : IHostedService, IObserver<PortChangedEventA
     }
 
     public IEnumerable<TerminalDevice> GetAvailableTerminalDevices() =>
-        _devices.Values.Select(device => new TerminalDevice
-        {
-            Port = device.PortName,
-            DebugPort = device.DebugPortName,
-            Imei = device.Imei,
-            HwVersion = device.Hwversion,
-            IsConnected = _portTracker.IsConnected(device.PortName),
-        }).ToList();
+        _devices.Values.SelectMany(device => new[] { device.PortName, device.DebugPortName }
+            .Zip(new[] { PortType.Device, PortType.Debug })
+            .Where(port => !string.IsNullOrEmpty(port.First))
+            .Select(port => new TerminalDevice(port.First, port.Second))).ToList();
 
     public Task StartAsync(CancellationToken cancellationToken)
     {
