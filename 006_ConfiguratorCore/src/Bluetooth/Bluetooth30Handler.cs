@@ -7,11 +7,11 @@ using Configurator.Shared.Communication;
 using Configurator.Shared.Device;
 using Configurator.Shared.Models.Bluetooth;
 using Configurator.Shared.Web;
-using StaticResources = Configurator.StaticResources.Resources;
-using static Configurator.Shared.Communication.BluetoothControlInfoBondedScanState;
 using static Configurator.Shared.Communication.BluetoothControlInfoPairingState;
 
 namespace Configurator.Core.Bluetooth;
+
+using StaticResources = Configurator.StaticResources.Resources;
 
 /// <summary>
 /// Drives the device's Bluetooth scan, pairing and paired-list clearing, keeping the Busy and

@@ -1,0 +1,135 @@
+using System.Text;
+using Communication.Base.Payload;
+using Communication.Base.Protocol;
+using Configurator.Base.Communication;
+using Configurator.Core.Communication.CommandExecutors;
+using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.LayoutModels.Enums;
+using Configurator.Logging.Base;
+using Configurator.ParameterEditor.Models.Parameters;
+using Configurator.Shared.Configuration;
+using Configurator.Shared.Device;
+using Configurator.Shared.MessagePublisher;
+using Configurator.Shared.Models;
+using Configurator.Shared.Models.Enums;
+using Google.Protobuf;
+using Jalterex.Tms.ProtoMessages;
+using Xunit;
+
+namespace Configurator.Tests.ConfiguratorCore.Communication;
+
+/// <summary>
+/// Both tracker families, each played at the far end of a loopback link, through CommandExecutor
+/// as DeviceService drives it: read the info on the port, connect, read and write parameters,
+/// disconnect.
+/// </summary>
+public sealed class CommandExecutorTests
+{
+    private const string Port = "ttyTEST";
+    private readonly Dictionary<string, string> _parameters = new() { ["101"] = "5", ["102"] = "abc" };
+    private readonly List<byte> _answer = new();
+    private readonly CurrentDevice _device = new();
+    private bool _connected;
+    private bool _refuse;
+
+    private static string Info(string rowStart, string hwVersion) => string.Concat(
+        new[] { "0:3.28.1", "1:1.0.0", $"2:{hwVersion}", "3:352093081234567", "5:WORKING", "6:ABSENT" }.Select(row => $"{rowStart}{row}\r"));
+
+    private byte[] Fmb(byte[] bytes) => Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(bytes) switch
+    {
+        ":cfg_info\r:tms_info\r" => Info("cfg_info:", "FMB920"),
+        ":cfg_connect\r" => "<CFG_CONNECT>\r",
+        ":cfg_disconnect\r" => "",
+        ":cfg_read\r" => string.Join(";", _parameters.Select(p => $"{p.Key}:{p.Value}")) + "\u0017\u001c\u0014\0\r",
+        ":cfg_store\r" => "<CFG_STORE>1\r",
+        var text when text.StartsWith(":cfg_setparam:") => $"<SETPARAM_RESULT>{(_refuse ? 0 : Store(text[14..^1].Split(';')))}\r",
+        _ => "",
+    });
+
+    private int Store(IEnumerable<string> entries) =>
+        entries.Select(entry => entry.Split(':')).Count(pair => (_parameters[pair[0]] = pair[1]) != null);
+
+    private byte[] Ft(byte[] bytes)
+    {
+        if (!_connected && Encoding.ASCII.GetString(bytes) == ":cfg_log:0\r")
+            return [];
+        if (bytes[0] != (byte)'T')
+            return Encoding.ASCII.GetBytes(Info("TMS ", "FT3000"));
+
+        _answer.Clear();
+        var received = new EventBasedPayloadHandler();
+        received.OnPayloadReceived += (_, e) => Answer(RootRequest.Parser.ParseFrom(e.PayloadBytes));
+        new TmsTransportProtocolHandler(received).ReceiveBytes(bytes);
+        return _answer.ToArray();
+    }
+
+    private void Answer(RootRequest request)
+    {
+        var ack = new RootResponse { RequestId = request.RequestId, Ack = new ACKResponse() };
+        var response = request.RequestCase switch
+        {
+            RootRequest.RequestOneofCase.GetTable => new RootResponse { RequestId = request.RequestId, GetParam = new GetParametersResponse { Params = { _parameters.Select(p => new CfgParameter { Id = ulong.Parse(p.Key), StrVal = p.Value }) } } },
+            RootRequest.RequestOneofCase.SetParams => new RootResponse { RequestId = request.RequestId, SetParam = SetParams(request.SetParams) },
+            _ => ack,
+        };
+        _connected |= request.RequestCase == RootRequest.RequestOneofCase.Connect;
+        Send(response);
+        if (request.RequestCase == RootRequest.RequestOneofCase.GetTable)
+            Send(ack);
+    }
+
+    private SetParametersResponse SetParams(SetParametersRequest request)
+    {
+        var response = new SetParametersResponse();
+        foreach (var parameter in request.Params)
+        {
+            if (_refuse)
+                response.FailedParams.Add(new SetParamFail { Id = parameter.Id, FailReason = (int)SetParamFail.Types.SetParamFailReason.ParamOutOfBounds });
+            else
+                (_parameters[parameter.Id.ToString()], response.NumAcked) = (parameter.StrVal, response.NumAcked + 1);
+        }
+        return response;
+    }
+
+    private void Send(IMessage message) =>
+        _answer.AddRange(TmsTransportProtocolHandler.CreateTmsPacket((byte)TMSChannel.Proto, 0, TmsBits.NoBit, message.ToByteArray()));
+
+    [Theory]
+    [InlineData("FMB920")]
+    [InlineData("FT3000")]
+    public async Task ConnectsReadsWritesAndDisconnectsATrackerOfEachFamily(string hwVersion)
+    {
+        var ft = hwVersion.StartsWith("FT");
+        var loggerFactory = new DummyLoggerFactory();
+        var features = new SimpleDynamicFeaturesChecker();
+        var manager = new ConnectionManager(new StpLoopbackLink(ft ? Ft : Fmb), _device, new NoTerminal(), loggerFactory, 1000, features);
+        var executor = new CommandExecutor(_device, manager, null, loggerFactory, features);
+        var ct = CancellationToken.None;
+
+        var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, ct);
+        Assert.Equal(hwVersion, info.Value.HwVersion);
+        _device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
+        Assert.True((await executor.OnConnectAsyncCommand(false, ct)).IsSuccess);
+
+        var read = await executor.Configuration.OnReadConfigurationAsyncCommand(ct);
+        Assert.Equal(["101:5", "102:abc"], read.Value.Select(v => $"{v.Key}:{v.Value}"));
+        var changed = new List<ParameterObjectWithType> { new() { Id = 102, Value = "xyz", ParameterType = ParameterType.String } };
+        Assert.True((await executor.Configuration.OnStoreConfigurationAsyncCommand(changed, ct)).IsSuccess);
+        Assert.Equal("xyz", _parameters["102"]);
+
+        _refuse = true;
+        var refused = await executor.Configuration.OnStoreConfigurationAsyncCommand(changed, ct);
+        Assert.True(refused.IsFailure);
+        Assert.NotEmpty(refused.Error);
+
+        Assert.True((await executor.OnDisconnectAsyncCommand(ct)).IsSuccess);
+        Assert.False(_device.Connected);
+    }
+
+    private sealed class NoTerminal : ITerminalHubPublisher
+    {
+        public Task SendPortAvailabilityEventAsync(string portName, PortAvailabilityEventType eventType) => Task.CompletedTask;
+        public Task SendPortMessagesForGroupAsync(string portName, IEnumerable<TerminalMessage> messages) => Task.CompletedTask;
+        public Task SendPortMessagesEventAsync(IEnumerable<TerminalMessage> messages) => Task.CompletedTask;
+    }
+}
