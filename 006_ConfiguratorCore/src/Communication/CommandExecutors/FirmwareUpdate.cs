@@ -80,20 +80,20 @@ internal class FirmwareUpdate : IFirmwareUpdateCommands
                 return FirmwareUpdateResult.UpdateFailed();
             }
             Logger.Info($"UART boot mode status is {uartBootStatusResult.Value}.");
-            // Statuses not listed, Ok among them, let the update go ahead. Each of the
+            // Statuses not listed, Undefined among them, let the update go ahead. Each of the
             // others maps to a specific refusal result without touching the device's update flag.
             switch (uartBootStatusResult.Value)
             {
-                case UartBootModeStatusType.Ok: // Do nothing, drink tea.
+                case UartBootModeStatusType.Undefined: // Do nothing, drink tea.
                     break;
 
-                case UartBootModeStatusType.FotaRunning:
+                case UartBootModeStatusType.FotaUpgrade:
                     return FirmwareUpdateResult.FotaRunning();
 
-                case UartBootModeStatusType.NoSdCard:
+                case UartBootModeStatusType.SdCardErr:
                     return FirmwareUpdateResult.NoSdCard();
 
-                case UartBootModeStatusType.AnotherPortRunning:
+                case UartBootModeStatusType.OtherUpgrade:
                     return FirmwareUpdateResult.AnotherPortRunning();
 
                 case UartBootModeStatusType.NoFreeSpace:

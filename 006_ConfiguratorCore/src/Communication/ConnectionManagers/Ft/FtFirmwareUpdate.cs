@@ -181,7 +181,7 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
             
 
             // The version text is the ToString of the reported firmware version.
-            var device = Firmware.Update.Device.Create(Configurator.Firmware.Update.Enums.DeviceType.FT, ftDeviceInfo.Imei, ftDeviceInfo.FirmwareVersion, ftDeviceInfo.FirmwareVersion.ToString());
+            var device = Firmware.Update.Device.Create(Configurator.Firmware.Update.Enums.DeviceType.Ft, ftDeviceInfo.Imei, ftDeviceInfo.FirmwareVersion, ftDeviceInfo.FirmwareVersion.ToString());
 
             if (string.IsNullOrEmpty(device.VersionText) || string.IsNullOrEmpty(device.IMEI) || device.Type == Configurator.Firmware.Update.Enums.DeviceType.Unknown)
             {

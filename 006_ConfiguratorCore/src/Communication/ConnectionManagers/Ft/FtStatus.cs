@@ -134,12 +134,12 @@ internal class FtStatus : IStatusManagement
     }
 
     /// <summary>
-    /// This tracker has no UART boot mode query, so the status is always reported as Ok rather
+    /// This tracker has no UART boot mode query, so the status is always reported as Unknown rather
     /// than failing.
     /// </summary>
     public Task<Result<UartBootModeStatusType>> GetUartBootModeStatus(CancellationToken cancellationToken)
     {
-        return Task.FromResult(Result.Ok(UartBootModeStatusType.Ok));
+        return Task.FromResult(Result.Ok(UartBootModeStatusType.Unknown));
     }
 
     public Task<Result> ResetReceivedData(CancellationToken token)
