@@ -4,9 +4,13 @@ using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.ConnectionManagers;
 using Configurator.Core.Communication.Interfaces.CommandExecutors;
 using Configurator.Core.Configuration;
+using Configurator.Core.DependencyTreeContext;
 using Configurator.Core.Formatters;
+using Configurator.Core.Helpers;
 using Configurator.Core.Helpers.Bluetooth;
 using Configurator.Core.LayoutModification;
+using Configurator.Core.Mappers;
+using Configurator.Core.Portation;
 using Configurator.Core.Providers;
 using Configurator.Core.ServiceClients;
 using Configurator.Core.Services;
@@ -15,11 +19,13 @@ using Configurator.Core.Storage;
 using Configurator.Data;
 using Configurator.Logging.Base;
 using Configurator.Logging.NLog;
+using Configurator.ParameterEditor.Helpers;
 using Configurator.ParameterEditor.Parameters;
 using Configurator.ParameterEditor.Parameters.Validators;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Configuration.ConfigurationInfo;
 using Configurator.Shared.Device;
+using Configurator.Shared.Interfaces;
 using Configurator.Shared.Monitoring;
 using Localization;
 using Localization.Helpers;
@@ -72,7 +78,14 @@ public static class ServiceCollectionExtensions
             .AddSingleton<IMetadataDocumentsCollectorInitializer>(sp => sp.GetRequiredService<MetadataDocumentsCollector>())
             .AddSingleton<IComponentFilter, ComponentFilter>()
             .AddSingleton<IFilesLoader, FilesLoader>()
+            .AddSingleton<IComponentProcessingHelper, ComponentProcessingHelper>()
+            .AddSingleton<ILayoutFillHelper, LayoutFillHelper>()
+            .AddSingleton<ILayoutCleanHelper, LayoutCleanHelper>()
+            .AddSingleton<IUiItemsParser, UiItemsParser>()
             .AddSingleton<ILayoutProvider, LayoutProvider>()
+            .AddSingleton<ILayoutMapper, LayoutMapper>()
+            .AddSingleton<IParameterMetadataMapper, ParameterMetadataMapper>()
+            .AddSingleton<CachingLayoutProvider>()
             .AddSingleton<ConfigurationTranslatorFactory>()
             .AddSingleton<IConfigurationTranslatorFactory>(sp => sp.GetRequiredService<ConfigurationTranslatorFactory>())
             .AddSingleton<IConfigurationTranslatorFactorySetup>(sp => sp.GetRequiredService<ConfigurationTranslatorFactory>())
@@ -88,6 +101,10 @@ public static class ServiceCollectionExtensions
             .AddTransient<IDependencyTree, DependencyTree>()
             .AddSingleton<Func<IDependencyTree>>(sp => sp.GetRequiredService<IDependencyTree>)
             .AddSingleton<IComponentsUpdater, ComponentsUpdater>()
+            .AddScoped<IDtModerator, DtModerator>()
+            .AddSingleton<ISearchPathCreator, SearchPathCreator>()
+            .AddSingleton<DeviceGuideParameterHelper>()
+            .AddSingleton<IFileStore, FileStore>()
             .AddSingleton<IDeviceGuideCreator, DeviceGuideCreator>()
             .AddScoped<IBluetoothLayout, BluetoothLayout>()
             .AddScoped<ParametersEditingService>()
