@@ -162,7 +162,6 @@ namespace Configurator.Core.Communication.ConnectionManagers.Fmb
 					.OnSuccess(response => response
 						.ToResult()
 						.OnSuccess(SetParametersResponse.GetResponseValues)
-						.ToResult(Resources.ConversionFailed)
 						.OnSuccess(responsevalues => (object)responsevalues.FirstOrDefault().Value)
 						.OnSuccess(value => int.Parse(value.ToString())))
 					.OnSuccess(paramCount => Log.Debug(() => $"StoreConfiguration ParamCount expected: {command.ParameterCount}, actual: {paramCount}."))
