@@ -99,7 +99,7 @@ namespace ConfiguratorReact.Controllers
         private static async Task<string> GetApplicationNameAsync()
         {
             return Electron.App.IsReady ?
-                HumanizeElectronAppName(await Electron.App.GetNameAsync()) :
+                HumanizeElectronAppName(await Electron.App.NameAsync) :
                 // During development the application is not started by electron
                 "DRALAVO Dev";
         }
