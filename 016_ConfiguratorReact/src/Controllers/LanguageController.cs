@@ -1,6 +1,6 @@
 using Configurator.Core.Services;
 using Configurator.Shared.Configuration;
-using Configurator.Shared.Models.Localization;
+using Localization.Models;
 using ConfiguratorReact.Middleware;
 using Microsoft.AspNetCore.Authorization;
 using Microsoft.AspNetCore.Mvc;

@@ -1,5 +1,4 @@
 using Configurator.Core.Helpers;
-using Configurator.Core.Parsers;
 using Configurator.Core.Services;
 using Configurator.ParameterEditor.Models.Response;
 using Configurator.Shared.Configuration;

@@ -4,6 +4,7 @@ using CommunicationWrapper;
 using CommunicationWrapper.DiscoveringServices;
 using CommunicationWrapper.Interfaces;
 using Configurator.Core.Communication.CommandExecutors;
+using Configurator.Core.Communication.ConnectionManagers;
 using Configurator.Core.Providers;
 using Configurator.Core.Services.AutoUpdate;
 using Configurator.Core.Services.BackgroundServices;

@@ -1,4 +1,3 @@
-using Configurator.Core.Extensions;
 using Configurator.Core.Services;
 using Configurator.Data;
 using Configurator.Firmware.Update.Reader;

@@ -1,4 +1,3 @@
-using Configurator.Core.Errors;
 using Configurator.Core.Helpers;
 using Configurator.Core.LayoutModification;
 using Configurator.Core.Services;
