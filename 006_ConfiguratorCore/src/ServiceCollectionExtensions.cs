@@ -66,6 +66,7 @@ public static class ServiceCollectionExtensions
             .AddSingleton(cultures is { Length: > 0 } ? new SupportedCultures(cultures[0], cultures) : SupportedCultures.Default)
             .AddSingleton<ILoggerFactory, NLogLoggerFactory>()
             .AddSingleton<IRequestMonitor, EmptyMonitor>()
+            .AddSingleton<Configurator.Shared.Helpers.IXmlHelper, Configurator.Shared.Helpers.XmlHelper>()
             .AddSingleton<CurrentDevice>()
             .AddSingleton<ConfigurationsInfo>()
             .AddSingleton<InMemoryDataStoreManager>()
