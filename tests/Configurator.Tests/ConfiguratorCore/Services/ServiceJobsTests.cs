@@ -20,7 +20,7 @@ namespace Configurator.Tests.ConfiguratorCore.Services;
 public sealed class ServiceJobsTests : IDisposable
 {
     private readonly string _directory = Directory.CreateTempSubdirectory().FullName;
-    private readonly ServiceProvider _provider;
+    private readonly CoreServices _provider;
     private readonly IServiceScope _scope;
 
     public ServiceJobsTests()

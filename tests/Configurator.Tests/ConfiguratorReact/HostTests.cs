@@ -1,0 +1,45 @@
+using System.Net;
+using Configurator.Tests.ConfiguratorCore.Services;
+using Xunit;
+
+namespace Configurator.Tests.ConfiguratorReact;
+
+/// <summary>
+/// The program's own Startup, answering as the client asks it.
+/// </summary>
+public sealed class HostTests : IDisposable
+{
+    private readonly string _directory = Directory.CreateTempSubdirectory().FullName;
+    private readonly CoreServices _host;
+
+    public HostTests() => _host = CoreServices.Build(_directory);
+
+    public void Dispose()
+    {
+        _host.Dispose();
+        Directory.Delete(_directory, true);
+    }
+
+    [Fact]
+    public async Task A_desktop_session_signed_in_by_token_lists_languages_user_info_and_devices()
+    {
+        using var client = _host.CreateClient();
+        Assert.Equal(HttpStatusCode.OK, (await client.GetAsync("/api/authenticate?token=x")).StatusCode);
+
+        var languages = await client.GetStringAsync("/api/languages");
+        Assert.Contains("\"shortName\":\"en\"", languages);
+        Assert.Contains("\"shortName\":\"ru\"", languages);
+        Assert.Contains("\"desktopVersion\":true", await client.GetStringAsync("/api/en/startup/userinfo"));
+        Assert.Contains("\"hardwareVersionTypes\"", await client.GetStringAsync("/api/en/startup/devices"));
+    }
+
+    [Fact]
+    public async Task An_authorized_endpoint_without_the_session_cookie_answers_401_with_the_reason()
+    {
+        using var client = _host.CreateClient();
+        var response = await client.GetAsync("/api/en/startup/userinfo");
+
+        Assert.Equal(HttpStatusCode.Unauthorized, response.StatusCode);
+        Assert.Equal("Unauthorized session cookie not found.", await response.Content.ReadAsStringAsync());
+    }
+}
