@@ -2,6 +2,7 @@ using Configurator.Data;
 using ConfiguratorReact;
 using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Configurator.Tests.ConfiguratorCore.Services;
@@ -15,7 +16,8 @@ internal sealed class CoreServices(string applicationDirectory) : WebApplication
     public static CoreServices Build(string applicationDirectory) => new(applicationDirectory);
 
     protected override void ConfigureWebHost(IWebHostBuilder builder) =>
-        builder.UseSetting("ApplicationDirectory", applicationDirectory);
+        builder.ConfigureAppConfiguration(configuration =>
+            configuration.AddInMemoryCollection(new Dictionary<string, string> { ["ApplicationDirectory"] = applicationDirectory }));
 
     public object GetService(Type serviceType) => Services.GetService(serviceType);
 
