@@ -1,4 +1,6 @@
 using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
 using Configurator.Tests.ConfiguratorCore.Services;
 using Xunit;
 
@@ -31,6 +33,26 @@ public sealed class HostTests : IDisposable
         Assert.Contains("\"shortName\":\"ru\"", languages);
         Assert.Contains("\"desktopVersion\":true", await client.GetStringAsync("/api/en/startup/userinfo"));
         Assert.Contains("\"hardwareVersionTypes\"", await client.GetStringAsync("/api/en/startup/devices"));
+    }
+
+    [Fact]
+    public async Task An_offline_configuration_is_edited_stored_to_a_file_and_opened_from_it_again()
+    {
+        using var client = _host.CreateClient();
+        await client.GetAsync("/api/authenticate?token=x");
+        var created = await client.PostAsync("/api/en/editor/offline", JsonContent.Create(new { hardwareVersion = "FMB001" }));
+        var id = (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetInt32();
+
+        Assert.Contains("\"label\":\"Sleep timeout\"", await client.GetStringAsync($"/api/en/editor/menuitem/0?configurationId={id}"));
+        Assert.True((await client.PostAsync($"/api/en/editor/{id}/parameters/update?parameterId=100&value=60", null)).IsSuccessStatusCode);
+        var file = Path.Combine(_directory, "settings.cfg");
+        var stored = await client.PostAsync($"/api/en/editor/{id}/storetofile",
+            JsonContent.Create(new { parameters = new[] { new { id = 100, value = "60" } }, filePath = file }));
+        Assert.True(stored.IsSuccessStatusCode);
+
+        using var form = new MultipartFormDataContent { { new ByteArrayContent(File.ReadAllBytes(file)), "file", "settings.cfg" } };
+        var opened = await (await client.PostAsync("/api/en/editor/fromfile?returnWithParameters=true", form)).Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Equal("60", opened.GetProperty("parameters").GetProperty("100").GetProperty("parameterProperties").GetProperty("parameterValue").GetString());
     }
 
     [Fact]

@@ -19,7 +19,10 @@ public class BluetoothModel
 
     public List<BluetoothDevice> BluetoothDevices { get; set; } = new();
 
-    public CancellationTokenSource BluetoothUpdateTS { get; set; }
+    /// <summary>
+    /// Starts as a source of its own, which BluetoothUpdateService cancels before it starts one.
+    /// </summary>
+    public CancellationTokenSource BluetoothUpdateTS { get; set; } = new();
 }
 
 public class FoundDevice

@@ -40,19 +40,19 @@ public sealed class ServiceJobsTests : IDisposable
 
     /// <summary>
     /// A layout of one sleep mode component (parameter 102) and a list of three numbers, with its
-    /// family's translations.
+    /// family's translations (FMC: a family with no embedded configuration).
     /// </summary>
     private async Task<int> InsertConfigurationAsync()
     {
         File.WriteAllText(Path.Combine(_directory, "Localizations.resx"),
             "<root><data name=\"Sleep mode (Tooltip)\"><value>Saves power. Wakes on movement</value></data></root>");
-        Get<IConfigurationTranslatorFactorySetup>().AddTranslatorFromPath(DeviceFamily.FMB, _directory);
+        Get<IConfigurationTranslatorFactorySetup>().AddTranslatorFromPath(DeviceFamily.FMC, _directory);
         var sleepMode = new Component { Name = "Sleep mode", LocalizationKey = "Sleep mode", ParameterId = 102 };
         var numbers = new Component { ListConfig = new ListConfiguration { Name = "Numbers", NumberOfItems = 3 } };
         var block = new Block { Segments = { new Segment { Component = sleepMode }, new Segment { Component = numbers } } };
         return await Get<IDataService>().InsertDeviceConfigurationAsync(new DeviceConfiguration
         {
-            Layout = new Layout { DeviceFamily = DeviceFamily.FMB, MenuItems = { new MenuItem { Name = "System", Frames = { new Frame { Blocks = { block } } } } } },
+            Layout = new Layout { DeviceFamily = DeviceFamily.FMC, MenuItems = { new MenuItem { Name = "System", Frames = { new Frame { Blocks = { block } } } } } },
             Properties = new() { [102] = new ParameterContext { ParameterProperties = new ParameterMetadata { Min = 0, Max = 4 } } },
         });
     }
