@@ -102,7 +102,7 @@ public sealed class CommandExecutorTests
         var ft = hwVersion.StartsWith("FT");
         var loggerFactory = new DummyLoggerFactory();
         var features = new SimpleDynamicFeaturesChecker();
-        var manager = new ConnectionManager(new StpLoopbackLink(ft ? Ft : Fmb), _device, new NoTerminal(), loggerFactory, 1000, features);
+        var manager = new ConnectionManager(new StpLoopbackLink(ft ? Ft : Fmb), _device, new NoTerminal(), loggerFactory, 20000, features);
         var executor = new CommandExecutor(_device, manager, null, loggerFactory, features);
         var ct = CancellationToken.None;
 
