@@ -209,6 +209,7 @@ public class CurrentDevice : DeviceBase
         }
 
         Port = portName;
+        CurrentInfo = deviceInfo;
         Imei = deviceInfo.Imei;
         HardwareVersion = deviceInfo.HwVersion;
         FirmwareVersion = deviceInfo.FirmwareVersion;

@@ -57,7 +57,7 @@ public sealed class ConnectionManager : IConnectionManager
             new FmbCapturing(link, linkGuard, commandFactory, internalCommands, timeout),
             new FmbIccidBinding(internalCommands, linkGuard),
             new FmbGenericCommands(link, linkGuard, commandFactory, internalCommands, terminalHubPublisher, logInListResponseHandler, timeout),
-            null);
+            new FmbFirmwareUpdate(link));
         _ft = new FamilyManagers(
             new FtDeviceConnect(_ftConnectionContext),
             new FtFiles(_ftConnectionContext),

@@ -4,11 +4,13 @@ using Communication.Base.Protocol;
 using Configurator.Base.Communication;
 using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Firmware.Update.Reader;
 using Configurator.LayoutModels.Enums;
 using Configurator.Logging.Base;
 using Configurator.ParameterEditor.Models.Parameters;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Device;
+using Configurator.Shared.Firmware.FirmwareUpdate;
 using Configurator.Shared.MessagePublisher;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.Enums;
@@ -93,6 +95,50 @@ public sealed class CommandExecutorTests
 
     private void Send(IMessage message) =>
         _answer.AddRange(TmsTransportProtocolHandler.CreateTmsPacket((byte)TMSChannel.Proto, 0, TmsBits.NoBit, message.ToByteArray()));
+
+    /// <summary>
+    /// An FMB tracker that accepts the update query, enters boot mode and takes YMODEM blocks.
+    /// </summary>
+    private byte[] FmbFlash(byte[] bytes) => bytes[0] switch
+    {
+        0x02 => Encoding.ASCII.GetBytes("\x6").Concat(Flashed(bytes[3..^2])).ToArray(),
+        0x01 or 0x04 => Encoding.ASCII.GetBytes(bytes[0] == 0x04 || bytes[3] != 0 ? "\u0006C" : "\x6"),
+        _ => Encoding.ASCII.GetString(bytes) switch
+        {
+            var text when text.StartsWith(":cfg_updquery:") => Encoding.ASCII.GetBytes("<UPDQUERY>:0\r"),
+            ".tst_device_info\r\n" => Encoding.ASCII.GetBytes("tst:fm_device_inf:03.27.07\r\n"),
+            ".imei\r\n" => Encoding.ASCII.GetBytes("IMEI:352093081234567\r"),
+            ".boot\r\n" => Encoding.ASCII.GetBytes("C"),
+            _ => Fmb(bytes),
+        },
+    };
+
+    private byte[] Flashed(byte[] block)
+    {
+        _answer.AddRange(block);
+        return [];
+    }
+
+    [Fact]
+    public async Task An_fmb_tracker_that_accepts_the_firmware_is_flashed_with_its_image()
+    {
+        var loggerFactory = new DummyLoggerFactory();
+        var features = new SimpleDynamicFeaturesChecker();
+        var executor = new CommandExecutor(_device, new ConnectionManager(new StpLoopbackLink(FmbFlash), _device, new NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
+        var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, default);
+        _device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
+        Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        var image = Enumerable.Range(0, 1500).Select(i => (byte)i).ToArray();
+        var path = Path.GetTempFileName();
+        File.WriteAllBytes(path, [4, 0, .. BitConverter.GetBytes(image.Length), .. image]);
+
+        var result = await executor.Firmware.UpdateFirmware(new FirmwareConfiguration(path, "352093081234567", new Version(3, 28, 1), false, false), _ => { }, default);
+
+        Assert.Equal(FirmwareUpdateResultType.Ok, result.Type);
+        Assert.Equal(image, _answer.Take(image.Length));
+        Assert.False(_device.Connected);
+        File.Delete(path);
+    }
 
     [Theory]
     [InlineData("FMB920")]
