@@ -7,7 +7,7 @@ using Configurator.Shared.Device;
 using Configurator.Shared.Models.LLS;
 using Configurator.Shared.Web;
 using Configurator.StaticResources;
-using MathNet.Numerics;
+using Configurator.Core.Helpers;
 
 namespace Configurator.Core.Services;
 
@@ -68,20 +68,17 @@ public class LlsCalibrationService
     }
 
     /// <summary>
-    /// Least-squares fit of the user values over the device values. Fewer rows than coefficients
-    /// leave the coefficients at zero.
+    /// Least-squares fit of the user values over the device values, A0 the cubic term and A3 the
+    /// constant as MathHelpers gives them. Fewer rows than coefficients leave them at zero.
     /// </summary>
     public LlsCoefficients CalculateLlsPolynomial()
     {
         var rows = Lls.LlsMeasurements.Values.ToArray();
         var coefficients = new LlsCoefficients();
-        if (rows.Length > PolynomialOrder)
+        if (rows.Length > PolynomialOrder && MathHelpers.CalculatePolynomial(rows.Select(r => r.DeviceValue).ToArray(),
+                rows.Select(r => r.UserValue).ToArray(), out var a0, out var a1, out var a2, out var a3))
         {
-            var a = Fit.Polynomial(rows.Select(r => r.DeviceValue).ToArray(), rows.Select(r => r.UserValue).ToArray(), PolynomialOrder);
-            coefficients.A0Coefficient = a[0];
-            coefficients.A1Coefficient = a[1];
-            coefficients.A2Coefficient = a[2];
-            coefficients.A3Coefficient = a[3];
+            coefficients = new LlsCoefficients { A0Coefficient = a0, A1Coefficient = a1, A2Coefficient = a2, A3Coefficient = a3 };
         }
 
         Lls.LlsCoefficients = coefficients;

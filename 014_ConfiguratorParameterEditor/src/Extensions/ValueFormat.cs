@@ -13,5 +13,5 @@ public static class ValueFormat
         Format(parameter, parameter.Min) + separator + Format(parameter, parameter.Max);
 
     private static string Format(ParameterMetadata parameter, double? limit) =>
-        limit == null ? "" : ValueConvertersFacade.ConvertTo(parameter.ValueConverter, limit.Value.ToString(CultureInfo.InvariantCulture));
+        limit == null ? "" : ValueConvertersFacade.ConvertFrom(parameter.ValueConverter, limit.Value.ToString(CultureInfo.InvariantCulture));
 }

@@ -61,7 +61,7 @@ public class DependencyTree : IDependencyTree
                 // Defaults go through tryToFix and forceDependencyUpdate, so an out-of-bounds
                 // default is adjusted by its validator and dependants refresh even when the value
                 // is unchanged.
-                var result = UpdateParameterInternal(parameter.ParameterId, parameter.Default, false, false, false, false, true);
+                var result = UpdateParameterInternal(parameter.ParameterId, parameter.Default, false, false, true, true, true);
                 if (result.IsSuccess)
                 {
                     response.AddVisibilities(result.Value.Visibilities);

@@ -35,4 +35,23 @@ public class DependencyTreeTests
         Assert.True(response.Value.Visibilities.Single(v => v.FrameName == "Gprs").IsDisabled);
         Assert.Equal("3", moderator.GetCurrentParameterContextDictionary()[101].ParameterProperties.ParameterValue);
     }
+
+    [Fact]
+    public void Defaults_out_of_bounds_are_fixed_and_a_default_equal_to_the_value_still_refreshes_its_dependants()
+    {
+        var loggerFactory = DummyLoggerFactoryProvider.Provide();
+        var mapper = new Mapper(new MapperConfiguration(cfg => cfg.AddProfile<MetadataProfile>()));
+        var moderator = new DtModerator(new DependencyTree(loggerFactory, new ParameterValidatorsFacade(loggerFactory)), new ParameterMetadataMapper(mapper), null);
+        var mode = new Component { ParameterId = 101, ParameterType = ParameterType.Int32, Min = 0, Max = 10, Default = "3" };
+        var timeout = new Component { ParameterId = 103, ParameterType = ParameterType.Int32, Min = 0, Max = 100, Default = "500" };
+        var apn = new Component { ParameterId = 102, ParameterType = ParameterType.String, VisibilityDependOnId = "101", VisibilityDependOnValues = "1,2" };
+        var block = new Block { Segments = [new Segment { Component = mode }, new Segment { Component = timeout }, new Segment { Component = apn }] };
+        moderator.BuildAndUpdateDependencyTree(new Layout { MenuItems = [new MenuItem { Frames = [new Frame { Blocks = [block] }] }] },
+            [new ParameterObject { Id = 101, Value = "3" }, new ParameterObject { Id = 103, Value = "5" }]);
+
+        var response = moderator.LoadDefaultValues([]);
+
+        Assert.True(response.Visibilities.Single(v => v.ParameterId == 102).IsDisabled);
+        Assert.Equal("100", moderator.GetCurrentParameterContextDictionary()[103].ParameterProperties.ParameterValue);
+    }
 }

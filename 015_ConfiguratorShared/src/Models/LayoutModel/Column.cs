@@ -8,11 +8,11 @@ public class Column : Component, ILayoutElement
     public string GroupName { get; set; }
 
     /// <summary>
-    /// The parameter whose metadata describes the column.
+    /// The parameter whose metadata describes the column: the column's own.
     /// </summary>
-    public int ParameterMetadataId { get; set; }
+    public int ParameterMetadataId => ParameterId;
 
-    public string Text { get; set; }
+    public string Text => Label ?? Name;
 
     public List<Component> Components { get; set; } = new();
 

@@ -27,7 +27,7 @@ public class LlsCalibrationTests
         measurements[5] = new LlsMeasurement { DeviceValue = 80, UserValue = Fuel(80) };
         var c = service.CalculateLlsPolynomial();
 
-        Assert.Equal(new[] { 2, 0.5, 0.01, 0.0001 }, new[] { c.A0Coefficient, c.A1Coefficient, c.A2Coefficient, c.A3Coefficient }.Select(a => Math.Round(a, 6)));
+        Assert.Equal(new[] { 0.0001, 0.01, 0.5, 2 }, new[] { c.A0Coefficient, c.A1Coefficient, c.A2Coefficient, c.A3Coefficient }.Select(a => Math.Round(a, 6)));
         Assert.True(service.ResetLlsRow(4).IsSuccess);
         Assert.True(service.ResetLlsRow(4).IsFailure);
     }
