@@ -25,7 +25,8 @@ public class FileTransferAndStatusReplyTests
         Assert.True(new FileInfoParser(Reply(Head(1, ReturnCode.Success))).GetValue().IsFailure);
 
         byte[] found = [.. Head(4, ReturnCode.Success), .. Field(7, 0, 0, 0, 9), .. Field(12, 0, 0, 1, 0)];
-        Assert.False(new FileInfoParser(Reply(found)).GetValue().Value.IsEmpty);
+        var info = new FileInfoParser(Reply(found)).GetValue().Value;
+        Assert.Equal((9, 256), (info.TimeStamp, info.FileSize));
     }
 
     [Fact]
@@ -38,15 +39,18 @@ public class FileTransferAndStatusReplyTests
     }
 
     [Fact]
-    public void Download_ack_needs_every_field_in_place()
+    public void Download_ack_needs_every_field_in_place_and_its_file_size_makes_the_download_whole()
     {
+        byte[] file = [7, 8, 9];
         byte[] ack =
         [
-            .. Head(2, ReturnCode.Success), .. Field(4, 0, 0, 0, 3), .. Field((short)DataType.DownloadFileSize, 0, 0),
-            .. Field((short)DataType.DownloadCRC16, 0, 0), .. Field((short)DataType.DataTransferProtocolId, 0, 0, 0, 1)
+            .. Head(2, ReturnCode.Success), .. Field(4, 0, 0, 0, 1), .. Field((short)DataType.DownloadFileSize, 0, 3),
+            .. Field((short)DataType.DownloadCRC16, EndianBitConverter.Big.GetBytes(Crc16.ComputeChecksum(file))), .. Field((short)DataType.DataTransferProtocolId, 0, 0, 0, 1)
         ];
 
-        Assert.True(new FileDownloadAckParser(Reply(ack)).GetValue().IsSuccess);
+        var download = new FileDownloadAckParser(Reply(ack)).GetValue().Value;
+        download.AddChunk(new DownloadChunk(1, file));
+        Assert.True(((IDownloadItem)download).IsValid());
         ack[7] = (byte)ReturnCode.FileWasNotFound;
         Assert.True(new FileDownloadAckParser(Reply(ack)).GetValue().IsFailure);
     }

@@ -72,6 +72,7 @@ public sealed class CommandExecutorTests
         {
             RootRequest.RequestOneofCase.GetTable => new RootResponse { RequestId = request.RequestId, GetParam = new GetParametersResponse { Params = { _parameters.Select(p => new CfgParameter { Id = ulong.Parse(p.Key), StrVal = p.Value }) } } },
             RootRequest.RequestOneofCase.SetParams => new RootResponse { RequestId = request.RequestId, SetParam = SetParams(request.SetParams) },
+            RootRequest.RequestOneofCase.CfgsecGetActiveKey => new RootResponse { RequestId = request.RequestId, CfgsecActiveKey = new CfgSecActiveKeyResponse { KeyNo = CfgSecKey.NoKey } },
             _ => ack,
         };
         _connected |= request.RequestCase == RootRequest.RequestOneofCase.Connect;

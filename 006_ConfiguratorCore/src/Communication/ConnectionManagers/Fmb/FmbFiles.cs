@@ -606,7 +606,7 @@ internal class FmbFiles: IFileManagement
         Array.Copy(fileBytes, startingPosition, currentFilePartialData, destinationIndex: 0, bytesToTake);
 
         // The resend waits for no ACK of its own.
-        return _internalCommands.SendPacketToDevice(packetId, currentFilePartialData, ct);
+        return _internalCommands.SendPacketToDevice(IPAddress.HostToNetworkOrder(packetId), currentFilePartialData, ct);
     }
 
     private async Task<Result> UploadFileToDeviceAsync(Stream fileStream,

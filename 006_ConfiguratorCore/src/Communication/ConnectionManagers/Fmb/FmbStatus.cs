@@ -138,7 +138,7 @@ internal class FmbStatus : IStatusManagement
         // Field 0 is always sent. The four reset methods differ only in the command id.
         const byte selectedField = 0;
         return _linkGuard.RunAsync(
-            () => _internalCommands.ExecuteAdvancedCommand(CommandId.TCP_SENT, cancellationToken, selectedField),
+            () => _internalCommands.ExecuteAdvancedCommand(CommandId.TCP_SENT, new[] { selectedField }, cancellationToken),
             nameof(ResetSentData));
     }
 
@@ -146,7 +146,7 @@ internal class FmbStatus : IStatusManagement
     {
         const byte selectedField = 0;
         return _linkGuard.RunAsync(
-            () => _internalCommands.ExecuteAdvancedCommand(CommandId.TCP_RECEIVED, token, selectedField),
+            () => _internalCommands.ExecuteAdvancedCommand(CommandId.TCP_RECEIVED, new[] { selectedField }, token),
             nameof(ResetReceivedData));
     }
 
@@ -154,7 +154,7 @@ internal class FmbStatus : IStatusManagement
     {
         const byte selectedField = 0;
         return _linkGuard.RunAsync(
-            () => _internalCommands.ExecuteAdvancedCommand(CommandId.SMS_SENT, token, selectedField),
+            () => _internalCommands.ExecuteAdvancedCommand(CommandId.SMS_SENT, new[] { selectedField }, token),
             nameof(ResetSentSms));
     }
 
@@ -162,7 +162,7 @@ internal class FmbStatus : IStatusManagement
     {
         const byte selectedField = 0;
         return _linkGuard.RunAsync(
-            () => _internalCommands.ExecuteAdvancedCommand(CommandId.SMS_RECEIVED, token, selectedField),
+            () => _internalCommands.ExecuteAdvancedCommand(CommandId.SMS_RECEIVED, new[] { selectedField }, token),
             nameof(ResetReceivedSms));
     }
 

@@ -384,7 +384,7 @@ internal class FtSecurity : ISecurityManagement
     }
 
     /// <summary>
-    /// The check sends the set-key request with the given keyword for keyNo. An acknowledgement
+    /// The check sends the check-key request with the given keyword for keyNo. An acknowledgement
     /// counts as a pass.
     /// </summary>
     private async Task<Result> CheckKeywordAsync(ConfigurationKeyType keyNo, string keyword, CancellationToken cancellationToken)
@@ -392,7 +392,7 @@ internal class FtSecurity : ISecurityManagement
         var request = new RootRequest
         {
             RequestId = CommonFt.GetNextRequestId(),
-            CfgsecSetKey = new CfgSecSetKeyRequest
+            CfgsecCheckKey = new CfgSecCheckKeyRequest
             {
                 KeyNo = (CfgSecKey)keyNo,
                 Key = keyword
@@ -490,8 +490,9 @@ internal class FtSecurity : ISecurityManagement
             CfgsecGetActiveKey = new()
         };
 
-        // Any response other than an Ack fails here, so a status read cannot succeed on a Nack.
-        Result<RootResponse> rootResponseResult = await _connectionContext.SendRequestGetAckResponseAsync(request, cancellationToken);
+        // Any response other than the active key fails here, so a status read cannot succeed on a
+        // Nack.
+        Result<RootResponse> rootResponseResult = await _connectionContext.SendRequestGetResponseAsync(request, RootResponse.ResponseOneofCase.CfgsecActiveKey, cancellationToken);
         if (rootResponseResult.IsFailure)
         {
             return Result.Fail<KeywordInfo>(rootResponseResult.Error, rootResponseResult.ErrorTitle);

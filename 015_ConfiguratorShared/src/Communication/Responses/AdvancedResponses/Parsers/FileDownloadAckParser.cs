@@ -91,7 +91,6 @@ public sealed class FileDownloadAckParser
         if (fileSizeStatus != (Int16)DataType.DownloadFileSize)
             return Result.Fail<DownloadItemBuilder>(Resources.InvalidResponse);
 
-        // The file size value at bytes 18-19 is copied but never used by this method.
         var fileSizeValueBytes = new byte[2];
         Buffer.BlockCopy(_response.Payload, 18, fileSizeValueBytes, 0, 2);
 
@@ -117,8 +116,6 @@ public sealed class FileDownloadAckParser
         Buffer.BlockCopy(_response.Payload, 28, protocolIdValueBytes, 0, 4);
         var protocolId = (UInt32)converterInt.Convert(protocolIdValueBytes);
 
-        // The second argument is the protocol id from bytes 28-31, passed where the builder's
-        // constructor expects a file size.
-        return Result.Ok(new DownloadItemBuilder(expectedPacketsCount, protocolId, crcValueBytes));
+        return Result.Ok(new DownloadItemBuilder(expectedPacketsCount, (UInt16)(Int16)converterShort.Convert(fileSizeValueBytes), crcValueBytes));
     }
 }

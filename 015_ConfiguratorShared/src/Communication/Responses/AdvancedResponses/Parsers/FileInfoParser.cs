@@ -116,7 +116,7 @@ public sealed class FileInfoParser
         Buffer.BlockCopy(_response.Payload, position, fileSizeIdBytes, 0, 4);
         var fileSize = (int)converterInt.Convert(fileSizeIdBytes);
 
-        return Result.Ok(new DeviceFileInfo(fileSize, fileId));
+        return Result.Ok(new DeviceFileInfo(fileId, fileSize));
     }
 
     /// <summary>
