@@ -384,7 +384,7 @@ namespace Configurator.Core.Services
             var rebootResult = await _communication.Generic.OnRebootAsyncCommand(ct);
             if (rebootResult.IsFailure)
             {
-                Result.Fail(StaticResources.Resources.RebootFail);
+                return Result.Fail(StaticResources.Resources.RebootFail);
             }
 
             // Disconnecting here runs the cleanup in DisconnectAsync, marking the port as
@@ -392,7 +392,7 @@ namespace Configurator.Core.Services
             var disconnectResult = await DisconnectAsync(ct);
             if (disconnectResult.IsFailure)
             {
-                Result.Fail(StaticResources.Resources.DisconnectFailRetry);
+                return Result.Fail(StaticResources.Resources.DisconnectFailRetry);
             }
 
             // give some time for device to search for serial 

@@ -49,6 +49,5 @@ public enum DynamicFeature
     CommonFamilyNameInAssembly,
     DontFilterFamilies,
     PasswordBoxWhenValueProtection,
-    FOTA_TESTING,
-    UTE_CLOUD_CONFIGURATIONS_DISABLED
+    FOTA_TESTING
 }

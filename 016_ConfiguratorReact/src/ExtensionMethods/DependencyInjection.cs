@@ -119,7 +119,7 @@ public static class DependencyInjection
 	{
 		// A true flag means disabled. CloudConfigurationService is then not registered either, so
 		// anything injecting it cannot be resolved.
-		if (dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.UTE_CLOUD_CONFIGURATIONS_DISABLED))
+		if (dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.DisableCloudConfigurations))
 		{
 			Logger.Info("Cloud configurations feature is disabled, cloud configurations will not be available");
 			return services;

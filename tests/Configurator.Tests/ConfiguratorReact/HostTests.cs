@@ -35,10 +35,13 @@ public sealed class HostTests : IDisposable
         Assert.Contains("\"hardwareVersionTypes\"", await client.GetStringAsync("/api/en/startup/devices"));
     }
 
-    [Fact]
-    public async Task An_offline_configuration_is_edited_stored_to_a_file_and_opened_from_it_again()
+    [Theory]
+    [InlineData("true")]
+    [InlineData("false")]
+    public async Task An_offline_configuration_is_edited_stored_to_a_file_and_opened_from_it_again_with_the_layout_cache_on_or_off(string enableCache)
     {
-        using var client = _host.CreateClient();
+        using var host = CoreServices.Build(_directory, new() { ["CacheOptions:EnableCache"] = enableCache });
+        using var client = host.CreateClient();
         await client.GetAsync("/api/authenticate?token=x");
         var created = await client.PostAsync("/api/en/editor/offline", JsonContent.Create(new { hardwareVersion = "FMB001" }));
         var id = (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetInt32();

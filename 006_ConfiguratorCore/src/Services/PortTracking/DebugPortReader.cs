@@ -91,7 +91,7 @@ public sealed class DebugPortReader : IDisposable
         catch (Exception e)
         {
             _log.Error(e, $"StartReading {_portName}");
-            OnClose?.Invoke(this, nameof(StartReading));
+            OnClose?.Invoke(this, _portName);
             Dispose();
         }
     }
@@ -102,7 +102,7 @@ public sealed class DebugPortReader : IDisposable
         var result = await _serialPortLink.OpenAsync(_portName, _tokenSource.Token);
         if (result.IsSuccess) return true;
         _log.Error($"{nameof(OpenPortAsync)}() -> cannot open port, so disposing reader on {_portName}, error: {result.Error} ");
-        OnClose?.Invoke(this, nameof(OpenPortAsync));
+        OnClose?.Invoke(this, _portName);
         Dispose();
         return false;
     }

@@ -3,7 +3,7 @@ using Configurator.LayoutModels.Lls;
 namespace Configurator.Shared.Models.LLS;
 
 /// <summary>
-/// One row of a fuel level sensor calibration: the measurement taken for each sensor, by sensor id.
+/// One row of a fuel level sensor calibration: the measurement taken for it, by the row's id.
 /// </summary>
 public class LlsMeasurementRow
 {

@@ -11,13 +11,14 @@ namespace Configurator.Tests.ConfiguratorCore.Services;
 /// The services as the program registers them (its Startup, with AddCoreServices), with settings
 /// kept in a folder of the test's own.
 /// </summary>
-internal sealed class CoreServices(string applicationDirectory) : WebApplicationFactory<Startup>, IServiceProvider
+internal sealed class CoreServices(string applicationDirectory, Dictionary<string, string> settings) : WebApplicationFactory<Startup>, IServiceProvider
 {
-    public static CoreServices Build(string applicationDirectory) => new(applicationDirectory);
+    public static CoreServices Build(string applicationDirectory, Dictionary<string, string> settings = null) =>
+        new(applicationDirectory, settings ?? []);
 
     protected override void ConfigureWebHost(IWebHostBuilder builder) =>
         builder.ConfigureAppConfiguration(configuration =>
-            configuration.AddInMemoryCollection(new Dictionary<string, string> { ["ApplicationDirectory"] = applicationDirectory }));
+            configuration.AddInMemoryCollection(new Dictionary<string, string>(settings) { ["ApplicationDirectory"] = applicationDirectory }));
 
     public object GetService(Type serviceType) => Services.GetService(serviceType);
 
