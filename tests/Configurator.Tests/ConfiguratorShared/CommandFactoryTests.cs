@@ -30,6 +30,17 @@ public class CommandFactoryTests
     }
 
     [Fact]
+    public void Builds_the_commands_the_fmb_managers_send_on_protocol_0_0_with_the_reply_they_read()
+    {
+        var factory = new CommandFactory();
+        factory.UpdateProtocolVersion(new Version(0, 0));
+
+        Assert.Equal(ResponseId.StatusInfoShort, factory.CreateCommand(CommandId.GetStatusInfo, [0, 1]).Value.ExpectedResponseId);
+        Assert.Equal(ResponseId.SendFileManagementAck, factory.CreateCommand(CommandId.SendFileManagement, [1]).Value.ExpectedResponseId);
+        Assert.True(factory.CreateCommand(CommandId.GetFmsStatus).HasNoValue);
+    }
+
+    [Fact]
     public void Refuses_a_payload_longer_than_the_length_field()
     {
         Assert.True(new CommandFactory().CreateCommand(CommandId.HistoryReadRequest, new byte[ushort.MaxValue + 1]).HasNoValue);
