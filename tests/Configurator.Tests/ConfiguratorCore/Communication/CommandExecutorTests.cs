@@ -30,6 +30,7 @@ public sealed class CommandExecutorTests
     private const string Port = "ttyTEST";
     private readonly Dictionary<string, string> _parameters = new() { ["101"] = "5", ["102"] = "abc" };
     private readonly List<byte> _answer = new();
+    private readonly List<RootRequest.RequestOneofCase> _requests = new();
     private readonly CurrentDevice _device = new();
     private bool _connected;
     private bool _refuse;
@@ -37,7 +38,11 @@ public sealed class CommandExecutorTests
     private static string Info(string rowStart, string hwVersion) => string.Concat(
         new[] { "0:3.28.1", "1:1.0.0", $"2:{hwVersion}", "3:352093081234567", "5:WORKING", "6:ABSENT" }.Select(row => $"{rowStart}{row}\r"));
 
-    private byte[] Fmb(byte[] bytes) => Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(bytes) switch
+    /// <summary>
+    /// The FMB tracker answers a binary command (its frame starts with the protocol id "FMBX") with
+    /// a reply of an id none expects, as one that has no such status.
+    /// </summary>
+    private byte[] Fmb(byte[] bytes) => bytes[0] == (byte)'F' ? [.. bytes[..8], 0xFF, 0xFF, 0, 0, 0, 0] : Encoding.ASCII.GetBytes(Encoding.ASCII.GetString(bytes) switch
     {
         ":cfg_info\r:tms_info\r" => Info("cfg_info:", "FMB920"),
         ":cfg_connect\r" => "<CFG_CONNECT>\r",
@@ -67,6 +72,7 @@ public sealed class CommandExecutorTests
 
     private void Answer(RootRequest request)
     {
+        _requests.Add(request.RequestCase);
         var ack = new RootResponse { RequestId = request.RequestId, Ack = new ACKResponse() };
         var response = request.RequestCase switch
         {
@@ -120,15 +126,31 @@ public sealed class CommandExecutorTests
         return [];
     }
 
-    [Fact]
-    public async Task An_fmb_tracker_that_accepts_the_firmware_is_flashed_with_its_image()
+    private async Task<CommandExecutor> ConnectAsync(Func<byte[], byte[]> tracker)
     {
         var loggerFactory = new DummyLoggerFactory();
         var features = new SimpleDynamicFeaturesChecker();
-        var executor = new CommandExecutor(_device, new ConnectionManager(new StpLoopbackLink(FmbFlash), _device, new NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
+        var executor = new CommandExecutor(_device, new ConnectionManager(new StpLoopbackLink(tracker), _device, new NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
         var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, default);
         _device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
         Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        return executor;
+    }
+
+    [Fact]
+    public async Task An_ft_trackers_keyword_is_checked_without_being_set()
+    {
+        var executor = await ConnectAsync(Ft);
+
+        Assert.True((await executor.Security.CheckKeyword(ConfigurationKeyType.ROOT, "abc12", default)).IsSuccess);
+        Assert.Contains(RootRequest.RequestOneofCase.CfgsecCheckKey, _requests);
+        Assert.DoesNotContain(RootRequest.RequestOneofCase.CfgsecSetKey, _requests);
+    }
+
+    [Fact]
+    public async Task An_fmb_tracker_that_accepts_the_firmware_is_flashed_with_its_image()
+    {
+        var executor = await ConnectAsync(FmbFlash);
         var image = Enumerable.Range(0, 1500).Select(i => (byte)i).ToArray();
         var path = Path.GetTempFileName();
         File.WriteAllBytes(path, [4, 0, .. BitConverter.GetBytes(image.Length), .. image]);
