@@ -147,6 +147,9 @@ public class Startup
         else
         {
             app.UseHsts();
+            // The handlers registered with AddExceptionHandler answer; the pipeline given here is
+            // never reached.
+            app.UseExceptionHandler(_ => { });
         }
 
         // This one MUST stay above any major HTTP pipeline operations, but below error handling (UseDeveloperExceptionPage, UseHsts).

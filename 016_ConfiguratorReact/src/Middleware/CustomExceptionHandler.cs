@@ -77,6 +77,7 @@ public class CustomExceptionHandler : IExceptionHandler
 	private static async Task WriteToResponseAsync(HttpContext httpContext, ProblemDetails problemDetails)
 	{
 		var json = ToJson(problemDetails);
+		httpContext.Response.StatusCode = problemDetails.Status ?? StatusCodes.Status500InternalServerError;
 		httpContext.Response.ContentType = "application/problem+json";
 		await httpContext.Response.WriteAsync(json);
 	}

@@ -2,6 +2,7 @@ using System.Net;
 using System.Net.Http.Json;
 using System.Text.Json;
 using Configurator.Tests.ConfiguratorCore.Services;
+using Microsoft.AspNetCore.Hosting;
 using Xunit;
 
 namespace Configurator.Tests.ConfiguratorReact;
@@ -56,6 +57,20 @@ public sealed class HostTests : IDisposable
         using var form = new MultipartFormDataContent { { new ByteArrayContent(File.ReadAllBytes(file)), "file", "settings.cfg" } };
         var opened = await (await client.PostAsync("/api/en/editor/fromfile?returnWithParameters=true", form)).Content.ReadFromJsonAsync<JsonElement>();
         Assert.Equal("60", opened.GetProperty("parameters").GetProperty("100").GetProperty("parameterProperties").GetProperty("parameterValue").GetString());
+    }
+
+    [Fact]
+    public async Task An_unhandled_exception_is_answered_as_problem_details_outside_development()
+    {
+        using var host = _host.WithWebHostBuilder(builder => builder.UseEnvironment("Production"));
+        using var client = host.CreateClient();
+        await client.GetAsync("/api/authenticate?token=x");
+
+        var response = await client.GetAsync("/api/en/editor/geofencetable?id=5");
+
+        Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
+        Assert.Equal("application/problem+json", response.Content.Headers.ContentType?.MediaType);
+        Assert.Equal(500, (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("status").GetInt32());
     }
 
     [Fact]
