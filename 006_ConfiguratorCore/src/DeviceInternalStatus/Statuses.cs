@@ -161,7 +161,7 @@ namespace Configurator.Core.DeviceInternalStatus
             var gnssStatus = new Dictionary<string, object>();
             // Only a FixStatus of exactly 1 counts as a fix. With a fix, the value shown is the
             // FixStatus label itself.
-            AddIfNotExists(gnssStatus, Resources.FixStatus, deviceStatus.GnssStatusInformation.FixStatus == 1 ? Resources.FixStatus : Resources.NoFix);
+            AddIfNotExists(gnssStatus, Resources.FixStatus, deviceStatus.GnssStatusInformation.FixStatus == 1 ? Resources.Fix : Resources.NoFix);
             AddIfNotExists(gnssStatus, Resources.FixTime, statusinfo.GnssStatusInformation.FixTime);
             AddIfNotExists(gnssStatus, Resources.GnssPackets, statusinfo.GnssStatusInformation.GnssPackets);
             statuses.GnssInfo.Add(GenerateGroup(Resources.GnssStatus, gnssStatus));

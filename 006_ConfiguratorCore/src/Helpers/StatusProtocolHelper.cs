@@ -29,13 +29,19 @@ public class StatusProtocolHelper
     public bool IsTatFamily => TatFeatures.AcceptsHwVersion(_currentDevice.HardwareVersion);
 
     /// <summary>
-    /// A reply without the status features leaves the device's features as they were.
+    /// A reply without the status features or the status protocol version leaves the device's as
+    /// they were.
     /// </summary>
     public void UpdateCurrentDeviceWithStatusFeatures(IEnumerable<ResponseValueT<uint, StatusData>> statusData)
     {
         foreach (var status in statusData.Where(s => s.Key == (uint)DeviceInternalStatusIds.StatusFeatures && s.Value != null))
         {
             _currentDevice.StatusProtocolFeatures = (StatusProtocolFeatures)Convert.ToUInt64(status.Value.ConvertedValue);
+        }
+
+        foreach (var status in statusData.Where(s => s.Key == (uint)DeviceInternalStatusIds.StatusProtocolVersion && s.Value != null))
+        {
+            _currentDevice.UpdateProtocolVersion(status.Value.ByteValue);
         }
     }
 }

@@ -16,7 +16,7 @@ namespace Configurator.Tests.ConfiguratorCore;
 public class StatusMappingTests
 {
     [Fact]
-    public void An_fmb_status_reply_becomes_the_status_window_and_updates_the_device_features()
+    public void An_fmb_status_reply_becomes_the_status_window_and_updates_the_device_features_and_protocol_version()
     {
         var device = new CurrentDevice();
         List<ResponseValueT<uint, StatusData>> reply =
@@ -26,15 +26,17 @@ public class StatusMappingTests
             new(0x30A, new StatusData(4, EndianBitConverter.Big.GetBytes(3u << 20))),
             new(0x30B, new StatusData(4, EndianBitConverter.Big.GetBytes(8u << 20))),
             new(0x100, new StatusData(0, [1])),
-            new(0x310, new StatusData(7, EndianBitConverter.Big.GetBytes((ulong)StatusProtocolFeatures.DynamicDouts)))
+            new(0x310, new StatusData(7, EndianBitConverter.Big.GetBytes((ulong)StatusProtocolFeatures.DynamicDouts))),
+            new(0x30D, new StatusData(2, [0, 1]))
         ];
 
         var statuses = StatusesMapper.GetStatuses(FmbStatusMapper.Map(reply, device), new DeviceInfo(null)).Value;
 
         Assert.Equal(("FMB920", "352093081234567", $"5 / 8 {Resources.MB}"),
             (statuses.DeviceInfo[Resources.DeviceName], statuses.DeviceInfo[Resources.DeviceImei], statuses.DeviceInfo[Resources.ExtStorageUsedTotal]));
-        Assert.Equal(Resources.FixStatus, statuses.GnssInfo[0][Resources.GnssStatus][Resources.FixStatus]);
+        Assert.Equal(Resources.Fix, statuses.GnssInfo[0][Resources.GnssStatus][Resources.FixStatus]);
         Assert.True(device.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.DynamicDouts));
+        Assert.Equal(new Version(0, 1), device.ProtocolVersion);
     }
 
     [Fact]

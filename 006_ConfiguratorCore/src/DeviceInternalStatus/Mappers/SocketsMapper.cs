@@ -65,7 +65,7 @@ public class SocketsMapper : ISocketsMapper
         _socketStatuses.Join(response,
             x => x.Key,
             y => y.Key,
-            (x, y) => new { x.Key, Status = new InternalStatus(x.Value.Name, y.Value, x.Value.Group) }).ToList().ForEach(x => { _socketStatuses[x.Key] = x.Status; });
+            (x, y) => new { x.Key, Status = new InternalStatus(x.Value.Name, y.Value.Value, x.Value.Group) }).ToList().ForEach(x => { _socketStatuses[x.Key] = x.Status; });
 
         // Sockets are added in order 0 to 5, and a null result is simply left out.
         List<SocketsModelBase> sockets = new();
