@@ -42,6 +42,7 @@ namespace CommunicationWrapper.Serial
             var stream = serialPort.BaseStream;
             var port = serialPort.PortName;
             var expectedLen = expectedEnd?.Length ?? 0;
+            using var readCancellation = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken);
 
             while (!cancellationToken.IsCancellationRequested)
             {
@@ -50,7 +51,7 @@ namespace CommunicationWrapper.Serial
                     var waitTask = Task.Delay(200, cancellationToken);
                     // Reads append at offset. More than 1 MiB in one call would leave a
                     // zero-length read request.
-                    var resultTask = stream.ReadAsync(_readBuffer, offset, _readBuffer.Length - offset, cancellationToken);
+                    var resultTask = stream.ReadAsync(_readBuffer, offset, _readBuffer.Length - offset, readCancellation.Token);
 
                     /*
                      * Two tasks will run in parallel:
@@ -67,6 +68,7 @@ namespace CommunicationWrapper.Serial
                     if (waitTask.IsCompleted && expectedLen == 0)
                     {
                         _logger.Debug(() => $"End of data. Reading completed. Got {offset} bytes.");
+                        readCancellation.Cancel();
                         break;
                     }
 
