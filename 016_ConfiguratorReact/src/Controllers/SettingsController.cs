@@ -1,5 +1,6 @@
 using Configurator.Core.Services;
 using Configurator.Shared.Configuration.ConfigurationInfo;
+using ConfiguratorReact.ElectronNET;
 using ConfiguratorReact.ExtensionMethods;
 using ConfiguratorReact.Middleware;
 using Microsoft.AspNetCore.Authorization;
@@ -90,10 +91,12 @@ namespace ConfiguratorReact.Controllers
 
         private static async Task<Configurator.Shared.Models.SystemInformation> CreateSystemInformationAsync(ConfigurationsInfo configurationsInfo, IEnumerable<DeviceFamily> supportedDeviceFamilies)
         {
-            return Configurator.Shared.Models.SystemInformation.Create(
+            var systemInformation = Configurator.Shared.Models.SystemInformation.Create(
                 configurationsInfo, 
                 supportedDeviceFamilies, 
                 await GetApplicationNameAsync());
+            // The desktop application's version is Electron's, as the user information gives it.
+            return Electron.App.IsReady ? systemInformation with { ApplicationVersion = await VersionChecker.GetVersion() } : systemInformation;
         }
 
         private static async Task<string> GetApplicationNameAsync()
