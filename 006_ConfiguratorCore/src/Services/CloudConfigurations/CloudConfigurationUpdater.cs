@@ -4,8 +4,10 @@ using NLog;
 namespace Configurator.Core.Services.CloudConfigurations;
 
 /// <summary>
-/// Fetches new cloud configurations when the program starts and every few hours after; they are
-/// used from the next time configurations are loaded.
+/// Fetches new cloud configurations once the program has started and every few hours after; they
+/// are used from the next time configurations are loaded. The first update waits for the start, as
+/// the loader reads the cloud configurations folder while the program starts and an update
+/// replaces that folder.
 /// </summary>
 public class CloudConfigurationUpdater : BackgroundService
 {
@@ -13,16 +15,24 @@ public class CloudConfigurationUpdater : BackgroundService
     private static readonly TimeSpan Interval = TimeSpan.FromHours(6);
 
     private readonly CloudConfigurationService _cloudConfigurationService;
+    private readonly IHostApplicationLifetime _applicationLifetime;
 
-    public CloudConfigurationUpdater(CloudConfigurationService cloudConfigurationService)
+    public CloudConfigurationUpdater(CloudConfigurationService cloudConfigurationService, IHostApplicationLifetime applicationLifetime)
     {
         _cloudConfigurationService = cloudConfigurationService;
+        _applicationLifetime = applicationLifetime;
     }
 
     protected override async Task ExecuteAsync(CancellationToken stoppingToken)
     {
         try
         {
+            var started = new TaskCompletionSource();
+            using (_applicationLifetime.ApplicationStarted.Register(() => started.TrySetResult()))
+            {
+                await started.Task.WaitAsync(stoppingToken);
+            }
+
             while (!stoppingToken.IsCancellationRequested)
             {
                 var updated = await _cloudConfigurationService.UpdateAsync(stoppingToken);

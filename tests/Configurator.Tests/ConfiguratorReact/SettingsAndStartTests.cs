@@ -1,0 +1,57 @@
+using System.Net;
+using System.Net.Http.Json;
+using System.Text.Json;
+using Configurator.Core.Options;
+using Configurator.Core.Services.CloudConfigurations;
+using Configurator.Shared.Constants;
+using Configurator.Tests.ConfiguratorCore.Services;
+using ConfiguratorReact.Settings;
+using Microsoft.Extensions.Configuration;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting.Internal;
+using Microsoft.Extensions.Logging.Abstractions;
+using Microsoft.Extensions.Options;
+using Xunit;
+
+namespace Configurator.Tests.ConfiguratorReact;
+
+/// <summary>
+/// The user's settings, the problem answers of failed calls and the cloud configuration update at
+/// the program's start.
+/// </summary>
+public sealed class SettingsAndStartTests : IDisposable
+{
+    private readonly string _directory = Directory.CreateTempSubdirectory().FullName;
+
+    public void Dispose() => Directory.Delete(_directory, true);
+
+    [Fact]
+    public async Task The_cloud_configurations_are_first_asked_for_once_the_program_has_started()
+    {
+        var asked = new TaskCompletionSource();
+        var httpClients = new ServiceCollection()
+            .AddHttpClient(ServiceClientNames.CloudConfig, client => client.BaseAddress = new Uri("http://127.0.0.1:9/"))
+            .ConfigurePrimaryHttpMessageHandler(() => new NotFoundHandler(asked)).Services.BuildServiceProvider().GetRequiredService<IHttpClientFactory>();
+        var features = new DynamicFeaturesChecker(new ConfigurationBuilder().AddInMemoryCollection(new Dictionary<string, string> { ["ApplicationDirectory"] = _directory }).Build());
+        var service = new CloudConfigurationService(httpClients, features, Options.Create(new CloudConfigurationOptions { PathToCloudConfigurations = _directory }));
+        var lifetime = new ApplicationLifetime(NullLogger<ApplicationLifetime>.Instance);
+        using var updater = new CloudConfigurationUpdater(service, lifetime);
+
+        await updater.StartAsync(default);
+        await Task.Delay(100);
+        Assert.False(asked.Task.IsCompleted);
+
+        lifetime.NotifyStarted();
+        await asked.Task.WaitAsync(TimeSpan.FromSeconds(10));
+        await updater.StopAsync(default);
+    }
+
+    private sealed class NotFoundHandler(TaskCompletionSource asked) : HttpMessageHandler
+    {
+        protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
+        {
+            asked.TrySetResult();
+            return Task.FromResult(new HttpResponseMessage(HttpStatusCode.NotFound));
+        }
+    }
+}
