@@ -26,6 +26,23 @@ public sealed class SettingsAndStartTests : IDisposable
     public void Dispose() => Directory.Delete(_directory, true);
 
     [Fact]
+    public async Task The_hide_options_the_client_posts_come_back_with_the_settings_after_a_restart()
+    {
+        using (var host = CoreServices.Build(_directory))
+        using (var client = host.CreateClient())
+        {
+            await client.GetAsync("/api/authenticate?token=x");
+            var posted = await client.PostAsync("/api/en/settings/HideOptions", JsonContent.Create(new { statusPanel = true, hiddenColumns = new[] { "min", "max" } }));
+            Assert.Equal(HttpStatusCode.OK, posted.StatusCode);
+        }
+
+        using var restarted = CoreServices.Build(_directory);
+        using var later = restarted.CreateClient();
+        await later.GetAsync("/api/authenticate?token=x");
+        Assert.Contains("\"hideOptions\":{\"statusPanel\":true,\"hiddenColumns\":[\"min\",\"max\"]}", await later.GetStringAsync("/api/en/settings"));
+    }
+
+    [Fact]
     public async Task The_cloud_configurations_are_first_asked_for_once_the_program_has_started()
     {
         var asked = new TaskCompletionSource();
