@@ -109,7 +109,7 @@ public class DataExportService
         }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or ArgumentException or NotSupportedException)
         {
-            return Result.Fail(Resources.FailedToSaveFileFrmt);
+            return Result.Fail(string.Format(Resources.FailedToSaveFileFrmt, path));
         }
     }
 }

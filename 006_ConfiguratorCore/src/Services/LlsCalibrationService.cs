@@ -126,7 +126,7 @@ public class LlsCalibrationService
         }
         catch (Exception ex) when (ex is IOException or UnauthorizedAccessException or ArgumentException or NotSupportedException)
         {
-            return Result.Fail(Resources.FailedToSaveFileFrmt);
+            return Result.Fail(string.Format(Resources.FailedToSaveFileFrmt, filePath));
         }
     }
 }

@@ -43,6 +43,21 @@ public sealed class SettingsAndStartTests : IDisposable
     }
 
     [Fact]
+    public async Task A_failed_call_answers_its_actions_title_and_names_the_file_it_could_not_save()
+    {
+        using var host = CoreServices.Build(_directory);
+        using var client = host.CreateClient();
+        await client.GetAsync("/api/authenticate?token=x");
+        File.WriteAllText(Path.Combine(_directory, "file"), "");
+        var path = Path.Combine(_directory, "file", "lls.csv");
+
+        var problem = await (await client.PostAsync($"/api/en/device/lls/exportlls?filePath={Uri.EscapeDataString(path)}", null)).Content.ReadFromJsonAsync<JsonElement>();
+
+        Assert.Equal("Failed to export the LLS calibration", problem.GetProperty("title").GetString());
+        Assert.Equal($"Failed to save the file {path}.", problem.GetProperty("detail").GetString());
+    }
+
+    [Fact]
     public async Task The_cloud_configurations_are_first_asked_for_once_the_program_has_started()
     {
         var asked = new TaskCompletionSource();
