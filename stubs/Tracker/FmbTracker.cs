@@ -66,6 +66,8 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         var payload = frame[FrameHeaderLength..^CrcLength];
         if (!TryAnswer(commandId, payload, out IEnumerable<(ResponseId, byte[])> replies))
             replies = [(NoSuchReply, [])];
+        replies = replies.ToList();
+        Log?.Invoke($"{commandId} {Convert.ToHexString(payload)} -> {string.Join(" ", replies.Select(reply => $"{reply.Item1} {Convert.ToHexString(reply.Item2)}"))}");
         return replies.SelectMany(reply => Frame(frame.AsSpan(4, 4), reply.Item1, reply.Item2)).ToArray();
     }
 

@@ -57,6 +57,8 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
     {
         if (!TryAnswer(request.RequestCase, request, out IEnumerable<RootResponse> responses))
             responses = [new RootResponse { UnknownRequest = new UnknownRequestResponse() }];
+        responses = responses.ToList();
+        Log?.Invoke($"{request} -> {string.Join(" ", responses)}");
         return responses.SelectMany(response =>
         {
             response.RequestId = request.RequestId;

@@ -32,6 +32,7 @@ foreach (var (key, value) in info.Select(Split))
 foreach (var (key, value) in parameters.Select(Split))
     state.Parameters[ulong.Parse(key, CultureInfo.InvariantCulture)] = value;
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
+tracker.Log = line => Console.WriteLine($"   {line}");
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
 Console.WriteLine($"{family} tracker {state[2]} (IMEI {state[3]}, firmware {state[0]}) on {port}");
@@ -39,8 +40,8 @@ var buffer = new byte[65536];
 int read;
 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 {
-    var answer = tracker.Receive(buffer[..read]);
     Console.WriteLine($"<- {Printable(buffer[..read])}");
+    var answer = tracker.Receive(buffer[..read]);
     if (answer.Length > 0)
     {
         Console.WriteLine($"-> {Printable(answer)}");

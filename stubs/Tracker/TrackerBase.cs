@@ -33,6 +33,11 @@ public abstract partial class TrackerBase
     public TrackerState State { get; }
 
     /// <summary>
+    /// Told each binary message the tracker answers, in words.
+    /// </summary>
+    public Action<string> Log { get; set; }
+
+    /// <summary>
     /// Takes the bytes the program wrote and gives the tracker's answer to every message they
     /// complete; the bytes of a message not yet complete wait for the next call.
     /// </summary>
