@@ -26,6 +26,7 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         var state = TrackerState.Of("3.28.1", "FMB001", "352093081234567", (100, "60"), (101, "internet"));
         state.StatusValues[(ushort)DeviceStatusParameterId.LvcanAdapterPresence] = (0, [0]);
         state.StatusValues[(ushort)DeviceStatusParameterId.TetraFeatureBits] = (7, new byte[8]);
+        AddCommandValues(state);
         return state;
     }
 

@@ -149,6 +149,7 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
                     new STParameter { DevName = new STParamDeviceName { DeviceName = State[2] } },
                     new STParameter { FwVer = new STParamFWVersion { FwVersion = State[0] } },
                     new STParameter { ModemInfo = new STParamModemModuleInfo { Imei = State[3] } },
+                    new STParameter { ModemSimStatuses = SimStatuses() },
                 },
             },
         },

@@ -28,14 +28,13 @@ namespace Configurator.Shared.Communication
         }
 
         /// <summary>
-        /// Success is never set on this path and stays false even for Ack. OperationCode and
-        /// ResultCode also stay null on an Ack.
+        /// An Ack is a success, with the success result code; OperationCode stays null.
         /// </summary>
         public SimOperationInfo(RootResponse deviceResponse)
         {
             if (deviceResponse.ResponseCase == RootResponse.ResponseOneofCase.Ack)
             {
-                Result = Resources.Success;
+                SetResultByResultCode(SuccessResultCode);
                 return;
             }
 

@@ -1,0 +1,75 @@
+// Stands in for what an FMB tracker's command page changes: the SMS and data counters and the
+// digital outputs, which its status reports, and the SIM PIN and the active SIM slot.
+using Configurator.Base.Communication.Commands.AdvancedCommands.Enums;
+using Configurator.Base.Converters;
+
+namespace Tracker;
+
+public partial class FmbTracker
+{
+    // Status ids of the counters (as FmbCellularStatusMapper reads them), the active SIM slot and
+    // the digital outputs (as DoutsMapper reads them).
+    private const ushort SentData = 0x220, ReceivedData = 0x221, SentSms = 0x222, ReceivedSms = 0x223;
+    private const ushort ActiveSimSlot = 558, Douts = 783;
+    private const byte ByteType = 0, UIntType = 4, TextType = 10;
+
+    /// <summary>
+    /// Counts of traffic already made, the first SIM slot active, and two digital outputs, both off
+    /// (the count of outputs, then a digit each).
+    /// </summary>
+    private static void AddCommandValues(TrackerState state)
+    {
+        foreach (var (id, count) in new[] { (SentData, 2048u), (ReceivedData, 1024u), (SentSms, 5u), (ReceivedSms, 3u) })
+            state.StatusValues[id] = (UIntType, EndianBitConverter.Big.GetBytes(count));
+        state.StatusValues[ActiveSimSlot] = (ByteType, [0]);
+        state.StatusValues[Douts] = (TextType, "200"u8.ToArray());
+    }
+
+    [Answers(CommandId.SMS_SENT)]
+    private IEnumerable<(ResponseId, byte[])> ResetSentSms(byte[] payload) => Reset(SentSms, ResponseId.SMS_SENT);
+
+    [Answers(CommandId.SMS_RECEIVED)]
+    private IEnumerable<(ResponseId, byte[])> ResetReceivedSms(byte[] payload) => Reset(ReceivedSms, ResponseId.SMS_RECEIVED);
+
+    [Answers(CommandId.TCP_SENT)]
+    private IEnumerable<(ResponseId, byte[])> ResetSentData(byte[] payload) => Reset(SentData, ResponseId.TCP_SENT);
+
+    [Answers(CommandId.TCP_RECEIVED)]
+    private IEnumerable<(ResponseId, byte[])> ResetReceivedData(byte[] payload) => Reset(ReceivedData, ResponseId.TCP_RECEIVED);
+
+    private IEnumerable<(ResponseId, byte[])> Reset(ushort counter, ResponseId reply)
+    {
+        State.StatusValues[counter] = (UIntType, new byte[4]);
+        return [(reply, [])];
+    }
+
+    /// <summary>
+    /// The payload is the output's number and its new state (1 on); an output the tracker does not
+    /// have is left as it is.
+    /// </summary>
+    [Answers(CommandId.SetDigitalOutput)]
+    private IEnumerable<(ResponseId, byte[])> SetDigitalOutput(byte[] payload)
+    {
+        var outputs = State.StatusValues[Douts].Value.ToArray();
+        if (payload.Length == 2 && payload[0] < outputs[0] - '0')
+            outputs[payload[0] + 1] = (byte)(payload[1] == 1 ? '1' : '0');
+        State.StatusValues[Douts] = (TextType, outputs);
+        return [(ResponseId.SetDigitalOutput, [])];
+    }
+
+    /// <summary>
+    /// "operation,current PIN,new PIN" for the active SIM, answered with the operation and its
+    /// result code; switching the active SIM takes the other slot.
+    /// </summary>
+    [Answers(":cfg_simpin")]
+    private string SimPin(string arguments)
+    {
+        var fields = arguments.Split(',');
+        var result = fields.Length == 3 && int.TryParse(fields[0], out var operation)
+            ? State.OperateSim(operation == (int)TrackerState.SimPinOperation.ToggleActive ? 1 - State.ActiveSim : State.ActiveSim,
+                (TrackerState.SimPinOperation)operation, fields[1], fields[2])
+            : TrackerState.SimPinResult.BadArguments;
+        State.StatusValues[ActiveSimSlot] = (ByteType, [(byte)State.ActiveSim]);
+        return $"<SIMPIN>{fields[0]},{(int)result}\r";
+    }
+}

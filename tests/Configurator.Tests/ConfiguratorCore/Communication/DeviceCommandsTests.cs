@@ -1,0 +1,82 @@
+using Configurator.Base.Communication;
+using Configurator.Core.Communication.CommandExecutors;
+using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Core.Services;
+using Configurator.Logging.Base;
+using Configurator.Shared.Configuration;
+using Configurator.Shared.Conventions;
+using Configurator.Shared.Device;
+using Configurator.Shared.DeviceInternalStatuses.Douts;
+using Configurator.Shared.Models;
+using Configurator.Shared.Models.DeviceStatus;
+using Configurator.Shared.Models.Enums;
+using Tracker;
+using Xunit;
+
+namespace Configurator.Tests.ConfiguratorCore.Communication;
+
+/// <summary>
+/// The command page's jobs as CommandController asks them of CommandsService, on a tracker
+/// stand-in connected over the loopback link.
+/// </summary>
+public sealed class DeviceCommandsTests
+{
+    private readonly CurrentDevice _device = new();
+    private CommandExecutor _executor;
+
+    private async Task<CommandsService> ConnectAsync(TrackerBase tracker)
+    {
+        var (loggerFactory, features) = (new DummyLoggerFactory(), new SimpleDynamicFeaturesChecker());
+        var link = new StpLoopbackLink(tracker.Receive);
+        _executor = new CommandExecutor(_device, new ConnectionManager(link, _device, new CommandExecutorTests.NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
+        var info = await _executor.Generic.OnGetDeviceInfoFromPort("ttyCMD", ConnectionType.Serial, default);
+        _device.Initialize("ttyCMD", ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
+        Assert.True((await _executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        return new CommandsService(_executor, _device);
+    }
+
+    [Fact]
+    public async Task The_counters_asked_for_are_reset()
+    {
+        var tracker = new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+
+        Assert.True((await commands.ResetSms(ResetType.Sent, default)).IsSuccess);
+        Assert.True((await commands.ResetData(ResetType.Reveived, default)).IsSuccess);
+
+        var cellular = (FmbCellularStatus)(await _executor.Status.OnGetInternalStatusAsync(default)).Value.CellularInformation;
+        Assert.Equal((0, 3, 2048, 0), (cellular.SentSmsCount, cellular.ReceivedSmsCount, cellular.SentDataB, cellular.ReceivedDataB));
+    }
+
+    [Fact]
+    public async Task A_digital_output_is_switched_from_the_state_the_status_showed()
+    {
+        var tracker = new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+        _device.CurrentStatuses = (await _executor.Status.OnGetInternalStatusAsync(default)).Value;
+
+        Assert.Equal([DoutState.Inactive, DoutState.Inactive], commands.GetDoutList(default).Value.Select(dout => dout.State));
+        Assert.True((await commands.ToggleDoutState(1, default)).IsSuccess);
+        Assert.True((await commands.ToggleDoutState(7, default)).IsFailure);
+
+        _device.CurrentStatuses = (await _executor.Status.OnGetInternalStatusAsync(default)).Value;
+        Assert.Equal([DoutState.Inactive, DoutState.Active], commands.GetDoutList(default).Value.Select(dout => dout.State));
+    }
+
+    [Theory]
+    [InlineData("FMB")]
+    [InlineData("FT")]
+    public async Task A_sim_pin_is_taken_only_when_right(string family)
+    {
+        TrackerBase tracker = family == "FT" ? new FtTracker(FtTracker.StartingState()) : new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+
+        var entered = await commands.ExecuteSimPinOperationAsync(0, SimPinOperationCode.EnterPin, "1234", null, default);
+        var wrong = await commands.ExecuteSimPinOperationAsync(0, SimPinOperationCode.ChangePin, "9999", "4321", default);
+
+        Assert.True(entered.Value.Success);
+        Assert.False(wrong.Value.Success);
+        Assert.Equal(TrackerState.PinAttempts - 1, tracker.State.Sims[0].PinAttemptsLeft);
+        Assert.Equal("1234", tracker.State.Sims[0].Pin);
+    }
+}
