@@ -25,8 +25,10 @@ public static class ParameterMetadataExtensions
             case ParameterType.Byte:
             case ParameterType.Uint8:
             case ParameterType.Uint16:
+            case ParameterType.UInt16:
             case ParameterType.Int16:
             case ParameterType.Uint32:
+            case ParameterType.UInt32:
             case ParameterType.Int32:
             case ParameterType.Uint:
                 // This is an exact text comparison, so "00" or " 0" are not empty.

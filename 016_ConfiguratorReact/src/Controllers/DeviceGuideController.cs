@@ -39,6 +39,8 @@ public class DeviceGuideController : ControllerBase
                 return this.ProblemNotFound("Object not found");
             }
 
+            // The parameter steps follow the values the configuration holds now.
+            _deviceGuideUpdater.Update(deviceGuide, await _dataService.GetParameterContextsAsync(configurationId));
             return Ok(deviceGuide);
     }
     
