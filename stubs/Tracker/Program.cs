@@ -2,12 +2,16 @@
 // pseudo-terminal pair; the program opens the other) and answers what comes in from the state of
 // an FMB or FT tracker, until it is stopped.
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
+//     [--bt address=name,pin]... [--lls statusid=level,level...]... [--lls-seconds seconds]
 using System.Globalization;
 using Tracker;
 
 string family = "FMB", port = null;
 var info = new List<string>();
 var parameters = new List<string>();
+var bluetooth = new List<string>();
+var lls = new List<string>();
+var llsSeconds = 10;
 for (var i = 0; i + 1 < args.Length; i += 2)
 {
     switch (args[i])
@@ -16,6 +20,9 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--port": port = args[i + 1]; break;
         case "--info": info.Add(args[i + 1]); break;
         case "--param": parameters.Add(args[i + 1]); break;
+        case "--bt": bluetooth.Add(args[i + 1]); break;
+        case "--lls": lls.Add(args[i + 1]); break;
+        case "--lls-seconds": llsSeconds = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
 }
@@ -31,6 +38,11 @@ foreach (var (key, value) in info.Select(Split))
     state.Info[int.Parse(key, CultureInfo.InvariantCulture)] = value;
 foreach (var (key, value) in parameters.Select(Split))
     state.Parameters[ulong.Parse(key, CultureInfo.InvariantCulture)] = value;
+foreach (var (key, value) in bluetooth.Select(Split))
+    state.DevicesInRange[key] = (value.Split(',')[0], value.Split(',').ElementAtOrDefault(1) ?? "");
+foreach (var (key, value) in lls.Select(Split))
+    state.LlsLevels[ushort.Parse(key, CultureInfo.InvariantCulture)] = value.Split(',').Select(level => ushort.Parse(level, CultureInfo.InvariantCulture)).ToArray();
+state.LlsSeconds = llsSeconds;
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
@@ -39,6 +51,7 @@ var buffer = new byte[65536];
 int read;
 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 {
+    state.ReadLlsSensors();
     var answer = tracker.Receive(buffer[..read]);
     Console.WriteLine($"<- {Printable(buffer[..read])}");
     if (answer.Length > 0)
