@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Configurator.Core.Helpers;
 using Configurator.Data;
 using Configurator.Core.RegexValidations;
 using Configurator.LayoutModels;
@@ -56,6 +57,8 @@ namespace Configurator.Core.LayoutModification
             UpdateLinkBoxesWithSearchPathObjects(layout, translator);
             HideNonePriorityForIoItems(layout);
             HideDisabledCanTypeForIoItems(layout);
+            // The SMS event tables name their rows by the AVL ids set here.
+            AvlIdsHelper.SetAvlIDs(layout.FmType, layout.FindAllElements<IWithAvlId>());
             AddCustomTablesToSmsEventLists(layout);
             AppendIoColumnInfo(layout);
 

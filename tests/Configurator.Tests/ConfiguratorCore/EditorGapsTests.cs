@@ -1,0 +1,47 @@
+using System.IO.Compression;
+using System.Net.Http.Json;
+using System.Text;
+using System.Text.Json;
+using Configurator.Tests.ConfiguratorCore.Services;
+using Xunit;
+
+namespace Configurator.Tests.ConfiguratorCore;
+
+/// <summary>
+/// Editor jobs on the configuration that 017 embeds, asked of the program as the client asks them.
+/// </summary>
+public sealed class EditorGapsTests : IDisposable
+{
+    private readonly string _directory = Directory.CreateTempSubdirectory().FullName;
+    private readonly CoreServices _host;
+    private readonly HttpClient _client;
+
+    public EditorGapsTests()
+    {
+        _host = CoreServices.Build(_directory);
+        _client = _host.CreateClient();
+        _client.GetAsync("/api/authenticate?token=x").Wait();
+    }
+
+    public void Dispose()
+    {
+        _client.Dispose();
+        _host.Dispose();
+        Directory.Delete(_directory, true);
+    }
+
+    private async Task<int> OpenAsync()
+    {
+        var created = await _client.PostAsync("/api/en/editor/offline", JsonContent.Create(new { hardwareVersion = "FMB001" }));
+        return (await created.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("id").GetInt32();
+    }
+
+    [Fact]
+    public async Task The_device_guide_steps_are_named_from_the_embedded_localizations()
+    {
+        var guide = await _client.GetStringAsync($"/api/en/deviceguide?configurationId={await OpenAsync()}");
+
+        Assert.Contains("\"name\":\"Configure APN\"", guide);
+        Assert.DoesNotContain("Missing localization", guide);
+    }
+}
