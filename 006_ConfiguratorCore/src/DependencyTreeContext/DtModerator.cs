@@ -1,12 +1,14 @@
 using Configurator.Core.Mappers;
 using Configurator.Core.Parameters.DependencyBuilder;
 using Configurator.Data;
+using Configurator.LayoutModels;
 using Configurator.LayoutModels.Extensions;
 using Configurator.ParameterEditor.Models;
 using Configurator.ParameterEditor.Models.Parameters;
 using Configurator.ParameterEditor.Models.Response;
 using Configurator.ParameterEditor.Parameters;
 using Configurator.Shared.Device;
+using Configurator.Shared.Helpers;
 using Configurator.Shared.Models.LayoutModel;
 using Configurator.Shared.Web;
 using Configurator.StaticResources;
@@ -41,7 +43,10 @@ namespace Configurator.Core.DependencyTreeContext
             // depends on a parameter.
             _dependencyTree.LoadParameterContexts(new Dictionary<int, ParameterContext>(),
                 layout.FindAllFrames().Where(f => !string.IsNullOrEmpty(f.VisibilityDependOnId)));
-            var metadata = _parameterMetadataMapper.GetParameterMetadataFromComponents(layout.FindAllComponents());
+            // Geo items are templates (parameter id 0): each configured zone gets its own copy with
+            // the zone's parameter id.
+            var geozoneComponents = layout.FindAllGeoItems().Where(g => g.GeozonesCount > 0).SelectMany(GeozoneBuilder.GetGeozoneElements).OfType<Component>();
+            var metadata = _parameterMetadataMapper.GetParameterMetadataFromComponents(layout.FindAllComponents().Concat(geozoneComponents));
             return _dependencyBuilder.BuildAndSetDependencies(metadata, parameters ?? []);
         }
 

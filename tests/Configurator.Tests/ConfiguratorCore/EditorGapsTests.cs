@@ -44,4 +44,16 @@ public sealed class EditorGapsTests : IDisposable
         Assert.Contains("\"name\":\"Configure APN\"", guide);
         Assert.DoesNotContain("Missing localization", guide);
     }
+
+    [Fact]
+    public async Task A_zone_given_a_priority_becomes_a_row_of_the_geofence_table()
+    {
+        var id = await OpenAsync();
+
+        Assert.True((await _client.PostAsync($"/api/en/editor/{id}/parameters/update?parameterId=20020&value=2", null)).IsSuccessStatusCode);
+
+        var table = await _client.GetFromJsonAsync<JsonElement>($"/api/en/editor/geofencetable?id={id}");
+        Assert.Equal(2, table.GetProperty("maxRowsCount").GetInt32());
+        Assert.Equal(1, Assert.Single(table.GetProperty("rows").EnumerateArray()).GetProperty("id").GetInt32());
+    }
 }
