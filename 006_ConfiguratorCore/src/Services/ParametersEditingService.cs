@@ -82,7 +82,7 @@ public class ParametersEditingService
             return Result.Fail<DtResponse>(Resources.NoConfiguration);
         }
 
-        return await EditAsync(configurationId, contexts, tree => tree.UpdateParameters(parameters.Value, true, true, true));
+        return await EditAsync(configurationId, contexts, tree => tree.UpdateParameters(parameters.Value, skipNotExisting: true, skipErrors: true));
     }
 
     /// <summary>

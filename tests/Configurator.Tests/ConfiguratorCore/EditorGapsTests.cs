@@ -56,4 +56,22 @@ public sealed class EditorGapsTests : IDisposable
         Assert.Equal(2, table.GetProperty("maxRowsCount").GetInt32());
         Assert.Equal(1, Assert.Single(table.GetProperty("rows").EnumerateArray()).GetProperty("id").GetInt32());
     }
+
+    [Fact]
+    public async Task Values_loaded_from_a_file_skip_an_unknown_parameter_and_apply_the_others()
+    {
+        var id = await OpenAsync();
+        var file = new MemoryStream();
+        using (var gzip = new GZipStream(file, CompressionMode.Compress, true))
+        {
+            gzip.Write(Encoding.ASCII.GetBytes("ConfigurationVersion:1.0;HwVersion:FMB001;SpecId:1;100:120;999:5;"));
+        }
+
+        using var form = new MultipartFormDataContent { { new ByteArrayContent(file.ToArray()), "file", "settings.cfg" } };
+        var loaded = await _client.PostAsync($"/api/en/editor/{id}/parameters/loadfrompath", form);
+
+        Assert.Contains("999", await loaded.Content.ReadAsStringAsync());
+        Assert.True(loaded.IsSuccessStatusCode);
+        Assert.Contains("\"newParameterValue\":\"120\"", await _client.GetStringAsync($"/api/en/editor/{id}/parameters/resolveChanged"));
+    }
 }
