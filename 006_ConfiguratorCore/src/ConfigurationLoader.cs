@@ -1,6 +1,8 @@
 using System.IO;
 using System.Text.Json;
 using Configurator.Base.Device;
+using Configurator.Data;
+using Configurator.LayoutServices;
 using Configurator.Core.Options;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Configuration.ConfigurationInfo;
@@ -8,6 +10,7 @@ using Configurator.Shared.Helpers;
 using Configurator.Shared.Models;
 using Configurator.Shared.Publishing;
 using Localization;
+using Localization.Models;
 using MetadataGenerator.Helpers;
 using Microsoft.Extensions.Options;
 using NLog;
@@ -29,9 +32,11 @@ public class ConfigurationLoader : IConfigurationLoader
     private readonly ConfigurationsInfo _configurationsInfo;
     private readonly IDynamicFeaturesChecker _dynamicFeaturesChecker;
     private readonly CloudConfigurationOptions _cloudConfigurationOptions;
+    private readonly InMemoryDataStoreManager _dataContext;
 
     public ConfigurationLoader(IMetadataDocumentsCollector collector, IMetadataDocumentsCollectorInitializer collectorInitializer, IConfigurationTranslatorFactorySetup translatorFactorySetup,
-        ConfigurationsInfo configurationsInfo, IDynamicFeaturesChecker dynamicFeaturesChecker, IOptions<CloudConfigurationOptions> cloudConfigurationOptions)
+        ConfigurationsInfo configurationsInfo, IDynamicFeaturesChecker dynamicFeaturesChecker, IOptions<CloudConfigurationOptions> cloudConfigurationOptions,
+        InMemoryDataStoreManager dataContext)
     {
         _collector = collector;
         _collectorInitializer = collectorInitializer;
@@ -39,6 +44,7 @@ public class ConfigurationLoader : IConfigurationLoader
         _configurationsInfo = configurationsInfo;
         _dynamicFeaturesChecker = dynamicFeaturesChecker;
         _cloudConfigurationOptions = cloudConfigurationOptions.Value;
+        _dataContext = dataContext;
     }
 
     public void Load()
@@ -65,13 +71,19 @@ public class ConfigurationLoader : IConfigurationLoader
         _collector.ResetCollectorData();
 
         var commonFamilyName = _dynamicFeaturesChecker.HasFeatureFlag(DynamicFeature.CommonFamilyNameInAssembly);
+        var localizations = new List<LocalizationRoot>();
         foreach (var (deviceFamily, familyName) in ConfigurationHelper.GetActiveFamiliesWithNames(commonFamilyName))
         {
             if (sourceType == ConfigurationSourceType.Embedded || !LoadFromFolder(deviceFamily, familyName, sourceType, pathToSource))
             {
                 LoadEmbedded(deviceFamily, familyName);
             }
+
+            localizations.AddRange(GetLocalizations(deviceFamily));
         }
+
+        // The search matches texts in the session's language through the saved localizations.
+        _dataContext.SaveLocalizations(localizations);
 
         _configurationsInfo.SetConfigurationInitialized();
     }
@@ -112,7 +124,17 @@ public class ConfigurationLoader : IConfigurationLoader
 
     private bool LoadFromFolder(DeviceFamily deviceFamily, string familyName, ConfigurationSourceType sourceType, string path)
     {
-        var familyPath = _collectorInitializer.InitFromFileSystem(deviceFamily, familyName, sourceType, path);
+        string familyPath;
+        try
+        {
+            familyPath = _collectorInitializer.InitFromFileSystem(deviceFamily, familyName, sourceType, path);
+        }
+        catch (FormatException ex)
+        {
+            Logger.Warn(ex, $"Configuration of {deviceFamily} in `{path}` is incomplete, the embedded one is used");
+            return false;
+        }
+
         if (string.IsNullOrEmpty(familyPath))
         {
             return false;
@@ -131,6 +153,16 @@ public class ConfigurationLoader : IConfigurationLoader
         _configurationsInfo.SetConfigurationAs(deviceFamily, sourceType, path);
         return true;
     }
+
+    /// <summary>
+    /// One localization a language of the family's translator, its texts as captions by key.
+    /// </summary>
+    private IEnumerable<LocalizationRoot> GetLocalizations(DeviceFamily deviceFamily) =>
+        (_translatorFactorySetup.GetFactory().GetConfigurationTranslator(deviceFamily) as ConfigurationTranslator)?.GetDictionaries().Select(dictionary => new LocalizationRoot
+        {
+            Info = new LanguageInfo { ShortName = dictionary.Culture.TwoLetterISOLanguageName },
+            Components = [new Component { Translations = dictionary.Dictionary.Select(text => new Localization.Models.Translation { Id = text.Key, Caption = text.Value }).ToList() }]
+        }) ?? [];
 
     private void LoadEmbedded(DeviceFamily deviceFamily, string familyName)
     {

@@ -25,8 +25,7 @@ namespace Localization
         private readonly ILoggerFactory _loggerFactory;
 
         /// <summary>
-        /// Translators are keyed by device family and shared across threads; entries are only ever
-        /// added, never replaced or removed.
+        /// Translators are keyed by device family and shared across threads.
         /// </summary>
         private readonly ConcurrentDictionary<DeviceFamily, IConfigurationTranslator> _translators = new ConcurrentDictionary<DeviceFamily, IConfigurationTranslator>();
         public ConfigurationTranslatorFactory(ILoggerFactory loggerFactory)
@@ -80,12 +79,12 @@ namespace Localization
         }
 
         /// <summary>
-        /// TryAdd keeps the first translator for a family; a second registration for the same
-        /// family is silently ignored.
+        /// A family's configurations loaded again bring their own translations, which take the
+        /// place of the earlier ones.
         /// </summary>
         private void AddTranslator(DeviceFamily deviceFamily, IConfigurationTranslator translator)
         {
-            _translators.TryAdd(deviceFamily, translator);
+            _translators[deviceFamily] = translator;
         }
     }
 }

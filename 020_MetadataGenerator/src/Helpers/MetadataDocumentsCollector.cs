@@ -546,6 +546,14 @@ namespace MetadataGenerator.Helpers
                     }
                 }
 
+                if (result.Value is Preset preset)
+                {
+                    // Named as the embedded presets are, from the path read as a resource name:
+                    // "Presets.Basic.xml" and "Presets/Basic.xml" are both named "Basic.xml".
+                    var resourceName = filePath.Replace(Path.DirectorySeparatorChar, '.');
+                    preset.Name = resourceName[(resourceName.LastIndexOf("Presets.", StringComparison.Ordinal) + 8)..];
+                }
+
                 documents.Add(result.Value);
             }
             

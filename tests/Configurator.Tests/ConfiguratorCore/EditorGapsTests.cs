@@ -74,4 +74,35 @@ public sealed class EditorGapsTests : IDisposable
         Assert.True(loaded.IsSuccessStatusCode);
         Assert.Contains("\"newParameterValue\":\"120\"", await _client.GetStringAsync($"/api/en/editor/{id}/parameters/resolveChanged"));
     }
+
+    [Fact]
+    public async Task Search_finds_captions_in_the_UI_language_and_telemetry_by_the_AVL_id_table()
+    {
+        var id = await OpenAsync();
+        await _client.GetAsync($"/api/es/startup/translations?configurationId={id}");
+
+        Assert.Contains("\"name\":\"Tiempo de reposo\"", await _client.GetStringAsync($"/api/es/search?configurationId={id}&searchTerm=Tiempo"));
+        Assert.Contains("\"avlId\":239", await _client.GetStringAsync($"/api/en/search/avlsearch?configurationId={id}&avlSearchTerm=Ign"));
+    }
+
+    [Fact]
+    public async Task A_folder_preset_is_named_from_its_file_and_a_folder_lacking_a_document_falls_back_to_the_embedded_configuration()
+    {
+        var folder = Directory.CreateDirectory(Path.Combine(_directory, "FMB")).FullName;
+        var assembly = typeof(ResourcesLibrary.Localizations).Assembly;
+        const string prefix = "ResourcesLibrary.Configurations.FMB.";
+        foreach (var name in assembly.GetManifestResourceNames().Where(n => n.StartsWith(prefix) && n.EndsWith(".xml")))
+        {
+            using var stream = File.Create(Path.Combine(folder, name[prefix.Length..].Replace("Factory", "Folder")));
+            assembly.GetManifestResourceStream(name)!.CopyTo(stream);
+        }
+
+        Assert.True((await _client.PostAsync("/api/en/startup/useExternalConfiguration", JsonContent.Create(folder))).IsSuccessStatusCode);
+        var table = await _client.GetStringAsync($"/api/en/editor/{await OpenAsync()}/bluetooth/getbluetoothtable?presetName=Folder&tableName=CustomTable1");
+        Assert.Contains("\"parameterValue\":\"FactoryA\"", table);
+
+        File.Delete(Path.Combine(folder, "BaseExtension.xml"));
+        Assert.True((await _client.PostAsync("/api/en/startup/useExternalConfiguration", JsonContent.Create(folder))).IsSuccessStatusCode);
+        Assert.Contains("\"version\":\"FMB001\"", await _client.GetStringAsync("/api/en/startup/devices"));
+    }
 }

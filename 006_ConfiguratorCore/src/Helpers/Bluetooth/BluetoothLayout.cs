@@ -81,7 +81,8 @@ public class BluetoothLayout : IBluetoothLayout
             return Result.Fail<CustomTable>(tableResult.Error);
         }
 
-        var deviceFamily = _collector.GetDeviceFamily(tableResult.Value.layout.DeviceHardwareVersion);
+        // A configuration opened without a device has only its own hardware version.
+        var deviceFamily = _collector.GetDeviceFamily(tableResult.Value.layout.DeviceHardwareVersion ?? tableResult.Value.layout.HwVersion);
         if (!string.IsNullOrEmpty(presetName) && Path.GetExtension(presetName).ToLower() != ".xml")
         {
             presetName += ".xml";
@@ -216,12 +217,15 @@ public class BluetoothLayout : IBluetoothLayout
             .FindAllElements<CustomTable>()
             .FirstOrDefault(x => x.Name == tableName);
 
+        if (table == null)
+        {
+            return Result.Fail<(CustomTable, Layout)>(Resources.TableNameNotFound);
+        }
+
         var translator = _configurationTranslatorFactory.GetConfigurationTranslator(layout.DeviceFamily);
         _componentsUpdater.UpdateLayoutElementWithLatestValues(table, parameterContexts, translator);
 
-        return table == null ?
-            Result.Fail<(CustomTable, Layout)>(Resources.TableNameNotFound) :
-            Result.Ok((table, layout));
+        return Result.Ok((table, layout));
     }
 
     private async Task<Result<CustomTable>> GetBluetoothTableWithAppliedPresetAsync(DeviceFamily deviceFamily, string presetName, CustomTable sourceTable)
