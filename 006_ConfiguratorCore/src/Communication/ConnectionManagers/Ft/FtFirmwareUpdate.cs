@@ -74,6 +74,12 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
                 return FirmwareUpdateResult.ConvertFromValidateVersionException(exception);
             }
 
+            // The update query closes the link, so it is opened again for the upload.
+            if (!_link.Connected)
+            {
+                await _link.TryReopenAsync(ct);
+            }
+
             // A null path leaves the destination to the Firmware file type.
             var firmwareSendResult = await _connectionContext.UploadFileAsync(FileType.Firmware, null, firmware.Image, ct);
 
