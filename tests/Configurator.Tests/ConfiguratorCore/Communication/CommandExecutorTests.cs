@@ -90,7 +90,7 @@ public sealed class CommandExecutorTests
         Assert.False(tracker.State.Connected);
     }
 
-    private sealed class NoTerminal : ITerminalHubPublisher
+    internal sealed class NoTerminal : ITerminalHubPublisher
     {
         public Task SendPortAvailabilityEventAsync(string portName, PortAvailabilityEventType eventType) => Task.CompletedTask;
         public Task SendPortMessagesForGroupAsync(string portName, IEnumerable<TerminalMessage> messages) => Task.CompletedTask;

@@ -61,6 +61,9 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
 
             try
             {
+                // The identification and the update query are text on the link, not TMS frames:
+                // the context stops listening while they run, or its listener takes their replies.
+                _connectionContext.Stop();
                 var device = await ValidateDeviceInfoAsync(configuration.IMEI, ct);
                 // BlueNrg images skip the version check. The IMEI check above still runs for them.
                 if (configuration.BlueNrg is not true)
@@ -72,6 +75,10 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
             catch (ValidateVersionException exception)
             {
                 return FirmwareUpdateResult.ConvertFromValidateVersionException(exception);
+            }
+            finally
+            {
+                _connectionContext.Start();
             }
 
             // The update query closes the link, so it is opened again for the upload.
@@ -113,7 +120,7 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
                 {
                     Log.Info("Device reconnected to the port " + _link.Address + ". Checking IMEI...");
 
-                   
+                    _connectionContext.Stop();
                     await ValidateDeviceInfoAsync(configuration.IMEI, ct);
                     
                     Log.Info("Firmware update finished, device is reconnected to " + _link.Address + ".");
@@ -127,6 +134,10 @@ namespace Configurator.Core.Communication.ConnectionManagers.Ft
                 catch (ValidateVersionException exception)
                 {
                     return FirmwareUpdateResult.ConvertFromValidateVersionException(exception);
+                }
+                finally
+                {
+                    _connectionContext.Start();
                 }
             }
 
