@@ -44,6 +44,7 @@ foreach (var (key, value) in lls.Select(Split))
     state.LlsLevels[ushort.Parse(key, CultureInfo.InvariantCulture)] = value.Split(',').Select(level => ushort.Parse(level, CultureInfo.InvariantCulture)).ToArray();
 state.LlsSeconds = llsSeconds;
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
+tracker.Log = line => Console.WriteLine($"   {line}");
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
 Console.WriteLine($"{family} tracker {state[2]} (IMEI {state[3]}, firmware {state[0]}) on {port}");
@@ -51,9 +52,9 @@ var buffer = new byte[65536];
 int read;
 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 {
+    Console.WriteLine($"<- {Printable(buffer[..read])}");
     state.ReadLlsSensors();
     var answer = tracker.Receive(buffer[..read]);
-    Console.WriteLine($"<- {Printable(buffer[..read])}");
     if (answer.Length > 0)
     {
         Console.WriteLine($"-> {Printable(answer)}");
