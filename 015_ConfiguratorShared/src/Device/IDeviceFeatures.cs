@@ -11,10 +11,10 @@ namespace Configurator.Shared.Device
     public enum DeviceFileType
     {
         CanConfigFile,
-        Lvcan,
 
-        // The name other parts read for the same file.
+        // The names other parts read for the same file.
         CanFileType1 = CanConfigFile,
+        Lvcan = CanConfigFile,
     }
 
     /// <summary>

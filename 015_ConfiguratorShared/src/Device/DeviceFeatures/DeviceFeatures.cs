@@ -8,8 +8,7 @@ namespace Configurator.Shared.Device.DeviceFeatures;
 
 /// <summary>
 /// What a device line supports, chosen by its hardware version. No per-link timeouts are set, so
-/// callers use their defaults, and no special file path is known, so those files count as
-/// unsupported.
+/// callers use their defaults; a special file with no path counts as unsupported.
 /// </summary>
 public abstract class DeviceFeaturesBase : IDeviceFeatures
 {
@@ -34,7 +33,7 @@ public abstract class DeviceFeaturesBase : IDeviceFeatures
 
     public StatusProtocolFeatures GetDefaultStatusProtocolFeatures() => StatusProtocolFeatures.None;
 
-    public string GetFilePath(DeviceFileType fileType) => null;
+    public virtual string GetFilePath(DeviceFileType fileType) => null;
 
     protected static bool HasPrefix(string hwVersion, string prefix) =>
         hwVersion?.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase) ?? false;
@@ -43,6 +42,12 @@ public abstract class DeviceFeaturesBase : IDeviceFeatures
 public class FmbFeatures(DeviceInfo deviceInfo) : DeviceFeaturesBase(deviceInfo)
 {
     public override DeviceFamily Family => DeviceFamily.FMB;
+
+    /// <summary>
+    /// The CAN configuration file's path is this build's: no file of the first commit names it.
+    /// </summary>
+    public override string GetFilePath(DeviceFileType fileType) =>
+        fileType == DeviceFileType.CanConfigFile ? "can_config.bin" : null;
 }
 
 public class Fmb640Features(DeviceInfo deviceInfo) : FmbFeatures(deviceInfo)
