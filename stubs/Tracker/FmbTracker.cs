@@ -101,7 +101,7 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         Counted(ResponseId.FMB_INTERNAL_STATUS_DATA, StatusEntries(State.StatusValues.Keys));
 
     [Answers(":cfg_info")]
-    private string Info(string arguments) => string.Concat(State.Info.Select(row => $"cfg_info:{row.Key}:{row.Value}\r"));
+    private string Info(string arguments) => string.Concat(State.InfoRows.Select(row => $"cfg_info:{row.Key}:{row.Value}\r"));
 
     [Answers(":cfg_connect")]
     private string Connect(string arguments)

@@ -16,7 +16,7 @@ public partial class FtTracker
 {
     [Answers(RootRequest.RequestOneofCase.CfgsecGetActiveKey)]
     private IEnumerable<RootResponse> ActiveKey(RootRequest request) =>
-        [new RootResponse { CfgsecActiveKey = new CfgSecActiveKeyResponse { KeyNo = State.Keys.Count == 0 ? CfgSecKey.NoKey : State.Keys.Keys.Min() } }];
+        [new RootResponse { CfgsecActiveKey = new CfgSecActiveKeyResponse { KeyNo = State.ActiveKey, AttemptsLeft = (uint)State.AttemptsLeft } }];
 
     /// <summary>
     /// A keyword holds for a key that is not set, or that is set to it.

@@ -67,7 +67,7 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
     private static RootResponse Ack => new() { Ack = new ACKResponse() };
 
     [Answers(":tms_info")]
-    private string Info(string arguments) => string.Concat(State.Info.Select(row => $"TMS {row.Key}:{row.Value}\r"));
+    private string Info(string arguments) => string.Concat(State.InfoRows.Select(row => $"TMS {row.Key}:{row.Value}\r"));
 
     [Answers(RootRequest.RequestOneofCase.Connect)]
     private IEnumerable<RootResponse> Connect(RootRequest request)

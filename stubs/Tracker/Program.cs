@@ -2,12 +2,14 @@
 // pseudo-terminal pair; the program opens the other) and answers what comes in from the state of
 // an FMB or FT tracker, until it is stopped.
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
+//     [--password keyword] [--unlock-code code] [--attempts n] [--status id=type:hex]... [--file path=text]...
 using System.Globalization;
 using Tracker;
 
 string family = "FMB", port = null;
 var info = new List<string>();
 var parameters = new List<string>();
+var more = new List<(string, string)>();
 for (var i = 0; i + 1 < args.Length; i += 2)
 {
     switch (args[i])
@@ -16,6 +18,7 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--port": port = args[i + 1]; break;
         case "--info": info.Add(args[i + 1]); break;
         case "--param": parameters.Add(args[i + 1]); break;
+        case "--password" or "--unlock-code" or "--attempts" or "--status" or "--file": more.Add((args[i], args[i + 1])); break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
 }
@@ -31,6 +34,8 @@ foreach (var (key, value) in info.Select(Split))
     state.Info[int.Parse(key, CultureInfo.InvariantCulture)] = value;
 foreach (var (key, value) in parameters.Select(Split))
     state.Parameters[ulong.Parse(key, CultureInfo.InvariantCulture)] = value;
+foreach (var (option, value) in more)
+    state.Take(option, value);
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);

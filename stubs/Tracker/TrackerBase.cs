@@ -38,6 +38,8 @@ public abstract partial class TrackerBase
     /// </summary>
     public byte[] Receive(byte[] bytes)
     {
+        if (State.Restarting)
+            return [];
         lock (_received)
         {
             _received.AddRange(bytes);

@@ -82,5 +82,6 @@ public partial class TrackerState
     {
         Pending.Clear();
         Connected = false;
+        Authorized = false;
     }
 }

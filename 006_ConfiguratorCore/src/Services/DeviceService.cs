@@ -351,6 +351,8 @@ namespace Configurator.Core.Services
                         _currentDevice.Keyword = null;
                         break;
                 }
+
+                keywordStatus = unlockResult.Value;
             }
 
             return Result.Ok(new SecurityInfo(keywordStatus));
