@@ -37,6 +37,7 @@ foreach (var (key, value) in parameters.Select(Split))
 foreach (var (option, value) in more)
     state.Take(option, value);
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
+tracker.Log = line => Console.WriteLine($"   {line}");
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
 Console.WriteLine($"{family} tracker {state[2]} (IMEI {state[3]}, firmware {state[0]}) on {port}");
@@ -44,8 +45,8 @@ var buffer = new byte[65536];
 int read;
 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 {
-    var answer = tracker.Receive(buffer[..read]);
     Console.WriteLine($"<- {Printable(buffer[..read])}");
+    var answer = tracker.Receive(buffer[..read]);
     if (answer.Length > 0)
     {
         Console.WriteLine($"-> {Printable(answer)}");
