@@ -3,7 +3,9 @@
  * with LD_PRELOAD. A pseudo-terminal has no such lines, and its ioctl refuses TIOCMGET, TIOCMSET,
  * TIOCMBIS and TIOCMBIC with ENOTTY; where the real ioctl fails so, this one keeps the lines of
  * each file descriptor and reports them as a serial adapter would. Every other call goes to the
- * real ioctl unchanged.
+ * real ioctl unchanged. Nor does a pseudo-terminal send what is written: a flush of its output
+ * throws away what the other end has not read yet, bytes an adapter has sent once drained; so
+ * there the output's flush keeps them.
  * Build: gcc -shared -fPIC -o libmodemlines.so modemlines.c -ldl
  */
 #define _GNU_SOURCE
@@ -11,6 +13,7 @@
 #include <errno.h>
 #include <stdarg.h>
 #include <sys/ioctl.h>
+#include <termios.h>
 
 #define MAX_FDS 4096
 
@@ -39,4 +42,17 @@ int ioctl(int fd, unsigned long request, ...)
     case TIOCMBIC: lines[fd] &= ~*bits; return 0;
     }
     return result;
+}
+
+int tcflush(int fd, int queue)
+{
+    static int (*real_tcflush)(int, int);
+    int bits;
+    if (!real_tcflush)
+        real_tcflush = (int (*)(int, int))dlsym(RTLD_NEXT, "tcflush");
+
+    int (*real_ioctl)(int, unsigned long, ...) = (int (*)(int, unsigned long, ...))dlsym(RTLD_NEXT, "ioctl");
+    if (queue != TCIFLUSH && real_ioctl(fd, TIOCMGET, &bits) != 0 && errno == ENOTTY)
+        return queue == TCOFLUSH ? 0 : real_tcflush(fd, TCIFLUSH);
+    return real_tcflush(fd, queue);
 }

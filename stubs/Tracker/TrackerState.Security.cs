@@ -101,17 +101,23 @@ public partial class TrackerState
     /// </summary>
     public void Take(string option, string value)
     {
-        var (key, text) = (value.Split('=', 2)[0], value.Split('=', 2).ElementAtOrDefault(1) ?? "");
+        var (key, text) = Pair(value, '=');
         switch (option)
         {
             case "--password": Keys[CfgSecKey.Primary] = value; break;
             case "--unlock-code": UnlockCode = value; break;
             case "--attempts": AttemptsLeft = int.Parse(value, CultureInfo.InvariantCulture); break;
             case "--status":
-                var (type, hex) = (text.Split(':', 2)[0], text.Split(':', 2).ElementAtOrDefault(1) ?? "");
+                var (type, hex) = Pair(text, ':');
                 StatusValues[ushort.Parse(key, CultureInfo.InvariantCulture)] = (byte.Parse(type, CultureInfo.InvariantCulture), Convert.FromHexString(hex));
                 break;
             case "--file": Files[key] = ((int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(), Encoding.UTF8.GetBytes(text)); break;
         }
+    }
+
+    private static (string, string) Pair(string text, char separator)
+    {
+        var parts = text.Split(separator, 2);
+        return (parts[0], parts.Length > 1 ? parts[1] : "");
     }
 }

@@ -21,7 +21,7 @@ namespace Configurator.Tests.ConfiguratorCore.Communication;
 /// loopback link, through CommandExecutor as DeviceService drives it: read the info on the port,
 /// connect, read and write parameters, disconnect.
 /// </summary>
-public sealed class CommandExecutorTests
+public sealed partial class CommandExecutorTests
 {
     private const string Port = "ttyTEST";
     private readonly CurrentDevice _device = new();
