@@ -70,7 +70,8 @@ namespace Configurator.Core.Communication.ConnectionManagers
 
         /// <summary>
         /// Only the info read runs under the link guard; the FT authorization step runs after the
-        /// guard is released.
+        /// guard is released. An FMB device's Bluetooth and status probes are read too, as on a
+        /// port opened for the info, since the device is initialized from this info again.
         /// </summary>
         public async Task<Result<DeviceInfo>> GetDeviceInfo(bool readFtAuthorization, CancellationToken cancellationToken)
         {
@@ -80,9 +81,12 @@ namespace Configurator.Core.Communication.ConnectionManagers
                 var features = DeviceFeaturesFactory.Create(deviceInfo);
 
                 // Authorization is read only when the caller asks for it and the device belongs to
-                // the FT family; otherwise the plain info is returned.
+                // the FT family.
                 if (readFtAuthorization && features.Family == DeviceFamily.FtFamily)
                     return await ReadAuthorizationInfo(deviceInfo, cancellationToken);
+
+                if (features.Family != DeviceFamily.FtFamily)
+                    return await _linkGuard.RunAsync(() => ReadExtraFmbDeviceInfoAsync(deviceInfo, cancellationToken), nameof(GetDeviceInfo));
 
                 return Result.Ok(deviceInfo);
             });

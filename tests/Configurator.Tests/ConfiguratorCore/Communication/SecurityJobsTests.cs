@@ -78,7 +78,10 @@ public sealed partial class CommandExecutorTests
     public async Task The_can_configuration_file_is_written_over_and_deleted()
     {
         var tracker = new FmbTracker(FmbTracker.StartingState());
-        var service = Service(await ConnectAsync(tracker));
+        tracker.State.Take("--status", "790=0:01");
+        var executor = await ConnectAsync(tracker);
+        var service = Service(executor);
+        Assert.True((await executor.Generic.OnGetDeviceInfo(default)).Value.LvcanIsPresent);
         var path = _device.DeviceFeatures.GetFilePath(DeviceFileType.Lvcan);
         var file = Enumerable.Range(0, 1300).Select(i => (byte)i).ToArray();
 
