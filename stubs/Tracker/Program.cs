@@ -3,6 +3,7 @@
 // an FMB or FT tracker, until it is stopped.
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
 //     [--bt address=name,pin]... [--lls statusid=level,level...]... [--lls-seconds seconds]
+//     [--password keyword] [--unlock-code code] [--attempts n] [--status id=type:hex]... [--file path=text]...
 using System.Globalization;
 using Tracker;
 
@@ -12,6 +13,7 @@ var parameters = new List<string>();
 var bluetooth = new List<string>();
 var lls = new List<string>();
 var llsSeconds = 10;
+var more = new List<(string, string)>();
 for (var i = 0; i + 1 < args.Length; i += 2)
 {
     switch (args[i])
@@ -23,6 +25,7 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--bt": bluetooth.Add(args[i + 1]); break;
         case "--lls": lls.Add(args[i + 1]); break;
         case "--lls-seconds": llsSeconds = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
+        case "--password" or "--unlock-code" or "--attempts" or "--status" or "--file": more.Add((args[i], args[i + 1])); break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
 }
@@ -43,6 +46,8 @@ foreach (var (key, value) in bluetooth.Select(Split))
 foreach (var (key, value) in lls.Select(Split))
     state.LlsLevels[ushort.Parse(key, CultureInfo.InvariantCulture)] = value.Split(',').Select(level => ushort.Parse(level, CultureInfo.InvariantCulture)).ToArray();
 state.LlsSeconds = llsSeconds;
+foreach (var (option, value) in more)
+    state.Take(option, value);
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 tracker.Log = line => Console.WriteLine($"   {line}");
 
