@@ -2,16 +2,14 @@
 // digital outputs, which its status reports, and the SIM PIN and the active SIM slot.
 using Configurator.Base.Communication.Commands.AdvancedCommands.Enums;
 using Configurator.Base.Converters;
+using Ids = Configurator.Shared.DeviceInternalStatuses.Constants.DeviceInternalStatusIds;
 
 namespace Tracker;
 
 public partial class FmbTracker
 {
-    // Status ids of the counters (as FmbCellularStatusMapper reads them), the active SIM slot and
-    // the digital outputs (as DoutsMapper reads them).
-    private const ushort SentData = 0x220, ReceivedData = 0x221, SentSms = 0x222, ReceivedSms = 0x223;
-    private const ushort ActiveSimSlot = 558, Douts = 783;
-    private const byte ByteType = 0, UIntType = 4, TextType = 10;
+    // The type codes of the status values these are: a byte, a 4-byte number, a text.
+    private const byte StatusByte = 0, StatusNumber = 4, StatusText = 10;
 
     /// <summary>
     /// Counts of traffic already made, the first SIM slot active, and two digital outputs, both off
@@ -19,27 +17,27 @@ public partial class FmbTracker
     /// </summary>
     private static void AddCommandValues(TrackerState state)
     {
-        foreach (var (id, count) in new[] { (SentData, 2048u), (ReceivedData, 1024u), (SentSms, 5u), (ReceivedSms, 3u) })
-            state.StatusValues[id] = (UIntType, EndianBitConverter.Big.GetBytes(count));
-        state.StatusValues[ActiveSimSlot] = (ByteType, [0]);
-        state.StatusValues[Douts] = (TextType, "200"u8.ToArray());
+        foreach (var (id, count) in new[] { (Ids.SentData, 2048u), (Ids.ReceivedData, 1024u), (Ids.SentSms, 5u), (Ids.ReceivedSms, 3u) })
+            state.StatusValues[(ushort)id] = (StatusNumber, EndianBitConverter.Big.GetBytes(count));
+        state.StatusValues[(ushort)Ids.SelectedSim] = (StatusByte, [0]);
+        state.StatusValues[(ushort)Ids.Dout] = (StatusText, "200"u8.ToArray());
     }
 
     [Answers(CommandId.SMS_SENT)]
-    private IEnumerable<(ResponseId, byte[])> ResetSentSms(byte[] payload) => Reset(SentSms, ResponseId.SMS_SENT);
+    private IEnumerable<(ResponseId, byte[])> ResetSentSms(byte[] payload) => Reset(Ids.SentSms, ResponseId.SMS_SENT);
 
     [Answers(CommandId.SMS_RECEIVED)]
-    private IEnumerable<(ResponseId, byte[])> ResetReceivedSms(byte[] payload) => Reset(ReceivedSms, ResponseId.SMS_RECEIVED);
+    private IEnumerable<(ResponseId, byte[])> ResetReceivedSms(byte[] payload) => Reset(Ids.ReceivedSms, ResponseId.SMS_RECEIVED);
 
     [Answers(CommandId.TCP_SENT)]
-    private IEnumerable<(ResponseId, byte[])> ResetSentData(byte[] payload) => Reset(SentData, ResponseId.TCP_SENT);
+    private IEnumerable<(ResponseId, byte[])> ResetSentData(byte[] payload) => Reset(Ids.SentData, ResponseId.TCP_SENT);
 
     [Answers(CommandId.TCP_RECEIVED)]
-    private IEnumerable<(ResponseId, byte[])> ResetReceivedData(byte[] payload) => Reset(ReceivedData, ResponseId.TCP_RECEIVED);
+    private IEnumerable<(ResponseId, byte[])> ResetReceivedData(byte[] payload) => Reset(Ids.ReceivedData, ResponseId.TCP_RECEIVED);
 
-    private IEnumerable<(ResponseId, byte[])> Reset(ushort counter, ResponseId reply)
+    private IEnumerable<(ResponseId, byte[])> Reset(Ids counter, ResponseId reply)
     {
-        State.StatusValues[counter] = (UIntType, new byte[4]);
+        State.StatusValues[(ushort)counter] = (StatusNumber, new byte[4]);
         return [(reply, [])];
     }
 
@@ -50,10 +48,10 @@ public partial class FmbTracker
     [Answers(CommandId.SetDigitalOutput)]
     private IEnumerable<(ResponseId, byte[])> SetDigitalOutput(byte[] payload)
     {
-        var outputs = State.StatusValues[Douts].Value.ToArray();
+        var outputs = State.StatusValues[(ushort)Ids.Dout].Value.ToArray();
         if (payload.Length == 2 && payload[0] < outputs[0] - '0')
             outputs[payload[0] + 1] = (byte)(payload[1] == 1 ? '1' : '0');
-        State.StatusValues[Douts] = (TextType, outputs);
+        State.StatusValues[(ushort)Ids.Dout] = (StatusText, outputs);
         return [(ResponseId.SetDigitalOutput, [])];
     }
 
@@ -69,7 +67,7 @@ public partial class FmbTracker
             ? State.OperateSim(operation == (int)TrackerState.SimPinOperation.ToggleActive ? 1 - State.ActiveSim : State.ActiveSim,
                 (TrackerState.SimPinOperation)operation, fields[1], fields[2])
             : TrackerState.SimPinResult.BadArguments;
-        State.StatusValues[ActiveSimSlot] = (ByteType, [(byte)State.ActiveSim]);
+        State.StatusValues[(ushort)Ids.SelectedSim] = (StatusByte, [(byte)State.ActiveSim]);
         return $"<SIMPIN>{fields[0]},{(int)result}\r";
     }
 }

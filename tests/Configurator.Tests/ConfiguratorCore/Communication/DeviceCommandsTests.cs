@@ -10,6 +10,7 @@ using Configurator.Shared.DeviceInternalStatuses.Douts;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.DeviceStatus;
 using Configurator.Shared.Models.Enums;
+using Jalterex.Tms.ProtoMessages;
 using Tracker;
 using Xunit;
 
@@ -78,5 +79,24 @@ public sealed class DeviceCommandsTests
         Assert.False(wrong.Value.Success);
         Assert.Equal(TrackerState.PinAttempts - 1, tracker.State.Sims[0].PinAttemptsLeft);
         Assert.Equal("1234", tracker.State.Sims[0].Pin);
+    }
+
+    [Theory]
+    [InlineData("FMB")]
+    [InlineData("FT")]
+    public async Task A_password_is_changed_only_from_the_one_set_and_removed(string family)
+    {
+        TrackerBase tracker = family == "FT" ? new FtTracker(FtTracker.StartingState()) : new FmbTracker(FmbTracker.StartingState());
+        await ConnectAsync(tracker);
+        var security = _executor.Security;
+
+        Assert.True((await security.SetKeyword("abc12", "abc12", ConfigurationKeyType.Primary, default)).Value.ResultSuccess);
+        var wrong = await security.ChangeKeyword("wrong1", "xyz12", ConfigurationKeyType.Primary, default);
+        Assert.False(wrong.IsSuccess && wrong.Value.ResultSuccess);
+        Assert.True((await security.ChangeKeyword("abc12", "xyz12", ConfigurationKeyType.Primary, default)).Value.ResultSuccess);
+        Assert.Equal("xyz12", tracker.State.Keys[CfgSecKey.Primary]);
+
+        Assert.True((await security.RemoveKeyword(ConfigurationKeyType.Primary, default)).Value.ResultSuccess);
+        Assert.Empty(tracker.State.Keys);
     }
 }
