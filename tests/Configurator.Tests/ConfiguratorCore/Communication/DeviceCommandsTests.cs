@@ -5,7 +5,9 @@ using Configurator.Core.Services;
 using Configurator.Logging.Base;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Conventions;
+using Configurator.Shared.Communication.Models;
 using Configurator.Shared.Device;
+using Configurator.Shared.DeviceInternalStatuses.Constants;
 using Configurator.Shared.DeviceInternalStatuses.Douts;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.DeviceStatus;
@@ -98,5 +100,20 @@ public sealed class DeviceCommandsTests
 
         Assert.True((await security.RemoveKeyword(ConfigurationKeyType.Primary, default)).Value.ResultSuccess);
         Assert.Empty(tracker.State.Keys);
+    }
+
+    [Fact]
+    public async Task A_generic_command_answers_as_its_ack_or_its_nack()
+    {
+        var tracker = new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+
+        var sent = await commands.SendGenericCommand(new GenericCommandArgs { RequestId = "42", ResponseAckId = "49", ResponseNackId = "FFFF", Payload = "00" }, default);
+        var refused = await commands.SendGenericCommand(new GenericCommandArgs { RequestId = "99", ResponseAckId = "36", ResponseNackId = "FFFF" }, default);
+
+        Assert.True(sent.IsSuccess);
+        Assert.Equal(new byte[4], tracker.State.StatusValues[(ushort)DeviceInternalStatusIds.SentSms].Value);
+        // The nack's own text (none), not a reply that could not be read.
+        Assert.Equal("", refused.Error);
     }
 }

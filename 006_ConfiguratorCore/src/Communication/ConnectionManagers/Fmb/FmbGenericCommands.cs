@@ -187,9 +187,10 @@ internal class FmbGenericCommands : IGenericCommandManagement
             : _commandFactory.CreateCommand(statusTransferArgs.RequestId, statusTransferArgs.ResponseTimeout,
                 statusTransferArgs.ResponseAckId);
         # region
-        // command.Value is read without checking HasNoValue first.
+        // command.Value is read without checking HasNoValue first. The reply is read as either the
+        // ack or the nack.
         var text = await _linkGuard.RunAsync(new Task<Result<AdvancedResponse>>(() => _link.FmbWriteAsync(command.Value, ct)
-            .OnSuccess(() => _internalCommands.AdvancedReadInternal(command.Value, ct)).Result), nameof(ExecuteDynamicCommand));
+            .OnSuccess(() => _internalCommands.AdvancedReadInternal(command.Value, [statusTransferArgs.ResponseAckId, statusTransferArgs.ResponseNackId], ct)).Result), nameof(ExecuteDynamicCommand));
         
         if(text.IsSuccess)
         {

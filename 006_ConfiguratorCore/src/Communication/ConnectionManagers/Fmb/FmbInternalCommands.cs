@@ -43,12 +43,19 @@ namespace Configurator.Core.Communication.ConnectionManagers.Fmb
             return AdvancedReadInternal(command, command.ExpectedResponseId, cancellationToken);
         }
 
-        public async Task<Result<AdvancedResponse>> AdvancedReadInternal(AdvancedCommand command, ResponseId expected, CancellationToken cancellationToken)
+        public Task<Result<AdvancedResponse>> AdvancedReadInternal(AdvancedCommand command, ResponseId expected, CancellationToken cancellationToken)
+        {
+            return AdvancedReadInternal(command, [expected], cancellationToken);
+        }
+
+        public async Task<Result<AdvancedResponse>> AdvancedReadInternal(AdvancedCommand command, ResponseId[] expected, CancellationToken cancellationToken)
         {
             // A TimeoutOverride of zero or below falls back to the instance timeout; only positive
             // overrides replace it.
             var timeout = command.TimeoutOverride > 0 ? command.TimeoutOverride : _timeout;
-            string errorMessage = (expected == ResponseId.GetRecords) ? Resources.FailedToReadRecords : string.Format(Resources.FailedToGetFmt0, expected);
+            // Only the first expected id picks the message, so expected must hold at least one
+            // element or indexing throws.
+            string errorMessage = (expected[0] == ResponseId.GetRecords) ? Resources.FailedToReadRecords : string.Format(Resources.FailedToGetFmt0, string.Join(",", expected));
             // Steps run in order and stop at the first failure: timed read, conversion to the
             // expected response ids, then the validity check, which fails with the CRC message.
             var result = await ResultTimeoutExtension.ExecuteWithTimeout<Response>(token => _link.ReadAsync(command.ProtocolId, command.RequestId, token), timeout, cancellationToken)
