@@ -116,4 +116,20 @@ public sealed class DeviceCommandsTests
         // The nack's own text (none), not a reply that could not be read.
         Assert.Equal("", refused.Error);
     }
+
+    [Fact]
+    public async Task Files_are_uploaded_read_and_deleted_and_a_missing_one_is_not()
+    {
+        var tracker = new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+        var bytes = Enumerable.Range(0, 1300).Select(i => (byte)i).ToArray();
+
+        Assert.True((await commands.UploadFile("sd/a.bin", new MemoryStream(bytes), default)).IsSuccess);
+        Assert.True((await commands.UploadFile("sd/b.txt", new MemoryStream("b"u8.ToArray()), default)).IsSuccess);
+        Assert.Equal(1300, (await commands.GetFileInfo("sd/a.bin", default)).Value.FileSize);
+
+        Assert.True((await commands.DeleteFiles(["sd/a.bin", "sd/b.txt"], default)).IsSuccess);
+        Assert.True((await commands.DeleteFiles(["sd/b.txt"], default)).IsFailure);
+        Assert.Empty(tracker.State.Files.Keys.Where(path => path.StartsWith("sd/")));
+    }
 }

@@ -135,8 +135,7 @@ internal class FmbFiles: IFileManagement
                 fileManagement.ToBytes())
             .ToResult(Resources.InvalidCommand);
 
-        // Only the ACK is checked; the parser's return value is discarded, so a failed parse does
-        // not change the outcome here.
+        // The ACK's return code decides: a file the device did not delete is a failure.
         Log.Info("Parsing ACK to delete request");
         var responseAckTask = new Task<Result<AdvancedResponse>>(()
             => _link
@@ -146,19 +145,10 @@ internal class FmbFiles: IFileManagement
                         .AdvancedReadInternal(deleteCommandRes.Value,
                             ResponseId.SendFileManagementAck,
                             ct))
-                .OnSuccess(response =>
-                {
-                    new FileDeleteAckParser(response).GetValue();
-                })
                 .Result);
         var ackRes = await _linkGuard.RunAsync(responseAckTask, nameof(DeleteFilesFromDevice));
 
-        if (ackRes.IsFailure)
-        {
-            return ackRes;
-        }
-
-        return Result.Ok();
+        return ackRes.OnSuccess(response => new FileDeleteAckParser(response).GetValue());
     }
 
     /// <inheritdoc />
