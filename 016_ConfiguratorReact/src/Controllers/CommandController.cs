@@ -337,9 +337,9 @@ namespace ConfiguratorReact.Controllers
                     var fileStreamResult = File(System.IO.File.Open(archivePath, FileMode.Open), "application/zip", "certificates.zip");
                     // The archive is streamed to the response here, before the finally block
                     // deletes it; returning the FileStreamResult alone would let the framework
-                    // open the file only after it had been removed.
+                    // open the file only after it had been removed, so nothing is left to execute.
                     await fileStreamResult.ExecuteResultAsync(ControllerContext);
-                    return fileStreamResult;
+                    return new EmptyResult();
                 }
                 finally
                 {
