@@ -22,15 +22,16 @@ public partial class FtTracker
     private string UpdateQuery(string arguments) => $"<UPDQUERY>:{State.UpdateQuery(arguments, FirmwareDeviceId)}\r";
 
     /// <summary>
-    /// Only a firmware image is taken, in the chunk size and ack count the program offers.
+    /// A firmware image, or another file to a path that is free (FtTracker.Files), is taken in the
+    /// chunk size and ack count the program offers.
     /// </summary>
     [Answers(RootRequest.RequestOneofCase.FileUpload)]
     private IEnumerable<RootResponse> FileUpload(RootRequest request)
     {
-        var firmware = request.FileUpload.FileType == FileType.Firmware;
-        _uploading = firmware ? request.FileUpload : null;
+        var status = UploadStatus(request.FileUpload);
+        _uploading = status == FileStatus.Ok ? request.FileUpload : null;
         _upload.Clear();
-        return [new RootResponse { FileUpload = new FileUploadResponse { Status = firmware ? FileStatus.Ok : FileStatus.Error, TransferParams = request.FileUpload.TransferParams } }];
+        return [new RootResponse { FileUpload = new FileUploadResponse { Status = status, TransferParams = request.FileUpload.TransferParams } }];
     }
 
     /// <summary>
@@ -51,8 +52,8 @@ public partial class FtTracker
             return received % _uploading.TransferParams.BytesAck == 0 ? FileAck(FileStatus.Ok) : [];
         if (Crc16.ComputeChecksum(_upload.ToArray()) != _uploading.FileInfo.FileCrc16)
             return FileAck(FileStatus.Crc);
+        KeepUpload(_uploading);
         _uploading = null;
-        State.Restart(_upload);
         return FileAck(FileStatus.Ok);
     }
 
