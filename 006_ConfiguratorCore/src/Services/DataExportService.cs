@@ -92,8 +92,9 @@ public class DataExportService
 
     public async Task<Result> CaptureDump(FileTransferStatusDelegate fileTransferStatusDelegate, FileChunkTransferStatusDelegate fileChunkTransferStatusDelegate)
     {
+        // The folder is made by the file store as the first dump file is saved, once the device
+        // has answered with its dump files.
         var directory = Path.Combine(await _settingsService.GetLogPathAsync(PathType.DeviceLog), FilePrefix);
-        Directory.CreateDirectory(directory);
         return await _communication.Files.CaptureDump(directory, fileTransferStatusDelegate, fileChunkTransferStatusDelegate, CancellationToken.None);
     }
 

@@ -8,8 +8,7 @@ namespace Configurator.Shared.Device.DeviceFeatures;
 
 /// <summary>
 /// What a device line supports, chosen by its hardware version. No per-link timeouts are set, so
-/// callers use their defaults, and no special file path is known, so those files count as
-/// unsupported.
+/// callers use their defaults, and a special file that a line does not name counts as unsupported.
 /// </summary>
 public abstract class DeviceFeaturesBase : IDeviceFeatures
 {
@@ -34,15 +33,24 @@ public abstract class DeviceFeaturesBase : IDeviceFeatures
 
     public StatusProtocolFeatures GetDefaultStatusProtocolFeatures() => StatusProtocolFeatures.None;
 
-    public string GetFilePath(DeviceFileType fileType) => null;
+    public virtual string GetFilePath(DeviceFileType fileType) => null;
 
     protected static bool HasPrefix(string hwVersion, string prefix) =>
         hwVersion?.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase) ?? false;
 }
 
+/// <summary>
+/// The CAN configuration file (the one the LVCAN upload writes and the CAN header widget reads) is
+/// kept at this build's path.
+/// </summary>
 public class FmbFeatures(DeviceInfo deviceInfo) : DeviceFeaturesBase(deviceInfo)
 {
+    public const string CanConfigFilePath = "/can/config.bin";
+
     public override DeviceFamily Family => DeviceFamily.FMB;
+
+    public override string GetFilePath(DeviceFileType fileType) =>
+        fileType is DeviceFileType.CanConfigFile or DeviceFileType.Lvcan ? CanConfigFilePath : null;
 }
 
 public class Fmb640Features(DeviceInfo deviceInfo) : FmbFeatures(deviceInfo)
