@@ -26,6 +26,7 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         var state = TrackerState.Of("3.28.1", "FMB001", "352093081234567", (100, "60"), (101, "internet"));
         state.StatusValues[(ushort)DeviceStatusParameterId.LvcanAdapterPresence] = (0, [0]);
         state.StatusValues[(ushort)DeviceStatusParameterId.TetraFeatureBits] = (7, new byte[8]);
+        AddLiveData(state);
         return state;
     }
 
@@ -97,8 +98,11 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         [(ResponseId.StatusInfoShort, StatusEntries([EndianBitConverter.Big.ToUInt16(payload, 0)]))];
 
     [Answers(CommandId.FMB_INTERNAL_STATUS_DATA)]
-    private IEnumerable<(ResponseId, byte[])> InternalStatus(byte[] payload) =>
-        Counted(ResponseId.FMB_INTERNAL_STATUS_DATA, StatusEntries(State.StatusValues.Keys));
+    private IEnumerable<(ResponseId, byte[])> InternalStatus(byte[] payload)
+    {
+        MoveClock(State);
+        return Counted(ResponseId.FMB_INTERNAL_STATUS_DATA, StatusEntries(State.StatusValues.Keys));
+    }
 
     [Answers(":cfg_info")]
     private string Info(string arguments) => string.Concat(State.Info.Select(row => $"cfg_info:{row.Key}:{row.Value}\r"));

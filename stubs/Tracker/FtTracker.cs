@@ -20,7 +20,7 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
     /// plainest FT configuration, with its two parameters.
     /// </summary>
     public static TrackerState StartingState()
-        => TrackerState.Of("1.4.2", "FT3000", "352093089876543", (1000, "30"), (1001, "internet"));
+        => AddLiveData(TrackerState.Of("1.4.2", "FT3000", "352093089876543", (1000, "30"), (1001, "internet")));
 
     protected override int MessageLength(List<byte> received)
     {
@@ -46,6 +46,7 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
             ? AnswerRequest(RootRequest.Parser.ParseFrom(e.PayloadBytes))
             : TryAnswer((TMSChannel)e.Channel, e.PayloadBytes, out byte[] other) ? other : []);
         new TmsTransportProtocolHandler(payloads).ReceiveBytes(message);
+        answer.AddRange(FileChunks());
         return answer.ToArray();
     }
 
@@ -147,6 +148,7 @@ public partial class FtTracker(TrackerState state) : TrackerBase(state)
                     new STParameter { DevName = new STParamDeviceName { DeviceName = State[2] } },
                     new STParameter { FwVer = new STParamFWVersion { FwVersion = State[0] } },
                     new STParameter { ModemInfo = new STParamModemModuleInfo { Imei = State[3] } },
+                    StatusReport(),
                 },
             },
         },

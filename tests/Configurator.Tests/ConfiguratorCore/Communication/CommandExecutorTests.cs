@@ -1,6 +1,7 @@
 using Configurator.Base.Communication;
 using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Core.Portation;
 using Configurator.Firmware.Update.Reader;
 using Configurator.LayoutModels.Enums;
 using Configurator.Logging.Base;
@@ -26,14 +27,19 @@ public sealed class CommandExecutorTests
     private const string Port = "ttyTEST";
     private readonly CurrentDevice _device = new();
 
-    private async Task<CommandExecutor> ConnectAsync(TrackerBase tracker)
+    private Task<CommandExecutor> ConnectAsync(TrackerBase tracker) => ConnectAsync(tracker, _device);
+
+    /// <summary>
+    /// The program's CommandExecutor connected to the tracker, with the file store given.
+    /// </summary>
+    internal static async Task<CommandExecutor> ConnectAsync(TrackerBase tracker, CurrentDevice device, IFileStore fileStore = null)
     {
         var loggerFactory = new DummyLoggerFactory();
         var features = new SimpleDynamicFeaturesChecker();
-        var executor = new CommandExecutor(_device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), _device, new NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
+        var executor = new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, new NoTerminal(), loggerFactory, 20000, features), fileStore, loggerFactory, features);
         var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, default);
         Assert.Equal(tracker.State[2], info.Value.HwVersion);
-        _device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
+        device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
         Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
         return executor;
     }
