@@ -55,6 +55,7 @@ public partial class FmbTracker
     {
         if (arguments != "1" || !State.Connected)
             return "";
+        UpdateStatusValues(State);
         var time = DateTime.UtcNow.ToString("HH:mm:ss");
         ulong Value(Ids id) => State.StatusValues.GetValueOrDefault((ushort)id).Value?.Aggregate(0UL, (number, b) => number << 8 | b) ?? 0;
         return string.Concat(new[]

@@ -1,6 +1,6 @@
 // Stands in for an FMB tracker's live status: its GNSS, GSM, SIM, power, storage, module and I/O
 // values, held in the tracker's status values; its time, uptime and GNSS packet count follow its
-// clock, as each status read finds them.
+// clock, and its name, IMEI and firmware its info rows, as each status read finds them.
 using Configurator.Base.Converters;
 using Configurator.Shared.Device.DeviceFeatures;
 using Configurator.Shared.Helpers.Enums;
@@ -43,9 +43,6 @@ public partial class FmbTracker
         void Set(Ids id, byte type, byte[] value) => state.StatusValues[(ushort)id] = (type, value);
         void Number(Ids id, uint value) => Set(id, UIntType, EndianBitConverter.Big.GetBytes(value));
 
-        Set(Ids.DeviceName, TextType, System.Text.Encoding.ASCII.GetBytes(state[2]));
-        Set(Ids.DeviceImei, TextType, System.Text.Encoding.ASCII.GetBytes(state[3]));
-        Set(Ids.FirmwareVersion, TextType, System.Text.Encoding.ASCII.GetBytes(state[0]));
         Number(Ids.PowerVoltage, 12600);
         Number(Ids.BatteryVoltage, 4100);
         Number(Ids.ChargeLevel, 95);
@@ -85,14 +82,17 @@ public partial class FmbTracker
         state.StatusValues[50000] = (ByteType, [1]);
         state.StatusValues[50100] = (ByteType, [0]);
 
-        MoveClock(state);
+        UpdateStatusValues(state);
     }
 
     /// <summary>
-    /// The values that count time, as the tracker's clock has them now.
+    /// The values that count time, as the tracker's clock has them now, and those its info rows
+    /// give.
     /// </summary>
-    private static void MoveClock(TrackerState state)
+    private static void UpdateStatusValues(TrackerState state)
     {
+        foreach (var (id, row) in new[] { (Ids.FirmwareVersion, 0), (Ids.DeviceName, 2), (Ids.DeviceImei, 3) })
+            state.StatusValues[(ushort)id] = (TextType, System.Text.Encoding.ASCII.GetBytes(state[row]));
         var now = DateTimeOffset.UtcNow;
         var (started, uptime) = ((uint)state.Started.ToUnixTimeSeconds(), (uint)(now - state.Started).TotalSeconds);
         foreach (var (id, value) in new[] { (Ids.RtcTime, (uint)now.ToUnixTimeSeconds()), (Ids.DeviceUptime, uptime), (Ids.LastRecordSend, started), (Ids.LastServerResponseTime, started), (Ids.GnssPackets, uptime * 5 + 4200) })

@@ -102,7 +102,7 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
     [Answers(CommandId.FMB_INTERNAL_STATUS_DATA)]
     private IEnumerable<(ResponseId, byte[])> InternalStatus(byte[] payload)
     {
-        MoveClock(State);
+        UpdateStatusValues(State);
         return Counted(ResponseId.FMB_INTERNAL_STATUS_DATA, StatusEntries(State.StatusValues.Keys));
     }
 

@@ -40,7 +40,7 @@ public partial class FtTracker
         new() { GnssInfo = new STParamGNSSModuleInfo { Version = "GNSS 2.1" } },
         new() { GnssPos = new STParamGNSSPosition { Lat = 54.6872, Lon = 25.2797, Alt = 112, GsMs = 0, Course = 90 } },
         new() { ModemStatus = new STParamModemStatus { Power = STParamModemStatus.Types.ModemPowerState.PowerOn, SignalLevel = STParamModemStatus.Types.ModemSignalLevel.SignalLevelGood, ModemOperator = 24602 } },
-        new() { ModemDataStatus = new ModemDataStatus { GprsActive = true, RecordsSentCnt = 120, DataSentMonthBytes = 48_000, DataReceivedMonthBytes = 6_000, SmsSentMonthCnt = 2, SmsReceivedMonthCnt = 3 } },
+        new() { ModemDataStatus = new ModemDataStatus { GprsActive = true, RecordsSentCnt = 120, LastRecordSentTs = (ulong)state.Started.ToUnixTimeSeconds(), LastRecordAcceptedTs = (ulong)state.Started.ToUnixTimeSeconds(), DataSentMonthBytes = 48_000, DataReceivedMonthBytes = 6_000, SmsSentMonthCnt = 2, SmsReceivedMonthCnt = 3 } },
         new() { ModemSockets = new ModemSocketStatus { Sockets = { new ModemSocketStatus.Types.SocketStatus { IpAddress = "127.0.0.1", Port = 5699, Service = ModemSocketStatus.Types.SocketStatus.Types.SocketService.RecSend, IsConnected = true } } } },
         new() { ModemSimStatuses = new ModemSIMStatuses { Statuses = { new ModemSIMStatuses.Types.ModemSIMStatus { SimSlot = ModemSIMStatuses.Types.ModemSIMSlot.Sim1, Active = true, SimState = ModemSIMStatuses.Types.ModemSIMState.SimReady, SimImsi = 246021234567890, SimIccid = "8937020000000000001" } } } },
         new() { IoElementsBase = new STParamIOElements { IoElements = { new STParamIOValue { Id = 239, BoolValue = true }, new STParamIOValue { Id = 240, BoolValue = false } } } },
