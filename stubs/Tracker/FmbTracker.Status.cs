@@ -2,8 +2,6 @@
 // values, held in the tracker's status values; its time, uptime and GNSS packet count follow its
 // clock, and its name, IMEI and firmware its info rows, as each status read finds them.
 using Configurator.Base.Converters;
-using Configurator.Shared.Device.DeviceFeatures;
-using Configurator.Shared.Helpers.Enums;
 using Ids = Configurator.Shared.DeviceInternalStatuses.Constants.DeviceInternalStatusIds;
 
 namespace Tracker;
@@ -21,17 +19,12 @@ public partial class FmbTracker
     private const byte ByteType = 0, UIntType = 4, ULongType = 7, FloatType = 8, DoubleType = 9, TextType = 10;
 
     /// <summary>
-    /// What the tracker has to show and give from its start: status values, records and dump files.
+    /// What the tracker has to show and give from its start: status values and records.
     /// </summary>
     public static void AddLiveData(TrackerState state)
     {
         AddStatusValues(state);
         AddRecords(state);
-        AddDumpFiles(state);
-
-        // A CAN configuration is loaded: the make, model and year it is for, and its file.
-        state.StatusValues[(ushort)DeviceStatusParameterId.CanConfigInfo] = (TextType, "Skoda Octavia 2019"u8.ToArray());
-        state.Files[FmbFeatures.CanConfigFilePath] = (DateTimeOffset.UtcNow.AddDays(-3), "[CAN]\nvehicle=Skoda Octavia 2019\n"u8.ToArray());
     }
 
     /// <summary>

@@ -18,7 +18,7 @@ public partial class TrackerState
 
 public partial class FtTracker
 {
-    private const string LogsFolder = "/logs/";
+    private const string LogsFolder = "logs/";
 
     /// <summary>
     /// Two logs of the tracker's last restarts, as text lines of its time and uptime.
@@ -27,7 +27,7 @@ public partial class FtTracker
     {
         var now = DateTimeOffset.UtcNow;
         foreach (var (name, lines) in new[] { ("boot_1.log", 300), ("boot_2.log", 120) })
-            state.Files[LogsFolder + name] = (now, System.Text.Encoding.ASCII.GetBytes(string.Concat(
+            state.Files[LogsFolder + name] = ((int)now.ToUnixTimeSeconds(), System.Text.Encoding.ASCII.GetBytes(string.Concat(
                 Enumerable.Range(0, lines).Select(line => $"{now.AddSeconds(line - lines):O} {state[2]} uptime {line} s\n"))));
     }
 
@@ -45,14 +45,13 @@ public partial class FtTracker
     }
 
     /// <summary>
-    /// The program's acknowledgement of the bytes it has of the file.
+    /// Takes the program's acknowledgement of the bytes it has of the file being sent, when the
+    /// message on the file transfer channel is one.
     /// </summary>
-    [Answers(TMSChannel.FileTransfer)]
-    private byte[] FileChannel(byte[] payload)
+    private void TakeDownloadAck(byte[] payload)
     {
         if (FileChannelData.Parser.ParseFrom(payload).Ack is { } ack && State.Download is { } download)
             State.Download = download with { Acked = (int)ack.AckBytes };
-        return [];
     }
 
     /// <summary>

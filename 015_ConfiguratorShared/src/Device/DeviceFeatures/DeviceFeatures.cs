@@ -8,7 +8,7 @@ namespace Configurator.Shared.Device.DeviceFeatures;
 
 /// <summary>
 /// What a device line supports, chosen by its hardware version. No per-link timeouts are set, so
-/// callers use their defaults, and a special file that a line does not name counts as unsupported.
+/// callers use their defaults; a special file with no path counts as unsupported.
 /// </summary>
 public abstract class DeviceFeaturesBase : IDeviceFeatures
 {
@@ -39,18 +39,15 @@ public abstract class DeviceFeaturesBase : IDeviceFeatures
         hwVersion?.StartsWith(prefix, StringComparison.InvariantCultureIgnoreCase) ?? false;
 }
 
-/// <summary>
-/// The CAN configuration file (the one the LVCAN upload writes and the CAN header widget reads) is
-/// kept at this build's path.
-/// </summary>
 public class FmbFeatures(DeviceInfo deviceInfo) : DeviceFeaturesBase(deviceInfo)
 {
-    public const string CanConfigFilePath = "/can/config.bin";
-
     public override DeviceFamily Family => DeviceFamily.FMB;
 
+    /// <summary>
+    /// The CAN configuration file's path is this build's: no file of the first commit names it.
+    /// </summary>
     public override string GetFilePath(DeviceFileType fileType) =>
-        fileType is DeviceFileType.CanConfigFile or DeviceFileType.Lvcan ? CanConfigFilePath : null;
+        fileType == DeviceFileType.CanConfigFile ? "can_config.bin" : null;
 }
 
 public class Fmb640Features(DeviceInfo deviceInfo) : FmbFeatures(deviceInfo)

@@ -22,7 +22,7 @@ namespace Configurator.Tests.ConfiguratorCore.Communication;
 /// loopback link, through CommandExecutor as DeviceService drives it: read the info on the port,
 /// connect, read and write parameters, disconnect.
 /// </summary>
-public sealed class CommandExecutorTests
+public sealed partial class CommandExecutorTests
 {
     private const string Port = "ttyTEST";
     private readonly CurrentDevice _device = new();
@@ -96,7 +96,7 @@ public sealed class CommandExecutorTests
         Assert.False(tracker.State.Connected);
     }
 
-    private sealed class NoTerminal : ITerminalHubPublisher
+    internal sealed class NoTerminal : ITerminalHubPublisher
     {
         public Task SendPortAvailabilityEventAsync(string portName, PortAvailabilityEventType eventType) => Task.CompletedTask;
         public Task SendPortMessagesForGroupAsync(string portName, IEnumerable<TerminalMessage> messages) => Task.CompletedTask;

@@ -3,7 +3,6 @@ using Configurator.Core.Formatters;
 using Configurator.Core.Portation;
 using Configurator.Core.Services;
 using Configurator.Shared.Device;
-using Configurator.Shared.Device.DeviceFeatures;
 using Configurator.Shared.MessagePublisher;
 using Configurator.Shared.Models.DeviceStatus;
 using Configurator.Shared.Models.Enums;
@@ -59,13 +58,15 @@ public sealed class StatusExportJobsTests
     public async Task The_can_header_widget_shows_the_can_configuration_the_tracker_holds()
     {
         var tracker = new FmbTracker(FmbTracker.StartingState());
+        tracker.State.Take("--status", $"823=10:{Convert.ToHexString("Skoda Octavia 2019"u8)}");
+        tracker.State.Take("--file", "can_config.bin=[CAN]");
         var devices = new DeviceService(_device, await CommandExecutorTests.ConnectAsync(tracker, _device), null, null, null);
 
         var answer = await new EditorUIWidgetsController(devices).UpdateAsync(UIWidgetType.CanbusConfigurationHeader, "w1", default);
 
         var state = (CanConfigurationUIWidgetState)Assert.IsType<OkObjectResult>(answer).Value;
         Assert.Equal(("w1", "Skoda Octavia 2019"), (state.Uid, state.MakeModelYear));
-        Assert.Equal(tracker.State.Files[FmbFeatures.CanConfigFilePath].Time.ToUnixTimeSeconds(), new DateTimeOffset(state.CanFileTime).ToUnixTimeSeconds());
+        Assert.Equal(tracker.State.Files["can_config.bin"].Time, new DateTimeOffset(state.CanFileTime).ToUnixTimeSeconds());
     }
 
     [Fact]
@@ -97,11 +98,13 @@ public sealed class StatusExportJobsTests
     }
 
     [Theory]
-    [InlineData("FMB", "/dump/")]
-    [InlineData("FT", "/logs/")]
+    [InlineData("FMB", "dump/")]
+    [InlineData("FT", "logs/")]
     public async Task A_dump_capture_saves_the_trackers_dump_files_and_tells_its_progress(string family, string dumpFolder)
     {
         var tracker = Tracker(family);
+        tracker.State.Take("--file", $"dump/crash_1.bin={new string('a', 700)}");
+        tracker.State.Take("--file", $"dump/crash_2.bin={new string('b', 1500)}");
         var executor = await CommandExecutorTests.ConnectAsync(tracker, _device, new FileStore());
         var progress = new List<string>();
 
