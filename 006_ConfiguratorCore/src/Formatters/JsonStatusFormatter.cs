@@ -21,7 +21,7 @@ namespace Configurator.Core.Formatters
             dynamic retJson = new JObject();
             foreach (var status in statuses.IoItemStatuses)
             {
-                retJson[status.Id.ToString()] = status.Value;
+                retJson[status.Id.ToString()] = new JValue(status.Value);
             }
 
             string json = JsonConvert.SerializeObject(retJson, Formatting.Indented);

@@ -3,6 +3,8 @@ using Configurator.Core.Formatters;
 using Configurator.Core.Portation;
 using Configurator.Core.Services;
 using Configurator.Shared.Device;
+using Configurator.Shared.DeviceInternalStatuses;
+using Configurator.Shared.DeviceInternalStatuses.ResponseMappers;
 using Configurator.Shared.MessagePublisher;
 using Configurator.Shared.Models.DeviceStatus;
 using Configurator.Shared.Models.Enums;
@@ -11,6 +13,7 @@ using Configurator.Shared.Models.UIWidgets;
 using Configurator.StaticResources;
 using ConfiguratorReact.Controllers.Editor;
 using Microsoft.AspNetCore.Mvc;
+using Newtonsoft.Json.Linq;
 using Tracker;
 using Xunit;
 
@@ -52,6 +55,15 @@ public sealed class StatusExportJobsTests
         var path = Path.Combine(_folder, "status.json");
         Assert.True(new DataExportService(executor, _device, null, _publisher).ExportStatuses(path).IsSuccess);
         Assert.Contains(tracker.State[3], File.ReadAllText(path));
+    }
+
+    [Fact]
+    public void The_io_values_go_to_the_clients_by_their_io_ids()
+    {
+        var statuses = new MappedIoStatuses();
+        statuses.IoItemStatuses.Add(new InternalStatus("Ignition", "1 ", 50000, InternalStatusGroup.IoExternalStatuses));
+
+        Assert.Equal("1 ", (string)JObject.Parse(new JsonStatusFormatter().FormatIoStatuses(statuses))["50000"]);
     }
 
     [Fact]
