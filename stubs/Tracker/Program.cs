@@ -2,10 +2,12 @@
 // pseudo-terminal pair; the program opens the other) and answers what comes in from the state of
 // an FMB or FT tracker, until it is stopped.
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
+// With --debug-port <path> it plays the tracker's debug port as well, on a pseudo-terminal it links there.
 using System.Globalization;
 using Tracker;
 
 string family = "FMB", port = null;
+string debugPort = null;
 var info = new List<string>();
 var parameters = new List<string>();
 for (var i = 0; i + 1 < args.Length; i += 2)
@@ -16,6 +18,7 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--port": port = args[i + 1]; break;
         case "--info": info.Add(args[i + 1]); break;
         case "--param": parameters.Add(args[i + 1]); break;
+        case "--debug-port": debugPort = args[i + 1]; break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
 }
@@ -33,6 +36,8 @@ foreach (var (key, value) in parameters.Select(Split))
     state.Parameters[ulong.Parse(key, CultureInfo.InvariantCulture)] = value;
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 tracker.Log = line => Console.WriteLine($"   {line}");
+if (debugPort != null)
+    DebugPort.Start(debugPort, state, tracker.Log);
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
 Console.WriteLine($"{family} tracker {state[2]} (IMEI {state[3]}, firmware {state[0]}) on {port}");

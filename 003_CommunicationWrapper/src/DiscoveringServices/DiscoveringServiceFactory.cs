@@ -13,11 +13,11 @@ public class DiscoveringServiceFactory : IPortDiscoveringService
 {
     private readonly DiscoveringServiceBase[] _services;
 
-    public DiscoveringServiceFactory(ILoggerFactory loggerFactory)
+    public DiscoveringServiceFactory(ILoggerFactory loggerFactory, string serialDevicesFolder = SerialPortDiscoveringService.DefaultDevicesFolder)
     {
         _services =
         [
-            new SerialPortDiscoveringService(loggerFactory),
+            new SerialPortDiscoveringService(loggerFactory, serialDevicesFolder),
             BluetoothDiscoveringServiceFactory.GetBluetoothDiscoveringService(loggerFactory),
         ];
     }

@@ -15,6 +15,10 @@ namespace Configurator.Shared.Constants
         public const string UseProductionClientAppBuild = "UseProductionClientAppBuild";
         public const string ApplicationDirectory = "ApplicationDirectory";
         public const string DriversUrl = "DriversUrl";
+        /// <summary>
+        /// The folder of links that name each serial port by its USB device and interface.
+        /// </summary>
+        public const string SerialDevicesFolder = "SerialDevicesFolder";
         public const string GitlabApiToken = "GitlabApiToken";
         public const string SupportedCultures = "SupportedCultures";
         public const string AppLifetimeOptions = "AppLifetimeOptions";

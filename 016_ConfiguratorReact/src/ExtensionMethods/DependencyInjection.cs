@@ -45,7 +45,8 @@ public static class DependencyInjection
 		services
 			.AddSingleton<IDeviceRecognizer, DeviceRecognizer>()
 			.AddSingleton<DeviceIdentifier>()
-			.AddSingleton<IPortDiscoveringService, DiscoveringServiceFactory>()
+			.AddSingleton<IPortDiscoveringService>(serviceProvider => new DiscoveringServiceFactory(serviceProvider.GetRequiredService<Configurator.Logging.Base.ILoggerFactory>(),
+				serviceProvider.GetRequiredService<IConfiguration>()[AppSettings.SerialDevicesFolder] ?? SerialPortDiscoveringService.DefaultDevicesFolder))
 			.AddHostedService(serviceProvider => serviceProvider.GetRequiredService<DeviceScanningService>())
 			.AddSingleton<DeviceScanningService>()
 		;

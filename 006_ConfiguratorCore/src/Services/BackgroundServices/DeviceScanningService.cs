@@ -15,7 +15,8 @@ namespace Configurator.Core.Services.BackgroundServices;
 /// <summary>
 /// Keeps the list of trackers on the machine's ports while the program runs: each port that
 /// arrives is asked which device it is, and every change of the list is published. A port the
-/// program is connected through is not asked again.
+/// program is connected through is not asked again. Discovery starts once the program has started:
+/// a device's family is looked up in the configurations, which the program loads while it starts.
 /// </summary>
 public class DeviceScanningService : IHostedService, IObserver<PortChangedEventArgs>
 {
@@ -26,18 +27,21 @@ public class DeviceScanningService : IHostedService, IObserver<PortChangedEventA
     private readonly IPortTracker _portTracker;
     private readonly IAsynchronousMessagePublisher _messagePublisher;
     private readonly IDynamicFeaturesChecker _dynamicFeaturesChecker;
+    private readonly IHostApplicationLifetime _applicationLifetime;
     private readonly ConcurrentDictionary<string, AvailableDevice> _devices = new();
     private readonly CancellationTokenSource _stopping = new();
     private IDisposable _subscription;
+    private CancellationTokenRegistration _started;
 
     public DeviceScanningService(IPortDiscoveringService portDiscoveringService, DeviceIdentifier deviceIdentifier, IPortTracker portTracker,
-        IAsynchronousMessagePublisher messagePublisher, IDynamicFeaturesChecker dynamicFeaturesChecker)
+        IAsynchronousMessagePublisher messagePublisher, IDynamicFeaturesChecker dynamicFeaturesChecker, IHostApplicationLifetime applicationLifetime)
     {
         _portDiscoveringService = portDiscoveringService;
         _deviceIdentifier = deviceIdentifier;
         _portTracker = portTracker;
         _messagePublisher = messagePublisher;
         _dynamicFeaturesChecker = dynamicFeaturesChecker;
+        _applicationLifetime = applicationLifetime;
     }
 
     public IEnumerable<TerminalDevice> GetAvailableTerminalDevices() =>
@@ -48,13 +52,17 @@ public class DeviceScanningService : IHostedService, IObserver<PortChangedEventA
 
     public Task StartAsync(CancellationToken cancellationToken)
     {
-        _subscription = _portDiscoveringService.Subscribe(this);
-        _portDiscoveringService.StartDiscoveringService();
+        _started = _applicationLifetime.ApplicationStarted.Register(() =>
+        {
+            _subscription = _portDiscoveringService.Subscribe(this);
+            _portDiscoveringService.StartDiscoveringService();
+        });
         return Task.CompletedTask;
     }
 
     public Task StopAsync(CancellationToken cancellationToken)
     {
+        _started.Dispose();
         _stopping.Cancel();
         _portDiscoveringService.StopDiscoveringService();
         _subscription?.Dispose();
