@@ -2,6 +2,8 @@
 // pseudo-terminal pair; the program opens the other) and answers what comes in from the state of
 // an FMB or FT tracker, until it is stopped.
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
+//     [--bt address=name,pin]... [--lls statusid=level,level...]... [--lls-seconds seconds]
+//     [--password keyword] [--unlock-code code] [--attempts n] [--status id=type:hex]... [--file path=text]...
 // With --debug-port <path> it plays the tracker's debug port as well, on a pseudo-terminal it links there.
 using System.Globalization;
 using Tracker;
@@ -10,6 +12,10 @@ string family = "FMB", port = null;
 string debugPort = null;
 var info = new List<string>();
 var parameters = new List<string>();
+var bluetooth = new List<string>();
+var lls = new List<string>();
+var llsSeconds = 10;
+var more = new List<(string, string)>();
 for (var i = 0; i + 1 < args.Length; i += 2)
 {
     switch (args[i])
@@ -18,6 +24,10 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--port": port = args[i + 1]; break;
         case "--info": info.Add(args[i + 1]); break;
         case "--param": parameters.Add(args[i + 1]); break;
+        case "--bt": bluetooth.Add(args[i + 1]); break;
+        case "--lls": lls.Add(args[i + 1]); break;
+        case "--lls-seconds": llsSeconds = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
+        case "--password" or "--unlock-code" or "--attempts" or "--status" or "--file": more.Add((args[i], args[i + 1])); break;
         case "--debug-port": debugPort = args[i + 1]; break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
@@ -34,6 +44,13 @@ foreach (var (key, value) in info.Select(Split))
     state.Info[int.Parse(key, CultureInfo.InvariantCulture)] = value;
 foreach (var (key, value) in parameters.Select(Split))
     state.Parameters[ulong.Parse(key, CultureInfo.InvariantCulture)] = value;
+foreach (var (key, value) in bluetooth.Select(Split))
+    state.DevicesInRange[key] = (value.Split(',')[0], value.Split(',').ElementAtOrDefault(1) ?? "");
+foreach (var (key, value) in lls.Select(Split))
+    state.LlsLevels[ushort.Parse(key, CultureInfo.InvariantCulture)] = value.Split(',').Select(level => ushort.Parse(level, CultureInfo.InvariantCulture)).ToArray();
+state.LlsSeconds = llsSeconds;
+foreach (var (option, value) in more)
+    state.Take(option, value);
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 tracker.Log = line => Console.WriteLine($"   {line}");
 if (debugPort != null)
@@ -46,6 +63,7 @@ int read;
 while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
 {
     Console.WriteLine($"<- {Printable(buffer[..read])}");
+    state.ReadLlsSensors();
     var answer = tracker.Receive(buffer[..read]);
     if (answer.Length > 0)
     {
