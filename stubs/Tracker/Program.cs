@@ -4,10 +4,12 @@
 //   dotnet run --project stubs/Tracker -- --family FMB|FT --port <path> [--info row=value]... [--param id=value]...
 //     [--bt address=name,pin]... [--lls statusid=level,level...]... [--lls-seconds seconds]
 //     [--password keyword] [--unlock-code code] [--attempts n] [--status id=type:hex]... [--file path=text]...
+// With --debug-port <path> it plays the tracker's debug port as well, on a pseudo-terminal it links there.
 using System.Globalization;
 using Tracker;
 
 string family = "FMB", port = null;
+string debugPort = null;
 var info = new List<string>();
 var parameters = new List<string>();
 var bluetooth = new List<string>();
@@ -26,6 +28,7 @@ for (var i = 0; i + 1 < args.Length; i += 2)
         case "--lls": lls.Add(args[i + 1]); break;
         case "--lls-seconds": llsSeconds = int.Parse(args[i + 1], CultureInfo.InvariantCulture); break;
         case "--password" or "--unlock-code" or "--attempts" or "--status" or "--file": more.Add((args[i], args[i + 1])); break;
+        case "--debug-port": debugPort = args[i + 1]; break;
         default: Console.Error.WriteLine($"Unknown option {args[i]}"); return 2;
     }
 }
@@ -50,6 +53,8 @@ foreach (var (option, value) in more)
     state.Take(option, value);
 TrackerBase tracker = family == "FT" ? new FtTracker(state) : new FmbTracker(state);
 tracker.Log = line => Console.WriteLine($"   {line}");
+if (debugPort != null)
+    DebugPort.Start(debugPort, state, tracker.Log);
 
 using var stream = new FileStream(port, FileMode.Open, FileAccess.ReadWrite, FileShare.ReadWrite, 1);
 Console.WriteLine($"{family} tracker {state[2]} (IMEI {state[3]}, firmware {state[0]}) on {port}");
