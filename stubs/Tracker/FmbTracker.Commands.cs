@@ -8,20 +8,10 @@ namespace Tracker;
 
 public partial class FmbTracker
 {
-    // The type codes of the status values these are: a byte, a 4-byte number, a text.
-    private const byte StatusByte = 0, StatusNumber = 4, StatusText = 10;
-
     /// <summary>
-    /// Counts of traffic already made, the first SIM slot active, and two digital outputs, both off
-    /// (the count of outputs, then a digit each).
+    /// Two digital outputs, both off (the count of outputs, then a digit each).
     /// </summary>
-    private static void AddCommandValues(TrackerState state)
-    {
-        foreach (var (id, count) in new[] { (Ids.SentData, 2048u), (Ids.ReceivedData, 1024u), (Ids.SentSms, 5u), (Ids.ReceivedSms, 3u) })
-            state.StatusValues[(ushort)id] = (StatusNumber, EndianBitConverter.Big.GetBytes(count));
-        state.StatusValues[(ushort)Ids.SelectedSim] = (StatusByte, [0]);
-        state.StatusValues[(ushort)Ids.Dout] = (StatusText, "200"u8.ToArray());
-    }
+    private static void AddCommandValues(TrackerState state) => state.StatusValues[(ushort)Ids.Dout] = (TextType, "200"u8.ToArray());
 
     [Answers(CommandId.SMS_SENT)]
     private IEnumerable<(ResponseId, byte[])> ResetSentSms(byte[] payload) => Reset(Ids.SentSms, ResponseId.SMS_SENT);
@@ -37,7 +27,7 @@ public partial class FmbTracker
 
     private IEnumerable<(ResponseId, byte[])> Reset(Ids counter, ResponseId reply)
     {
-        State.StatusValues[(ushort)counter] = (StatusNumber, new byte[4]);
+        State.StatusValues[(ushort)counter] = (UIntType, new byte[4]);
         return [(reply, [])];
     }
 
@@ -51,7 +41,7 @@ public partial class FmbTracker
         var outputs = State.StatusValues[(ushort)Ids.Dout].Value.ToArray();
         if (payload.Length == 2 && payload[0] < outputs[0] - '0')
             outputs[payload[0] + 1] = (byte)(payload[1] == 1 ? '1' : '0');
-        State.StatusValues[(ushort)Ids.Dout] = (StatusText, outputs);
+        State.StatusValues[(ushort)Ids.Dout] = (TextType, outputs);
         return [(ResponseId.SetDigitalOutput, [])];
     }
 
@@ -67,7 +57,7 @@ public partial class FmbTracker
             ? State.OperateSim(operation == (int)TrackerState.SimPinOperation.ToggleActive ? 1 - State.ActiveSim : State.ActiveSim,
                 (TrackerState.SimPinOperation)operation, fields[1], fields[2])
             : TrackerState.SimPinResult.BadArguments;
-        State.StatusValues[(ushort)Ids.SelectedSim] = (StatusByte, [(byte)State.ActiveSim]);
+        State.StatusValues[(ushort)Ids.SelectedSim] = (ByteType, [(byte)State.ActiveSim]);
         return $"<SIMPIN>{fields[0]},{(int)result}\r";
     }
 }

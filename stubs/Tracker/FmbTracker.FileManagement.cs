@@ -45,6 +45,8 @@ public partial class FmbTracker
             FileManagementCommand.RemoveFile => [FileReply(command, State.Files.Remove(path) ? ReturnCode.Success : ReturnCode.FileWasNotFound)],
             FileManagementCommand.UploadFile when found => [FileReply(command, ReturnCode.FileAlreadyExists)],
             FileManagementCommand.UploadFile => [FileReply(command, StartUpload(path, parameters), Field((short)DataType.WithoutAckFramesCount, [0]))],
+            FileManagementCommand.DownloadFile when parameters.ContainsKey(FileManagementRequestParameter.GetDirParamters) => DumpList(),
+            FileManagementCommand.DownloadFile when found => Download(file.Bytes),
             _ => [FileReply(command, ReturnCode.WrongParametersWerePassedToRequest)],
         };
     }

@@ -49,6 +49,8 @@ public partial class FtTracker
                 SimState = sim.PinAttemptsLeft == 0 ? ModemSIMState.SimNeedPuk : ModemSIMState.SimReady,
                 PinAttemptsLeft = (uint)sim.PinAttemptsLeft,
                 PinEnabled = sim.PinEnabled,
+                SimImsi = slot == 0 ? 246021234567890UL : 0,
+                SimIccid = slot == 0 ? "8937020000000000001" : "",
             }),
         },
     };

@@ -41,6 +41,7 @@ public partial class FtTracker
     [Answers(TMSChannel.FileTransfer)]
     private byte[] FileChunk(byte[] payload)
     {
+        TakeDownloadAck(payload);
         var chunk = FileChannelData.Parser.ParseFrom(payload).File;
         if (_uploading == null || chunk == null)
             return [];

@@ -48,7 +48,7 @@ public sealed class DeviceCommandsTests
         Assert.True((await commands.ResetData(ResetType.Reveived, default)).IsSuccess);
 
         var cellular = (FmbCellularStatus)(await _executor.Status.OnGetInternalStatusAsync(default)).Value.CellularInformation;
-        Assert.Equal((0, 3, 2048, 0), (cellular.SentSmsCount, cellular.ReceivedSmsCount, cellular.SentDataB, cellular.ReceivedDataB));
+        Assert.Equal((0, 3, 48_000, 0), (cellular.SentSmsCount, cellular.ReceivedSmsCount, cellular.SentDataB, cellular.ReceivedDataB));
     }
 
     [Fact]
