@@ -46,7 +46,9 @@ public partial class FmbTracker
             FileManagementCommand.UploadFile when found => [FileReply(command, ReturnCode.FileAlreadyExists)],
             FileManagementCommand.UploadFile => [FileReply(command, StartUpload(path, parameters), Field((short)DataType.WithoutAckFramesCount, [0]))],
             FileManagementCommand.DownloadFile when parameters.ContainsKey(FileManagementRequestParameter.GetDirParamters) => DumpList(),
+            FileManagementCommand.DownloadFile when parameters.TryGetValue(FileManagementRequestParameter.Download, out var slot) => [CertificateSlot(slot[0])],
             FileManagementCommand.DownloadFile when found => Download(file.Bytes),
+            FileManagementCommand.DownloadFile => [MissingDownload()],
             _ => [FileReply(command, ReturnCode.WrongParametersWerePassedToRequest)],
         };
     }

@@ -1,3 +1,5 @@
+using System.IO.Compression;
+using System.Text;
 using Configurator.Base.Communication;
 using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.ConnectionManagers;
@@ -11,7 +13,12 @@ using Configurator.Shared.DeviceInternalStatuses.Constants;
 using Configurator.Shared.DeviceInternalStatuses.Douts;
 using Configurator.Shared.Models;
 using Configurator.Shared.Models.DeviceStatus;
+using Configurator.Shared.Helpers.Enums.FileManagement;
 using Configurator.Shared.Models.Enums;
+using ConfiguratorReact.Controllers;
+using Microsoft.AspNetCore.Http;
+using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.DependencyInjection;
 using Jalterex.Tms.ProtoMessages;
 using Tracker;
 using Xunit;
@@ -118,7 +125,7 @@ public sealed class DeviceCommandsTests
     }
 
     [Fact]
-    public async Task Files_are_uploaded_read_and_deleted_and_a_missing_one_is_not()
+    public async Task Files_are_uploaded_read_downloaded_and_deleted_and_a_missing_one_is_not()
     {
         var tracker = new FmbTracker(FmbTracker.StartingState());
         var commands = await ConnectAsync(tracker);
@@ -127,9 +134,32 @@ public sealed class DeviceCommandsTests
         Assert.True((await commands.UploadFile("sd/a.bin", new MemoryStream(bytes), default)).IsSuccess);
         Assert.True((await commands.UploadFile("sd/b.txt", new MemoryStream("b"u8.ToArray()), default)).IsSuccess);
         Assert.Equal(1300, (await commands.GetFileInfo("sd/a.bin", default)).Value.FileSize);
+        Assert.Equal(bytes, (await commands.DownloadFile("sd/a.bin", default)).Value);
+        Assert.True((await commands.DownloadFile("sd/c.bin", default)).IsFailure);
 
         Assert.True((await commands.DeleteFiles(["sd/a.bin", "sd/b.txt"], default)).IsSuccess);
         Assert.True((await commands.DeleteFiles(["sd/b.txt"], default)).IsFailure);
         Assert.Empty(tracker.State.Files.Keys.Where(path => path.StartsWith("sd/")));
+    }
+
+    [Fact]
+    public async Task Certificates_are_listed_by_slot_and_two_downloaded_as_one_archive()
+    {
+        var tracker = new FmbTracker(FmbTracker.StartingState());
+        var commands = await ConnectAsync(tracker);
+        IFormFile Pem(string name) => new FormFile(new MemoryStream(Encoding.ASCII.GetBytes(name)), 0, name.Length, "files", name);
+
+        Assert.True((await commands.UploadCertificates([Pem("ca.pem"), Pem("client.pem.crt")], default)).IsSuccess);
+        Assert.Equal([FileManagementRequestParameterDownloadValue.RootCertificate, FileManagementRequestParameterDownloadValue.DeviceCertificate],
+            (await commands.GetCertificatesInfo(default)).Value.Select(certificate => certificate.CertificateType));
+
+        var response = new MemoryStream();
+        var http = new DefaultHttpContext { RequestServices = new ServiceCollection().AddLogging().AddMvc().Services.BuildServiceProvider(), Response = { Body = response } };
+        var controller = new CommandController(commands, null) { ControllerContext = new ControllerContext { HttpContext = http } };
+        // The framework runs what the action returns.
+        await (await controller.DownloadCertificates(["ca.pem", "client.pem.crt"], default)).ExecuteResultAsync(controller.ControllerContext);
+
+        using var archive = new ZipArchive(new MemoryStream(response.ToArray()));
+        Assert.Equal(["ca.pem", "client.pem.crt"], archive.Entries.Select(entry => entry.Name).Order());
     }
 }
