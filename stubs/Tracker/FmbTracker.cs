@@ -27,6 +27,7 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         state.StatusValues[(ushort)DeviceStatusParameterId.LvcanAdapterPresence] = (0, [0]);
         state.StatusValues[(ushort)DeviceStatusParameterId.TetraFeatureBits] = (7, new byte[8]);
         AddLiveData(state);
+        AddCommandValues(state);
         return state;
     }
 
