@@ -18,6 +18,11 @@ public partial class TrackerState
     public bool Scanning { get; set; }
 
     /// <summary>
+    /// How long the tracker stays discoverable, as the program last set it.
+    /// </summary>
+    public string Discoverable { get; set; } = "0";
+
+    /// <summary>
     /// The device being paired and the pairing state the tracker reports: 0 pairing, 1 waiting for
     /// the PIN, 2 paired, 3 aborted.
     /// </summary>
@@ -36,7 +41,7 @@ public partial class FmbTracker
             ("0", "0") => Done(() => State.Scanning = false),
             ("0", "1") => Done(StartScan),
             ("0", "2") => State.Scanning ? "1" : "0",
-            ("0", "3") => "1",
+            ("0", "3") => Done(() => State.Discoverable = value),
             ("1", "0") => DeviceList(State.FoundDevices),
             ("1", "1") => DeviceList(State.PairedDevices),
             ("1", "2") => Done(State.PairedDevices.Clear),

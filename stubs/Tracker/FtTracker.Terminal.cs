@@ -1,6 +1,6 @@
-// The FT tracker's text commands, as the terminal sends them on the TMS text channel: "getver"
-// answers the firmware, hardware and IMEI, "getparam <id>" a parameter's current value; any other
-// command is answered as unknown.
+// Stands in for an FT tracker's text commands, as the terminal sends them on the TMS text
+// channel: "getver" answers the firmware, hardware and IMEI, "getparam <id>" a parameter's current
+// value; any other command is answered as unknown.
 using System.Globalization;
 using System.Text;
 using Communication.Base.Protocol;

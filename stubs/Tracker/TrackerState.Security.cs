@@ -16,7 +16,7 @@ public partial class TrackerState
 
     private static readonly TimeSpan RestartTime = TimeSpan.FromSeconds(2);
 
-    private DateTime _restartedAt = DateTime.MinValue;
+    public DateTime RestartedAt { get; private set; } = DateTime.MinValue;
 
     public int AttemptsLeft { get; set; } = Attempts;
 
@@ -47,7 +47,7 @@ public partial class TrackerState
     /// <summary>
     /// While a tracker restarts it hears nothing.
     /// </summary>
-    public bool Restarting => DateTime.UtcNow - _restartedAt < RestartTime;
+    public bool Restarting => DateTime.UtcNow - RestartedAt < RestartTime;
 
     /// <summary>
     /// A keyword lets the connection in when it is the active key's; a wrong one uses an attempt,
@@ -81,7 +81,7 @@ public partial class TrackerState
     public void Restart()
     {
         Disconnect();
-        _restartedAt = DateTime.UtcNow;
+        RestartedAt = DateTime.UtcNow;
     }
 
     /// <summary>

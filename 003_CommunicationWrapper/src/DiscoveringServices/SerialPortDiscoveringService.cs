@@ -27,12 +27,22 @@ public class SerialPortDiscoveringService : DiscoveringServiceBase
 
     protected override Task<HashSet<DiscoveredDevice>> DiscoverDeviceListCore(CancellationToken cancellationToken)
     {
-        var linked = (Directory.Exists(_devicesFolder) ? Directory.GetFileSystemEntries(_devicesFolder) : [])
-            .Order()
-            .GroupBy(link => InterfaceSuffix.Replace(Path.GetFileName(link), ""))
-            .Select(device => device.Select(link => new FileInfo(link).ResolveLinkTarget(true)?.FullName ?? link).ToArray())
-            .Select(ports => new DiscoveredDevice(ports[0]) { DebugPortAddress = ports.ElementAtOrDefault(1) })
-            .ToList();
+        List<DiscoveredDevice> linked;
+        try
+        {
+            linked = (Directory.Exists(_devicesFolder) ? Directory.GetFileSystemEntries(_devicesFolder) : [])
+                .Order()
+                .GroupBy(link => InterfaceSuffix.Replace(Path.GetFileName(link), ""))
+                .Select(device => device.Select(link => new FileInfo(link).ResolveLinkTarget(true)?.FullName ?? link).ToArray())
+                .Select(ports => new DiscoveredDevice(ports[0]) { DebugPortAddress = ports.ElementAtOrDefault(1) })
+                .ToList();
+        }
+        catch (IOException)
+        {
+            // The folder or a link went while it was read (the last device unplugged): the next
+            // round reads them again, as an error here would end the discovery.
+            linked = [];
+        }
         var linkedPorts = linked.SelectMany(device => new[] { device.Address, device.DebugPortAddress });
         return Task.FromResult(SerialPort.GetPortNames().Except(linkedPorts).Select(port => new DiscoveredDevice(port)).Concat(linked).ToHashSet());
     }

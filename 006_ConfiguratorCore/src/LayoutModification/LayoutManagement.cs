@@ -57,8 +57,10 @@ namespace Configurator.Core.LayoutModification
             UpdateLinkBoxesWithSearchPathObjects(layout, translator);
             HideNonePriorityForIoItems(layout);
             HideDisabledCanTypeForIoItems(layout);
-            // The SMS event tables name their rows by the AVL ids set here.
-            AvlIdsHelper.SetAvlIDs(layout.FmType, layout.FindAllElements<IWithAvlId>());
+            // The SMS event tables name their rows by the AVL ids set here; a layout whose hardware
+            // version is not in its configuration has no firmware type to pick a table by.
+            if (!string.IsNullOrWhiteSpace(layout.FmType))
+                AvlIdsHelper.SetAvlIDs(layout.FmType, layout.FindAllElements<IWithAvlId>());
             AddCustomTablesToSmsEventLists(layout);
             AppendIoColumnInfo(layout);
 

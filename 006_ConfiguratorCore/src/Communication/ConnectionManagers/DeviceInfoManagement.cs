@@ -69,9 +69,9 @@ namespace Configurator.Core.Communication.ConnectionManagers
         }
 
         /// <summary>
-        /// Only the info read runs under the link guard; the FT authorization step runs after the
-        /// guard is released. An FMB device's Bluetooth and status probes are read too, as on a
-        /// port opened for the info, since the device is initialized from this info again.
+        /// The info read runs under the link guard; the FT authorization step runs after the guard
+        /// is released. An FMB device's Bluetooth and status probes are read too, under the guard
+        /// again, as on a port opened for the info, since the device is initialized from this info.
         /// </summary>
         public async Task<Result<DeviceInfo>> GetDeviceInfo(bool readFtAuthorization, CancellationToken cancellationToken)
         {

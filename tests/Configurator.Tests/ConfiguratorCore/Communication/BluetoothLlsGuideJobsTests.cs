@@ -26,11 +26,12 @@ public sealed class BluetoothLlsGuideJobsTests
         tracker.State.DevicesInRange["112233445566"] = ("Driver tablet", "0000");
         var bluetooth = new Bluetooth30Handler(_device, await CommandExecutorTests.ConnectAsync(tracker, _device));
 
+        var waited = Task.Delay(TimeSpan.FromSeconds(30));
         Assert.True(bluetooth.ScanForDevices(default).IsSuccess);
-        while (_device.Bluetooth.FoundDevices.Count < 2)
+        while (_device.Bluetooth.FoundDevices.Count < 2 && !waited.IsCompleted)
             await Task.Delay(50);
         Assert.True((await bluetooth.StopScan(default)).IsSuccess);
-        while (_device.Bluetooth.Busy)
+        while (_device.Bluetooth.Busy && !waited.IsCompleted)
             await Task.Delay(50);
         Assert.True((await bluetooth.PairDevice("0A1B2C3D4E5F", "1234", default)).IsSuccess);
         Assert.Equal("Fuel printer", Assert.Single(_device.Bluetooth.PairedDevices).Name);

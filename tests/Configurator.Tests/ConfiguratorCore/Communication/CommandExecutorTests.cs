@@ -50,8 +50,12 @@ public sealed partial class CommandExecutorTests
         var tracker = new FtTracker(FtTracker.StartingState());
         var executor = await ConnectAsync(tracker);
 
+        var key = (Jalterex.Tms.ProtoMessages.CfgSecKey)ConfigurationKeyType.ROOT;
+        tracker.State.Keys[key] = "abc12";
+
         Assert.True((await executor.Security.CheckKeyword(ConfigurationKeyType.ROOT, "abc12", default)).IsSuccess);
-        Assert.Empty(tracker.State.Keys);
+        Assert.True((await executor.Security.CheckKeyword(ConfigurationKeyType.ROOT, "wrong1", default)).IsFailure);
+        Assert.Equal("abc12", tracker.State.Keys[key]);
     }
 
     [Fact]

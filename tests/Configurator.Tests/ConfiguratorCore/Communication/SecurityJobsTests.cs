@@ -59,6 +59,7 @@ public sealed partial class CommandExecutorTests
         var service = Service(await ConnectAsync(tracker));
 
         Assert.True((await service.RebootDeviceAsync(default)).IsSuccess);
+        Assert.NotEqual(DateTime.MinValue, tracker.State.RestartedAt);
         Assert.True(_device.Connected && tracker.State.Connected);
         await service.DisconnectAsync(default);
     }

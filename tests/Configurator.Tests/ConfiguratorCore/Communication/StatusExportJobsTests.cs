@@ -70,14 +70,14 @@ public sealed class StatusExportJobsTests
     public async Task The_can_header_widget_shows_the_can_configuration_the_tracker_holds()
     {
         var tracker = new FmbTracker(FmbTracker.StartingState());
-        tracker.State.Take("--status", $"823=10:{Convert.ToHexString("Skoda Octavia 2019"u8)}");
+        tracker.State.Take("--status", $"823=10:{Convert.ToHexString("Make Model 2019"u8)}");
         tracker.State.Take("--file", "can_config.bin=[CAN]");
         var devices = new DeviceService(_device, await CommandExecutorTests.ConnectAsync(tracker, _device), null, null, null);
 
         var answer = await new EditorUIWidgetsController(devices).UpdateAsync(UIWidgetType.CanbusConfigurationHeader, "w1", default);
 
         var state = (CanConfigurationUIWidgetState)Assert.IsType<OkObjectResult>(answer).Value;
-        Assert.Equal(("w1", "Skoda Octavia 2019"), (state.Uid, state.MakeModelYear));
+        Assert.Equal(("w1", "Make Model 2019"), (state.Uid, state.MakeModelYear));
         Assert.Equal(tracker.State.Files["can_config.bin"].Time, new DateTimeOffset(state.CanFileTime).ToUnixTimeSeconds());
     }
 
