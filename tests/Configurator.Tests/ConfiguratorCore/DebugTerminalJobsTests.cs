@@ -72,12 +72,7 @@ public sealed class DebugTerminalJobsTests
         var tracker = new FtTracker(FtTracker.StartingState());
         var terminal = new Terminal();
         var device = new CurrentDevice();
-        var loggerFactory = new DummyLoggerFactory();
-        var features = new SimpleDynamicFeaturesChecker();
-        var executor = new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, terminal, loggerFactory, 20000, features), null, loggerFactory, features);
-        var info = await executor.Generic.OnGetDeviceInfoFromPort("ttyTEST", ConnectionType.Serial, default);
-        device.Initialize("ttyTEST", ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
-        Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        var executor = await CommandExecutorTests.ConnectAsync(tracker, device, terminal: terminal);
 
         Assert.True((await executor.Generic.OnSendTextCommandToDeviceAsync("getparam 1000", default)).IsSuccess);
 

@@ -30,13 +30,13 @@ public sealed partial class CommandExecutorTests
     private Task<CommandExecutor> ConnectAsync(TrackerBase tracker) => ConnectAsync(tracker, _device);
 
     /// <summary>
-    /// The program's CommandExecutor connected to the tracker, with the file store given.
+    /// The program's CommandExecutor connected to the tracker, with the file store and terminal given.
     /// </summary>
-    internal static async Task<CommandExecutor> ConnectAsync(TrackerBase tracker, CurrentDevice device, IFileStore fileStore = null)
+    internal static async Task<CommandExecutor> ConnectAsync(TrackerBase tracker, CurrentDevice device, IFileStore fileStore = null, ITerminalHubPublisher terminal = null)
     {
         var loggerFactory = new DummyLoggerFactory();
         var features = new SimpleDynamicFeaturesChecker();
-        var executor = new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, new NoTerminal(), loggerFactory, 20000, features), fileStore, loggerFactory, features);
+        var executor = new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, terminal ?? new NoTerminal(), loggerFactory, 20000, features), fileStore, loggerFactory, features);
         var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, default);
         Assert.Equal(tracker.State[2], info.Value.HwVersion);
         device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());

@@ -36,12 +36,7 @@ public sealed class DeviceCommandsTests
 
     private async Task<CommandsService> ConnectAsync(TrackerBase tracker)
     {
-        var (loggerFactory, features) = (new DummyLoggerFactory(), new SimpleDynamicFeaturesChecker());
-        var link = new StpLoopbackLink(tracker.Receive);
-        _executor = new CommandExecutor(_device, new ConnectionManager(link, _device, new CommandExecutorTests.NoTerminal(), loggerFactory, 20000, features), null, loggerFactory, features);
-        var info = await _executor.Generic.OnGetDeviceInfoFromPort("ttyCMD", ConnectionType.Serial, default);
-        _device.Initialize("ttyCMD", ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
-        Assert.True((await _executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        _executor = await CommandExecutorTests.ConnectAsync(tracker, _device);
         return new CommandsService(_executor, _device);
     }
 

@@ -24,11 +24,7 @@ public sealed class FirmwareUpdateJobsTests
     {
         var tracker = new FtTracker(FtTracker.StartingState());
         var device = new CurrentDevice();
-        var loggerFactory = new DummyLoggerFactory();
-        var manager = new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, new CommandExecutorTests.NoTerminal(), loggerFactory, 20000, new SimpleDynamicFeaturesChecker());
-        var executor = new CommandExecutor(device, manager, null, loggerFactory, new SimpleDynamicFeaturesChecker());
-        device.Initialize("ttyTEST", ConnectionType.Serial, (await executor.Generic.OnGetDeviceInfoFromPort("ttyTEST", ConnectionType.Serial, default)).Value, new CurrentConfigurationContext());
-        Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
+        var executor = await CommandExecutorTests.ConnectAsync(tracker, device);
         var image = Enumerable.Range(0, 9000).Select(i => (byte)(i * 7)).ToArray();
         var path = Path.GetTempFileName();
         File.WriteAllBytes(path, [1, 0, 5, 0, 0, 0, .. "1.5.0"u8, 2, 0, 4, 0, 0, 0, 10, 0, 0, 0, 4, 0, .. BitConverter.GetBytes(image.Length), .. image]);
