@@ -1,5 +1,5 @@
 // Stands in for ElectronNET.API.Entities.Serialization (not in ElectronNET.API 13.5.1): an update's
-// release notes per version, and the size of its files.
+// release notes per version.
 namespace ElectronNET.API.Entities.Serialization;
 
 public record VersionReleaseNotes(string Version, string Notes);
@@ -8,12 +8,4 @@ public static class UpdateInfoSerialization
 {
     public static IReadOnlyList<VersionReleaseNotes> DeserializeReleaseNotes(this UpdateInfo updateInfo) =>
         (updateInfo.ReleaseNotes ?? []).Select(note => new VersionReleaseNotes(note.Version, note.Note)).ToList();
-
-    extension(UpdateFileInfo file)
-    {
-        /// <summary>
-        /// 13.5.1 drops the size that the update feed gives, so it is not known.
-        /// </summary>
-        public double Size => double.NaN;
-    }
 }
