@@ -24,8 +24,11 @@ public class CustomExceptionHandler : IExceptionHandler
 		string title = null;
 		// When a controller and action were routed, the title comes from the
 		// "ErrorTitle_{controller}_{action}" resource. Otherwise the generic title below is used.
-		if (httpRequest.RouteValues.TryGetValue("controller", out var controllerName)
-			&& httpRequest.RouteValues.TryGetValue("action", out var actionName))
+		// The exception handler middleware clears the request's route values before it calls this
+		// handler; the failed request's are kept in its feature.
+		var routeValues = httpContext.Features.Get<IExceptionHandlerFeature>()?.RouteValues ?? httpRequest.RouteValues;
+		if (routeValues.TryGetValue("controller", out var controllerName)
+			&& routeValues.TryGetValue("action", out var actionName))
 		{
 			title = LocalizeByKey($"ErrorTitle_{controllerName}_{actionName}");
 		}

@@ -60,7 +60,7 @@ public sealed class HostTests : IDisposable
     }
 
     [Fact]
-    public async Task An_unhandled_exception_is_answered_as_problem_details_outside_development()
+    public async Task An_unhandled_exception_is_answered_as_problem_details_titled_by_its_action_outside_development()
     {
         using var host = _host.WithWebHostBuilder(builder => builder.UseEnvironment("Production"));
         using var client = host.CreateClient();
@@ -70,7 +70,9 @@ public sealed class HostTests : IDisposable
 
         Assert.Equal(HttpStatusCode.InternalServerError, response.StatusCode);
         Assert.Equal("application/problem+json", response.Content.Headers.ContentType?.MediaType);
-        Assert.Equal(500, (await response.Content.ReadFromJsonAsync<JsonElement>()).GetProperty("status").GetInt32());
+        var problem = await response.Content.ReadFromJsonAsync<JsonElement>();
+        Assert.Equal(500, problem.GetProperty("status").GetInt32());
+        Assert.Equal("Failed to get the geozone table", problem.GetProperty("title").GetString());
     }
 
     [Fact]
