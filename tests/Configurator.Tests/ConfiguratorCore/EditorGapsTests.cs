@@ -86,6 +86,31 @@ public sealed class EditorGapsTests : IDisposable
     }
 
     [Fact]
+    public async Task A_sensor_table_saved_as_a_preset_with_no_presets_path_set_gives_each_row_its_values_back()
+    {
+        var name = $"Preset-{Guid.NewGuid():N}";
+        var file = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "Configurator", "Presets", name + ".xml");
+        // The first configuration opened fills the layout cache; the later ones get copies of it.
+        await OpenAsync();
+        try
+        {
+            var saved = await _client.PostAsync($"/api/en/editor/{await OpenAsync()}/bluetooth/saveBluetoothPreset?presetName={name}&tableName=CustomTable1",
+                JsonContent.Create(new[] { new { id = 5000, value = "Left" }, new { id = 5010, value = "Right" } }));
+            Assert.True(saved.IsSuccessStatusCode);
+            Assert.True(File.Exists(file));
+
+            var id = await OpenAsync();
+            Assert.Contains(name, await _client.GetStringAsync($"/api/en/editor/{id}/bluetooth/getbluetoothpresetlist"));
+            var rows = (await _client.GetFromJsonAsync<JsonElement>($"/api/en/editor/{id}/bluetooth/getbluetoothtable?presetName={name}&tableName=CustomTable1")).GetProperty("rows");
+            Assert.Equal(["Left", "Right"], rows.EnumerateArray().Select(row => row.GetProperty("components")[0].GetProperty("parameterValue").GetString()));
+        }
+        finally
+        {
+            File.Delete(file);
+        }
+    }
+
+    [Fact]
     public async Task A_folder_preset_is_named_from_its_file_and_a_folder_lacking_a_document_falls_back_to_the_embedded_configuration()
     {
         var folder = Directory.CreateDirectory(Path.Combine(_directory, "FMB")).FullName;

@@ -1,6 +1,7 @@
 using AutoMapper;
 using Configurator.Base.Device;
 using Configurator.Core.LayoutModification;
+using Configurator.Core.Services;
 using Configurator.Data;
 using Configurator.LayoutModels.Bluetooth;
 using Configurator.LayoutModels.CustomTable;
@@ -9,6 +10,7 @@ using Configurator.LayoutModels.Extensions;
 using Configurator.ParameterEditor.Parameters.Bluetooth.Sensors;
 using Configurator.Shared.Configuration;
 using Configurator.Shared.Helpers;
+using Configurator.Shared.Models.Enums;
 using Configurator.Shared.Models.LayoutModel;
 using Configurator.Shared.Models.LayoutModel.Presets;
 using Configurator.Shared.Web;
@@ -33,6 +35,7 @@ public class BluetoothLayout : IBluetoothLayout
     private readonly IXmlHelper _xmlHelper;
     private readonly IComponentsUpdater _componentsUpdater;
     private readonly IConfigurationTranslatorFactory _configurationTranslatorFactory;
+    private readonly SettingsService _settingsService;
     private readonly bool _isDesktopApplication;
 
     public BluetoothLayout(
@@ -42,7 +45,8 @@ public class BluetoothLayout : IBluetoothLayout
         IXmlHelper xmlHelper,
         IComponentsUpdater componentsUpdater,
         IConfigurationTranslatorFactory configurationTranslatorFactory,
-        BasicDralavoConfiguration basicDralavoConfiguration)
+        BasicDralavoConfiguration basicDralavoConfiguration,
+        SettingsService settingsService)
     {
         _mapper = mapper;
         _collector = collector;
@@ -51,6 +55,7 @@ public class BluetoothLayout : IBluetoothLayout
         _componentsUpdater = componentsUpdater;
         _configurationTranslatorFactory = configurationTranslatorFactory;
         _isDesktopApplication = basicDralavoConfiguration.IsDesktopApplication;
+        _settingsService = settingsService;
     }
 
     public async Task<Result<List<string>>> GetPresetList(DeviceFamily deviceFamily)
@@ -195,13 +200,13 @@ public class BluetoothLayout : IBluetoothLayout
 
     private async Task<string> GetPresetPath(string presetName)
     {
-        var userSettings = await _dataService.GetUserSettingsAsync();
-        if (!Directory.Exists(userSettings.PresetsPath))
+        var presetsPath = await _settingsService.GetLogPathAsync(PathType.Presets);
+        if (!Directory.Exists(presetsPath))
         {
-            Directory.CreateDirectory(userSettings.PresetsPath);
+            Directory.CreateDirectory(presetsPath);
         }
 
-        return Path.Combine(userSettings.PresetsPath, presetName + ".xml");
+        return Path.Combine(presetsPath, presetName + ".xml");
     }
 
     private async Task<Result<(CustomTable table, Layout layout)>> GetSelectedTable(int configurationId, string tableName)
@@ -259,7 +264,7 @@ public class BluetoothLayout : IBluetoothLayout
                 {
                     var intermediateCell = new Cell
                     {
-                        Row = sourceRow.Index,
+                        Row = sourceTable.Rows.IndexOf(sourceRow),
                         Column = sourceRow.Components.IndexOf(cell),
                         Value = currentParameter.Value
                     };
@@ -292,11 +297,11 @@ public class BluetoothLayout : IBluetoothLayout
     private async Task<List<Preset>> GetMappedPresetsAsync(DeviceFamily deviceFamily)
     {
         var mappedPresets = new List<Preset>();
-        var userSettings = await _dataService.GetUserSettingsAsync();
+        var presetsPath = await _settingsService.GetLogPathAsync(PathType.Presets);
 
-        if (Directory.Exists(userSettings.PresetsPath))
+        if (Directory.Exists(presetsPath))
         {
-            foreach (var file in Directory.GetFiles(userSettings.PresetsPath, "*.xml"))
+            foreach (var file in Directory.GetFiles(presetsPath, "*.xml"))
             {
                 var deserializationResult = _xmlHelper.DeserializeFromFile<MetadataGenerator.Presets.Preset>(file);
                 if (deserializationResult.IsFailure)
