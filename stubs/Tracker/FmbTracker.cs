@@ -107,8 +107,17 @@ public partial class FmbTracker(TrackerState state) : TrackerBase(state)
         return Counted(ResponseId.FMB_INTERNAL_STATUS_DATA, StatusEntries(State.StatusValues.Keys));
     }
 
+    /// <summary>
+    /// Rows 7 and 9 are the active SIM's PIN tries left and whether it asks for its PIN, row 10
+    /// whether there are records to read.
+    /// </summary>
     [Answers(":cfg_info")]
-    private string Info(string arguments) => string.Concat(State.InfoRows.Select(row => $"cfg_info:{row.Key}:{row.Value}\r"));
+    private string Info(string arguments)
+    {
+        var sim = State.Sims[State.ActiveSim];
+        var rows = new SortedDictionary<int, string>(State.InfoRows) { [7] = $"{sim.PinAttemptsLeft}", [9] = Flag(sim.PinEnabled), [10] = Flag(State.Records.Count > 0) };
+        return string.Concat(rows.Select(row => $"cfg_info:{row.Key}:{row.Value}\r"));
+    }
 
     [Answers(":cfg_connect")]
     private string Connect(string arguments)

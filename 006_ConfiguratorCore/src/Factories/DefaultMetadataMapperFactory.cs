@@ -300,7 +300,7 @@ namespace Configurator.Core.Factories
                         LocalizationKey = src.Name,
                         ParameterId = int.Parse(src.ParameterId),
                         ComponentType = ComponentType.PasswordBox,
-                        ParameterType = ParameterType.Text,
+                        ParameterType = ParameterType.String,
                         Default = string.Empty,
                         VisibilityDependOnId    = src.VisibilityDependOnId,
                         InvisibilityDependOnValues    = src.InvisibilityDependOnValues,

@@ -39,7 +39,8 @@ public class CommandsService
         : _communication.Status.OnResetReceivedData(ct);
 
     /// <summary>
-    /// The PIN attempts left are read from the device after the operation.
+    /// The PIN attempts left are read from the device after the operation: an FT tracker's SIM
+    /// status, otherwise the info's (the active SIM's).
     /// </summary>
     public async Task<Result<SimOperationResult>> ExecuteSimPinOperationAsync(int simId, SimPinOperationCode operationCode,
         string currentPin, string newPin, CancellationToken ct)
@@ -53,7 +54,7 @@ public class CommandsService
         var security = await _communication.Status.GetSimSecurityStatusAsync(ct);
         var attemptsLeft = security.IsSuccess && security.Value is FtSimSecurityStatus ft
             ? (int)(ft.SimStatuses?.FirstOrDefault(sim => (int)sim.SimSlot == simId)?.PinAttemptsLeft ?? 0)
-            : 0;
+            : await _communication.Generic.OnGetDeviceInfo(ct) is { IsSuccess: true } info ? info.Value.ActiveSimRetryLeft : 0;
         return Result.Ok(new SimOperationResult(operation.Value, attemptsLeft));
     }
 

@@ -34,14 +34,22 @@ public sealed partial class CommandExecutorTests
     /// </summary>
     internal static async Task<CommandExecutor> ConnectAsync(TrackerBase tracker, CurrentDevice device, IFileStore fileStore = null, ITerminalHubPublisher terminal = null)
     {
-        var loggerFactory = new DummyLoggerFactory();
-        var features = new SimpleDynamicFeaturesChecker();
-        var executor = new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, terminal ?? new NoTerminal(), loggerFactory, 20000, features), fileStore, loggerFactory, features);
+        var executor = Executor(tracker, device, fileStore, terminal);
         var info = await executor.Generic.OnGetDeviceInfoFromPort(Port, ConnectionType.Serial, default);
         Assert.Equal(tracker.State[2], info.Value.HwVersion);
         device.Initialize(Port, ConnectionType.Serial, info.Value, new CurrentConfigurationContext());
         Assert.True((await executor.OnConnectAsyncCommand(false, default)).IsSuccess);
         return executor;
+    }
+
+    /// <summary>
+    /// The program's CommandExecutor on a loopback link to the tracker, not yet connected.
+    /// </summary>
+    internal static CommandExecutor Executor(TrackerBase tracker, CurrentDevice device, IFileStore fileStore = null, ITerminalHubPublisher terminal = null)
+    {
+        var loggerFactory = new DummyLoggerFactory();
+        var features = new SimpleDynamicFeaturesChecker();
+        return new CommandExecutor(device, new ConnectionManager(new StpLoopbackLink(tracker.Receive), device, terminal ?? new NoTerminal(), loggerFactory, 20000, features), fileStore, loggerFactory, features);
     }
 
     [Fact]

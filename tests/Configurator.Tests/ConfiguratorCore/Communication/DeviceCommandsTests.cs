@@ -1,8 +1,13 @@
 using System.IO.Compression;
+using System.Net;
+using System.Net.Http.Json;
 using System.Text;
+using System.Text.Json;
 using Configurator.Base.Communication;
 using Configurator.Core.Communication.CommandExecutors;
 using Configurator.Core.Communication.ConnectionManagers;
+using Configurator.Core.Communication.Interfaces.CommandExecutors;
+using Configurator.Core.Portation;
 using Configurator.Core.Services;
 using Configurator.Logging.Base;
 using Configurator.Shared.Configuration;
@@ -15,7 +20,10 @@ using Configurator.Shared.Models;
 using Configurator.Shared.Models.DeviceStatus;
 using Configurator.Shared.Helpers.Enums.FileManagement;
 using Configurator.Shared.Models.Enums;
+using Configurator.Tests.ConfiguratorCore.Services;
 using ConfiguratorReact.Controllers;
+using Microsoft.AspNetCore.Mvc.Testing;
+using Microsoft.AspNetCore.TestHost;
 using Microsoft.AspNetCore.Http;
 using Microsoft.AspNetCore.Mvc;
 using Microsoft.Extensions.DependencyInjection;
@@ -81,6 +89,7 @@ public sealed class DeviceCommandsTests
 
         Assert.True(entered.Value.Success);
         Assert.False(wrong.Value.Success);
+        Assert.Equal(TrackerState.PinAttempts - 1, wrong.Value.RetriesLeft);
         Assert.Equal(TrackerState.PinAttempts - 1, tracker.State.Sims[0].PinAttemptsLeft);
         Assert.Equal("1234", tracker.State.Sims[0].Pin);
     }
@@ -102,6 +111,56 @@ public sealed class DeviceCommandsTests
 
         Assert.True((await security.RemoveKeyword(ConfigurationKeyType.Primary, default)).Value.ResultSuccess);
         Assert.Empty(tracker.State.Keys);
+    }
+
+    /// <summary>
+    /// The program's host, its link the loopback link to the tracker, connected as the client
+    /// connects; the connect's answer.
+    /// </summary>
+    private static async Task<JsonElement> ConnectThroughTheHostAsync(HttpClient client)
+    {
+        await client.GetAsync("/api/authenticate?token=x");
+        var connected = await client.PostAsJsonAsync("/api/en/device/connect", new { port = "ttyTEST", connectionType = 0, returnWithParameters = false });
+        Assert.Equal(HttpStatusCode.OK, connected.StatusCode);
+        return await connected.Content.ReadFromJsonAsync<JsonElement>();
+    }
+
+    private static WebApplicationFactory<global::ConfiguratorReact.Startup> Host(CoreServices services, TrackerBase tracker) =>
+        services.WithWebHostBuilder(builder => builder.ConfigureTestServices(registered => registered.AddSingleton<ICommunication>(provider =>
+            CommandExecutorTests.Executor(tracker, provider.GetRequiredService<CurrentDevice>(), provider.GetRequiredService<IFileStore>()))));
+
+    [Theory]
+    [InlineData("FMB")]
+    [InlineData("FT")]
+    public async Task The_recovery_keyword_is_set_changed_and_removed_and_its_parameter_follows(string family)
+    {
+        TrackerBase tracker = family == "FT" ? new FtTracker(FtTracker.StartingState()) : new FmbTracker(FmbTracker.StartingState());
+        var directory = Directory.CreateTempSubdirectory().FullName;
+        using (var services = CoreServices.Build(directory))
+        using (var client = Host(services, tracker).CreateClient())
+        {
+            var id = (await ConnectThroughTheHostAsync(client)).GetProperty("id").GetInt32();
+            async Task<string> Answer(HttpResponseMessage response) => $"{(int)response.StatusCode} {await response.Content.ReadAsStringAsync()}";
+
+            Assert.Equal("200 Password set.", await Answer(await client.PostAsJsonAsync("/api/en/command/setpassword?keyNo=Recovery", "rec123")));
+            Assert.Equal("200 Password changed.", await Answer(await client.PutAsJsonAsync("/api/en/command/changepassword?keyNo=Recovery", new { currentPassword = "rec123", newPassword = "rec456" })));
+            Assert.Contains("\"parameterId\":11,\"default\":\"\",\"parameterValue\":\"rec456\"", await client.GetStringAsync($"/api/en/editor/menuitem/0?configurationId={id}"));
+            Assert.Equal("200 Password disabled.", await Answer(await client.PostAsJsonAsync("/api/en/command/removepassword?keyNo=Recovery", "rec456")));
+            Assert.Empty(tracker.State.Keys);
+        }
+        Directory.Delete(directory, true);
+    }
+
+    [Fact]
+    public async Task An_fmb_trackers_connect_answers_that_its_records_can_be_read()
+    {
+        var directory = Directory.CreateTempSubdirectory().FullName;
+        using (var services = CoreServices.Build(directory))
+        using (var client = Host(services, new FmbTracker(FmbTracker.StartingState())).CreateClient())
+        {
+            Assert.True((await ConnectThroughTheHostAsync(client)).GetProperty("readRecordsEnabled").GetBoolean());
+        }
+        Directory.Delete(directory, true);
     }
 
     [Fact]
