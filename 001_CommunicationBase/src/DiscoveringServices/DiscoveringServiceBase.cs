@@ -85,7 +85,7 @@ public abstract class DiscoveringServiceBase : ObservableService<PortChangedEven
 
 					var cts = new CancellationTokenSource();
 					// Only the first Run with no active token source starts the loop; a second Run
-					// is dropped until Stop clears the slot.
+					// is dropped until Stop or the end of the loop clears the slot.
 					if (Interlocked.CompareExchange(ref _cancellationTokenSource, cts, null) == null)
 					{
 						try
@@ -95,6 +95,10 @@ public abstract class DiscoveringServiceBase : ObservableService<PortChangedEven
 						catch (Exception ex)
 						{
 							_logger.Error(ex, nameof(OnDiscoveringServiceStateChanged) + "(...)");
+						}
+						finally
+						{
+							Interlocked.CompareExchange(ref _cancellationTokenSource, null, cts);
 						}
 					}
 				}
