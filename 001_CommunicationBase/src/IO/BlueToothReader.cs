@@ -38,8 +38,19 @@ namespace Communication.Base.IO
             while (!ct.IsCancellationRequested)
             {
                 // The stream read ignores ct, so cancellation is seen only between reads.
-                offset += await stream.ReadAsync(_readBuffer.AsMemory().Slice(offset, _readBuffer.Length - offset),
+                var read = await stream.ReadAsync(_readBuffer.AsMemory().Slice(offset, _readBuffer.Length - offset),
                     CancellationToken.None);
+                offset += read;
+                if (read == 0)
+                {
+                    // The end of the stream or a full buffer: an expected end can no longer come.
+                    if (expectedEnd is { Length: > 0 })
+                    {
+                        return default;
+                    }
+
+                    break;
+                }
 
                 if (expectedEnd is null || expectedEnd.Length == 0)
                 {
@@ -189,8 +200,8 @@ namespace Communication.Base.IO
         }
 
         /// <summary>
-        /// Repeats reads until count bytes arrive or ct is cancelled. Exceptions are logged and the
-        /// read is retried. Returns the bytes actually read, which can be fewer after cancellation.
+        /// Repeats reads until count bytes arrive or ct is cancelled. Exceptions, including end of
+        /// stream, are logged and rethrown. Returns the bytes actually read, which can be fewer after cancellation.
         /// </summary>
         private async Task<int> ReadAdvancedAsync(Stream stream, byte[] buffer, int offset, int count,
             CancellationToken ct)
@@ -202,6 +213,11 @@ namespace Communication.Base.IO
                 {
                     var bytesRead =
                         await stream.ReadAsync(buffer.AsMemory(offset, count), CancellationToken.None);
+
+                    if (bytesRead == 0)
+                    {
+                        throw new EndOfStreamException();
+                    }
 
                     read += bytesRead;
                     offset += bytesRead;
@@ -215,6 +231,7 @@ namespace Communication.Base.IO
                 catch (Exception ex)
                 {
                     _logger.Warn(ex, "Error while reading.");
+                    throw;
                 }
             }
 
