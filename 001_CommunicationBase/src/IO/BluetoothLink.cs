@@ -1,5 +1,6 @@
 using System.Net.Sockets;
 using Configurator.Base;
+using Configurator.Base.Asynchronous;
 using Configurator.Base.Communication;
 using Configurator.Base.Communication.Commands;
 using Configurator.Base.Functional;
@@ -119,7 +120,8 @@ public abstract class BluetoothLink : IStpLink
 
     public Task<int> ReadAsync(byte[] array, int offset, int count, int timeoutMs, CancellationToken ct)
     {
-        return ReadAsync(array, offset, count, ct);
+        // As the serial link: a read that brings nothing within the timeout gives 0.
+        return new TaskRunnerWithTimeout(timeoutMs).RunAsync(token => ReadAsync(array, offset, count, token), ct);
     }
 
     public async Task<Maybe<Response>> ReadAsync(byte[] protocolId, byte[] commandId, CancellationToken ct)
@@ -287,6 +289,7 @@ public abstract class BluetoothLink : IStpLink
             {
                 _logger.Debug(() => "Connecting");
 
+                Close();
                 _blueToothClient = CreateBluetoothClient();
                 ConnectBluetoothClientTo(_blueToothClient, endpoint);
                 isConnected = true;
