@@ -54,12 +54,18 @@ public class LinkListener : EventBasedPayloadHandler, IAsyncDisposable, IDisposa
         GC.SuppressFinalize(this);
     }
 
-    public ValueTask DisposeAsync()
+    public async ValueTask DisposeAsync()
     {
         Dispose();
         GC.SuppressFinalize(this);
         // Awaiting the result waits for the listener loop to end after cancellation.
-        return new ValueTask(_linkListenerTask);
+        try
+        {
+            await _linkListenerTask.ConfigureAwait(false);
+        }
+        catch (OperationCanceledException)
+        {
+        }
     }
 
     private async Task ListenToLinkInputLoop()
