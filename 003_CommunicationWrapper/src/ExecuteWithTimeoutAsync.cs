@@ -26,7 +26,7 @@ namespace CommunicationWrapper
                 // The period is Timeout.Infinite, so the timer fires once. Passing cts as state
                 // keeps the callback from capturing a closure.
                 timer = new Timer(
-                    x => ((CancellationTokenSource)x).Cancel(),
+                    x => { try { ((CancellationTokenSource)x).Cancel(); } catch (ObjectDisposedException) { } },
                     cts,
                     timeout,
                     Timeout.Infinite);
@@ -41,7 +41,8 @@ namespace CommunicationWrapper
             {
                 // Disposing a default registration is a no-op, so this is fine when no Register
                 // happened. The order matters: unhook the caller's token and stop the timer before
-                // disposing cts, so neither callback cancels a disposed source.
+                // disposing cts. A timer callback already running may still reach a disposed source,
+                // so it ignores that case.
                 ctr.Dispose();
                 timer?.Dispose();
                 cts?.Dispose();
@@ -61,7 +62,7 @@ namespace CommunicationWrapper
             {
                 cts = new CancellationTokenSource();
                 timer = new Timer(
-                    x => ((CancellationTokenSource)x).Cancel(),
+                    x => { try { ((CancellationTokenSource)x).Cancel(); } catch (ObjectDisposedException) { } },
                     cts,
                     timeout,
                     Timeout.Infinite);
@@ -93,7 +94,7 @@ namespace CommunicationWrapper
             {
                 cts = new CancellationTokenSource();
                 timer = new Timer(
-                    x => ((CancellationTokenSource)x).Cancel(),
+                    x => { try { ((CancellationTokenSource)x).Cancel(); } catch (ObjectDisposedException) { } },
                     cts,
                     timeout,
                     Timeout.Infinite);
@@ -124,7 +125,7 @@ namespace CommunicationWrapper
             {
                 cts = new CancellationTokenSource();
                 timer = new Timer(
-                    x => ((CancellationTokenSource)x).Cancel(),
+                    x => { try { ((CancellationTokenSource)x).Cancel(); } catch (ObjectDisposedException) { } },
                     cts,
                     timeout,
                     Timeout.Infinite);
