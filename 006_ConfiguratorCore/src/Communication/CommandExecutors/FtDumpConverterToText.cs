@@ -184,9 +184,9 @@ namespace Configurator.Core.Communication.CommandExecutors
 
             var data = new ReadOnlySpan<byte>(_fileByteChunks[0]);
 
-            if (data.Length < 8)
+            if (data.Length < 160)
             {
-                Log.Error($"{nameof(TryReadTableInfo)}( -> header lenght so short ({data.Length}/8) ");
+                Log.Error($"{nameof(TryReadTableInfo)}( -> header lenght so short ({data.Length}/160) ");
                 return false;
             }
 
