@@ -153,16 +153,18 @@ internal partial class FmbCapturing : ICapturingManagement
         string imei,
         CancellationToken cancellationToken)
     {
-        // The record count is read before the link guard is taken, and the read loop then runs
-        // inside the guard. A count of zero stops the capture here.
-        Result<int> totalRecordCountResult = await GetTotalRecordCount(cancellationToken);
+        // The record count and the read loop both run inside the link guard. A count of zero
+        // stops the capture here.
+        return await _linkGuard.RunAsync(async () =>
+        {
+            Result<int> totalRecordCountResult = await GetTotalRecordCount(cancellationToken);
 
-        if (totalRecordCountResult.IsFailure)
-            return Result.Fail<RecordCaptureInfo>(totalRecordCountResult.Error, totalRecordCountResult.ErrorTitle);
+            if (totalRecordCountResult.IsFailure)
+                return Result.Fail<RecordCaptureInfo>(totalRecordCountResult.Error, totalRecordCountResult.ErrorTitle);
 
-        return await _linkGuard.RunAsync(
-            () => CaptureRecordsInternal(onRecordReadProgressed, deleteRecords, imei,
-                totalRecordCountResult.Value, cancellationToken), nameof(CaptureRecords));
+            return await CaptureRecordsInternal(onRecordReadProgressed, deleteRecords, imei,
+                totalRecordCountResult.Value, cancellationToken);
+        }, nameof(CaptureRecords));
     }
 
     /// <summary>
@@ -354,11 +356,11 @@ internal partial class FmbCapturing : ICapturingManagement
                 _internalCommands.AdvancedReadInternal(command, cancellationToken)))
             .ConfigureAwait(false);
 
-        // A failed removal is logged and reported through the value false, not as a failed Result.
+        // A failed removal is logged and reported as a failed Result.
         if (response.IsFailure)
         {
             Log.Error("RemoveReadRecords() -> " + response.Error);
-            return Result.Ok(value: false);
+            return Result.Fail<bool>(response.Error, DeleteReadRecords);
         }
 
         return Result.Ok(value: true);
