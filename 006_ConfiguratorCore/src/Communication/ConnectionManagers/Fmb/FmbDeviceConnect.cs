@@ -83,6 +83,7 @@ namespace Configurator.Core.Communication.ConnectionManagers.Fmb
 			var connectResult = await SendConnectCommands(cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			if (!connectResult.IsSuccess)
 			{
+				_link.Close();
 				Log.Error(connectResult.Error);
 				return connectResult;
 			}
