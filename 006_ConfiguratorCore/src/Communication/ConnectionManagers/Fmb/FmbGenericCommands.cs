@@ -126,9 +126,13 @@ internal class FmbGenericCommands : IGenericCommandManagement
 
     public async Task<Result< ICollection<ulong>>> GetLogInIds(CancellationToken ct)
     {
+        return await _linkGuard.RunAsync(() => GetLogInIdsInternal(ct), nameof(GetLogInIds));
+    }
 
-        // This method does not take the link guard. It can interleave with guarded commands on the
-        // same link.
+    private async Task<Result< ICollection<ulong>>> GetLogInIdsInternal(CancellationToken ct)
+    {
+
+        // The caller holds the link guard for this exchange.
         var possibleCommand = _commandFactory.CreateCommand(CommandId.RequestLoginListIds);
         if (possibleCommand.HasNoValue)
         {
@@ -174,8 +178,8 @@ internal class FmbGenericCommands : IGenericCommandManagement
         }
 
         // If every attempt read text without the expected response, the last result is a success,
-        // so its Error is taken from a successful result.
-        return Result.Fail(result.Error);
+        // so a generic failure message is returned instead of its Error.
+        return result.IsSuccess ? Result.Fail(Resources.FailedToExitTransparentMode) : Result.Fail(result.Error);
     }
 
     public async Task<Result<string>> ExecuteDynamicCommand(StatusTransferArgs statusTransferArgs, CancellationToken ct)
@@ -186,8 +190,12 @@ internal class FmbGenericCommands : IGenericCommandManagement
                 statusTransferArgs.ResponseTimeout, statusTransferArgs.ResponseAckId)
             : _commandFactory.CreateCommand(statusTransferArgs.RequestId, statusTransferArgs.ResponseTimeout,
                 statusTransferArgs.ResponseAckId);
+        if (command.HasNoValue)
+        {
+            return Result.Fail<string>(Resources.InvalidCommand);
+        }
         # region
-        // command.Value is read without checking HasNoValue first. The reply is read as either the
+        // command.Value is read only after the HasNoValue check above. The reply is read as either the
         // ack or the nack.
         var text = await _linkGuard.RunAsync(new Task<Result<AdvancedResponse>>(() => _link.FmbWriteAsync(command.Value, ct)
             .OnSuccess(() => _internalCommands.AdvancedReadInternal(command.Value, [statusTransferArgs.ResponseAckId, statusTransferArgs.ResponseNackId], ct)).Result), nameof(ExecuteDynamicCommand));
@@ -219,9 +227,9 @@ internal class FmbGenericCommands : IGenericCommandManagement
         }
       
         #endregion
-        // A successful read whose response id is neither ack nor nack ends up here, with Error
-        // read from a successful result.
-        return Result.Fail<string>(text.Error);
+        // A successful read whose response id is neither ack nor nack ends up here, and is
+        // reported as an invalid response.
+        return Result.Fail<string>(Resources.InvalidResponse);
     }
 
     public Task<Result> SendTextCommandToDeviceAsync(string command, CancellationToken ct)
@@ -259,8 +267,12 @@ internal class FmbGenericCommands : IGenericCommandManagement
                         return Result.Fail<List<ushort>>(responseResult.Error);
                     }
                     var result = ProgramNumberResponseParser.GetValue(responseResult.Value);
-                    // Any state not listed here keeps polling. result.Value is used without
-                    // checking IsSuccess.
+                    if (result.IsFailure)
+                    {
+                        return Result.Fail<List<ushort>>(result.Error);
+                    }
+                    // Any state not listed here keeps polling. result.Value is used only after
+                    // the failure check above.
                     switch (result.Value.State)
                     {
                         case ProgramNumberState.InvalidResponse:
