@@ -75,11 +75,10 @@ internal class FtConfiguration : IConfigurationManagement
             .Select(param => new ResponseValueT<string, string>(param.Id.ToString(), GetValueAsString(param)))
             .ToList();
 
-        // Keeps the raw string values keyed by id on the current device; ToDictionary throws if
-        // the device reports the same id twice, and only StrVal is stored, so numeric values land
-        // here as the protobuf default.
+        // Keeps the values as strings keyed by id on the current device; ToDictionary throws if
+        // the device reports the same id twice.
         _connectionContext.CurrentDevice.ParameterResponses = receivedParameters
-            .ToDictionary(respVal => respVal.Id.ToString(), respVal => respVal.StrVal);
+            .ToDictionary(respVal => respVal.Id.ToString(), respVal => GetValueAsString(respVal));
 
         return Result.Ok(resultList);
     }
