@@ -101,9 +101,10 @@ internal class FtStatus : IStatusManagement
             return Result.Fail<SimSecurityStatus>(getResponseResult.Error);
         }
 
-        // Unlike the extended status read, unset parameters are not filtered here. Every unset
-        // entry keys as None, so two of them in one reply make ToDictionary throw.
+        // As in the extended status read, parameters with no value set are dropped before keying
+        // by case.
         IDictionary<STParameter.ParamOneofCase, STParameter> statusParameters = getResponseResult.Value.StReadParams.Params
+            .Where(param => param.ParamCase != STParameter.ParamOneofCase.None)
             .ToDictionary(responseValue => responseValue.ParamCase, responseValue => responseValue);
 
         return Result.Ok<SimSecurityStatus>(new FtSimSecurityStatusMapper().Map(statusParameters));
