@@ -81,14 +81,13 @@ namespace Configurator.Core.DeviceInternalStatus
             {
                 foreach (var status in fmbStatus.IoItemStatuses)
                 {
-                    // The external statuses share IoInfo with the items, and a name already
-                    // present keeps its first value.
+                    // A name already present keeps its first value.
                     AddIfNotExists(statuses.IoInfo, status.Name, status.Value.ToString());
                 }
 
                 foreach (var status in fmbStatus.IoExternalStatuses)
                 {
-                    AddIfNotExists(statuses.IoInfo, status.Name, status.Value.ToString());
+                    AddIfNotExists(statuses.ExternalIoInfo, status.Name, status.Value.ToString());
                 }
             }
             else if (deviceStatus is FtDeviceStatus && deviceStatus.IoStatuses is FtIoStatuses ftStatus && ftStatus.StParamIoValues is not null)
