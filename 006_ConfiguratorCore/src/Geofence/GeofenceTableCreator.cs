@@ -142,8 +142,8 @@ namespace Configurator.Core.Geofence
                 && parameterContexts.TryGetValue(p2Y!.ParameterId, out var p2YParameter)
             )
             {
-                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p1XParameter.ParameterProperties.ParameterValue, p1YParameter.ParameterProperties.ParameterValue));
-                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p2XParameter.ParameterProperties.ParameterValue, p2YParameter.ParameterProperties.ParameterValue));
+                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p1YParameter.ParameterProperties.ParameterValue, p1XParameter.ParameterProperties.ParameterValue));
+                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p2YParameter.ParameterProperties.ParameterValue, p2XParameter.ParameterProperties.ParameterValue));
             }
 
             // Polygon items are sorted by PolygonId and read in pairs, the first of each pair as Y

@@ -47,6 +47,6 @@ public class GeofenceTableTests
         var row = Assert.Single(zones.GeofenceTable.Rows);
         Assert.Equal((0, GeozoneShape.Circle, PriorityStatus.High, GenerateEventStatus.EnterOrLeave, "500"),
             (row.Id, row.Shape, row.Priority, row.GenerateEvent, row.Radius));
-        Assert.Equal([new("54.1", "25.2"), new("54.2", "25.3")], row.Coordinates);
+        Assert.Equal([new("25.2", "54.1"), new("25.3", "54.2")], row.Coordinates);
     }
 }
