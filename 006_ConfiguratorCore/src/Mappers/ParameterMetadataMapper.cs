@@ -27,8 +27,8 @@ namespace Configurator.Core.Mappers
             }
             catch (AutoMapperMappingException ex)
             {
-                // MemberMap gives the source and destination type names for the log message.
-                Log.Error(ex, $@"Error occured while mapping ""{ex.MemberMap.SourceType.Name}"" to ""{ex.MemberMap.DestinationType.Name}""");
+                // MemberMap, or Types when it is absent, gives the source and destination type names for the log message.
+                Log.Error(ex, $@"Error occured while mapping ""{ex.MemberMap?.SourceType?.Name ?? ex.Types?.SourceType?.Name}"" to ""{ex.MemberMap?.DestinationType?.Name ?? ex.Types?.DestinationType?.Name}""");
             }
 
             return [];
