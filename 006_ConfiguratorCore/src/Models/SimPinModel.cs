@@ -111,8 +111,8 @@ namespace Configurator.Core.Models
             }
 
             // The round trip rejects input that int.TryParse accepts but is not plain digits, such
-            // as "+1234", " 1234", or "0123" with its leading zero.
-            if (pinTry < 0 || string.Compare(pinTry.ToString(), columnValue, StringComparison.InvariantCulture) != 0)
+            // as "+1234" or " 1234"; leading zeros, as in "0123", are kept by padding.
+            if (pinTry < 0 || string.Compare(pinTry.ToString().PadLeft(columnValue.Length, '0'), columnValue, StringComparison.InvariantCulture) != 0)
             {
                 Error = "Only numbers are allowed";
                 return Error;
