@@ -120,7 +120,7 @@ namespace Configurator.Core.Portation
                     Directory.CreateDirectory(directory!);
                 }
 
-                using var fileStream = File.OpenWrite(filePath);
+                using var fileStream = File.Create(filePath);
                 fileStream.Write(fileBytes, 0, fileBytes.Length);
 
                 return Result.Ok();
