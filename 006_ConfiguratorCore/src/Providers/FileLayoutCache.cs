@@ -81,9 +81,10 @@ namespace Configurator.Core.Providers
 
             await _cacheFileLock.AcquireWriterLockAsync();
 
-            var cacheDirLock = await DirectoryLock.CreateOrWaitAsync(_pathToCurrentCacheDirectory);
+            IDisposable? cacheDirLock = null;
             try
             {
+                cacheDirLock = await DirectoryLock.CreateOrWaitAsync(_pathToCurrentCacheDirectory);
                 if (_availableLayouts.ContainsKey(key))
                 {
                     return false;
@@ -118,7 +119,7 @@ namespace Configurator.Core.Providers
             finally
             {
                 _cacheFileLock.ReleaseWriterLock();
-                cacheDirLock.Dispose();
+                cacheDirLock?.Dispose();
             }
 
             return true;
