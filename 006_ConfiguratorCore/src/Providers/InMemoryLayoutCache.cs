@@ -102,7 +102,7 @@ namespace Configurator.Core.Providers
 
                 // Entries are set without any expiration, so they leave only through eviction or
                 // removal by the cache itself.
-                _memoryCache.Set(key, layout);
+                _memoryCache.Set(key, layout.DeepCloneViaJson());
                 _cacheKeyOrder.Enqueue(key);
             }
 
