@@ -611,11 +611,14 @@ public class ConfigurationService
 			return result;
 		}
 
-		// Only ids 10 and 11 are removed here, not the layout's Keyword and RecoveryKeyword ids.
-		// If a layout puts its passwords under other ids, they stay in the export even when
-		// skipPasswords is set.
+		// Ids 10 and 11 are removed here, as well as the layout's Keyword and RecoveryKeyword ids.
 		result.Remove(10);
 		result.Remove(11);
+		if (deviceConfiguration.Layout != null)
+		{
+			result.Remove(deviceConfiguration.Layout.Keyword);
+			result.Remove(deviceConfiguration.Layout.RecoveryKeyword);
+		}
 		return result;
 	}
 }
