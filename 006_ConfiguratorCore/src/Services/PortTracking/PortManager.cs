@@ -79,13 +79,12 @@ public sealed class PortManager : IPortManager, IDisposable
         // Either record counts as taken, so a port already claimed is refused.
         if (_portTracker.IsConnected(portName))
             return Task.FromResult(Result.Fail(string.Format(Resources.AlreadyConnectedFmt0, portName)));
-        if (_portToClientMap.ContainsKey(portName))
+        if (!_portToClientMap.TryAdd(portName, hubConnectionId))
             return Task.FromResult(Result.Fail(string.Format(Resources.AlreadyConnectedFmt0, portName)));
         
         // The port is claimed before its reader starts. A failed open is reported later through
         // OnClose, so Ok is returned even in that case.
         _portTracker.SetConnected(portName);
-        _portToClientMap.TryAdd(portName, hubConnectionId);
         if (_portTracker.IsDebugPort(portName)) TryStartDebugPortReader(portName);
         return Task.FromResult(Result.Ok());
     }
