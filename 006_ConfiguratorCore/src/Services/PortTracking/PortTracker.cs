@@ -101,6 +101,11 @@ public class PortTracker : IPortTracker
     {
         EnsureArg.IsNotNull(device, nameof(device));
         TryRemovePort(device?.PortName);
+
+        if (device.DebugPortName is not null)
+        {
+            TryRemovePort(device.DebugPortName);
+        }
     }
 
     private void AddPort(PortStatusWithAvailability portStatus)
