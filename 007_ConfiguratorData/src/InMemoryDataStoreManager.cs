@@ -23,6 +23,7 @@ namespace Configurator.Data
 
         // a session guid is used as a key in order to access an inmemory data store.
         private readonly ConcurrentDictionary<Guid, InMemoryDataStore> _dataStoreSessions = new();
+        private readonly object _createLock = new();
 
         /// <summary>
         /// Builds the settings directory under the local application data folder and makes sure it
@@ -68,17 +69,25 @@ namespace Configurator.Data
             // get (or generate new) in memory data store by session
             if (!_dataStoreSessions.TryGetValue(sessionId, out var dataStore))
             {
-                // The count check and the insert below are separate steps, so concurrent callers
-                // can push the number of sessions past the limit or build two stores for one id.
-                if (_dataStoreSessions.Count >= _maxConcurrentSessions)
+                lock (_createLock)
                 {
-                    throw new SessionsExceededMaximumException($"Maximum amount of concurrent sessions has been reached (Max. {_maxConcurrentSessions})");
-                }
+                    if (_dataStoreSessions.TryGetValue(sessionId, out dataStore))
+                    {
+                        return dataStore;
+                    }
 
-                // Creating the store reads that session's settings file, if one exists, before the
-                // store is registered.
-                dataStore = new InMemoryDataStore(sessionId, _pathToSettingsDirectory);
-                SetDataStore(sessionId, dataStore);
+                    // The count check and the insert below run under one lock, so concurrent callers
+                    // cannot push the number of sessions past the limit or build two stores for one id.
+                    if (_dataStoreSessions.Count >= _maxConcurrentSessions)
+                    {
+                        throw new SessionsExceededMaximumException($"Maximum amount of concurrent sessions has been reached (Max. {_maxConcurrentSessions})");
+                    }
+
+                    // Creating the store reads that session's settings file, if one exists, before the
+                    // store is registered.
+                    dataStore = new InMemoryDataStore(sessionId, _pathToSettingsDirectory);
+                    SetDataStore(sessionId, dataStore);
+                }
             }
             return dataStore;
         }
