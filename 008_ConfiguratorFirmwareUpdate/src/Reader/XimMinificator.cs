@@ -11,11 +11,11 @@ namespace Configurator.Firmware.Update.Reader
         {
             byte[] fullImage = fullContainer.Image.Array;
             int imageStart = fullContainer.Image.Offset;
-            // Image is a segment, so the bytes before its offset belong to something else; only
-            // the part from the offset to the end of the backing array is handed to the minifier.
+            // Image is a segment, so the bytes outside its offset and count belong to something else; only
+            // the part covered by the segment is handed to the minifier.
             byte[] fileWithOffset = fullImage
                                        .Skip(imageStart)
-                                       .Take(fullImage.Length - imageStart)
+                                       .Take(fullContainer.Image.Count)
                                        .ToArray();
 
             using var minifier = XimMinifier.FromByteArray(fileWithOffset);
