@@ -162,7 +162,7 @@ public class Component : Localized, ILayoutElement, IDisablable, IDependable, IV
     public int TextMinLength { get; set; }
 
     [DefaultValue(DefaultTextMaxLength)]
-    public int TextMaxLength { get; set; }
+    public int TextMaxLength { get; set; } = DefaultTextMaxLength;
     public CollectionConfiguration CollectionConfig { get; set; }
     public ListConfiguration ListConfig { get; set; }
     [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingDefault)]
