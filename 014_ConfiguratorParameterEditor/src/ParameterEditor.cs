@@ -161,9 +161,10 @@ public static class ParameterEditor
         // Setting the id to 0 on the shared context hides which parameter is the password in the
         // returned list and in later reads of that context.
         passwordParameter.ParameterProperties.ParameterId = 0;
-        // Both branches report Same, so callers cannot tell from this value whether a password
-        // changed.
-        return ConfigurationPasswordState.Same;
+        // An empty old value means the password was newly set; otherwise it was changed.
+        return string.IsNullOrEmpty(passwordParameter.ParameterProperties.OldParameterValue)
+            ? ConfigurationPasswordState.Set
+            : ConfigurationPasswordState.Changed;
     }
 
     static Task<Result<BluetoothModal>> FindBluetoothModal(List<BluetoothModal> bluetoothModals, string modalName)
