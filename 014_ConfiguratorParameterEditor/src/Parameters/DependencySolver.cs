@@ -81,9 +81,14 @@ public static class DependencySolver
         {
             return;
         }
-        var dependencies = dependableParameter.GetSplitedIdValuePairs(true, "");
-        // Single throws unless there is exactly one masked pair.
-        var dependencyMaskAsUint = BigInteger.Parse(dependencies.Single().Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+        var dependencies = dependableParameter.GetSplitedIdValuePairs(true, "").Where(
+            (dependency) => dependency.Id == changedParameter.ParameterProperties.ParameterId).ToArray();
+        if (dependencies.Length == 0)
+        {
+            return;
+        }
+        // Single throws unless there is exactly one masked pair for this id.
+        var dependencyMaskAsUint = BigInteger.Parse("0" + dependencies.Single().Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
         dependableParameter.IsDisabled = !IsBitSetInHexMask(dependencyMaskAsUint, changedParameterValue);
     }
 
@@ -146,7 +151,7 @@ public static class DependencySolver
             {
                 return false;
             }
-            var maskAsUint = BigInteger.Parse(allowedParameterValue, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+            var maskAsUint = BigInteger.Parse("0" + allowedParameterValue, NumberStyles.HexNumber, CultureInfo.InvariantCulture);
             if (IsBitSetInHexMask(maskAsUint, changedParameterValueIndex))
             {
                 return true;
@@ -157,14 +162,18 @@ public static class DependencySolver
 
     private static void SolveVisibilityDependOnList(IDependable dependableParameter, ParameterContext changedParameter)
     {
-        if (dependableParameter.DependsOnList != null)
+        if (dependableParameter.DependsOnList != null
+            && ParameterDependencyParser.GetDependentListNamesByVisibility(dependableParameter.DependsOnList).Contains(changedParameter.ParameterProperties.ListName))
         {
             dependableParameter.NotEmptyDependentItems ??= new List<ListValue>();
             // An empty string and "0" both count as no value.
             if (changedParameter.ParameterProperties.ParameterValue != string.Empty
                 && changedParameter.ParameterProperties.ParameterValue != "0")
             {
-                dependableParameter.NotEmptyDependentItems.Add(new ListValue(changedParameter.ParameterProperties.DependenceName, 0, 0));
+                if (!dependableParameter.NotEmptyDependentItems.Any(x => x.Value == changedParameter.ParameterProperties.DependenceName))
+                {
+                    dependableParameter.NotEmptyDependentItems.Add(new ListValue(changedParameter.ParameterProperties.DependenceName, 0, 0));
+                }
             }
             else
             {
