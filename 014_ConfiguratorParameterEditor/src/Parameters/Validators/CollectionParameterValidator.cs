@@ -126,11 +126,11 @@ internal class CollectionParameterValidator : ParameterValidator
             return result;
         }
 
-        // An odd-length mask gets a zero inserted before its last digit so it splits into whole
-        // bytes. For example "ABC" becomes "AB0C".
+        // An odd-length mask gets a zero inserted before its first digit so it splits into whole
+        // bytes. For example "ABC" becomes "0ABC".
         if (mask.Length % 2 > 0)
         {
-            mask = mask.Insert(mask.Length - 1, "0");
+            mask = mask.Insert(0, "0");
         }
 
         Byte[] numberBytes = Enumerable.Range(0, mask.Length)
