@@ -11,11 +11,10 @@ internal class OperatorValidator : AttributeValidator
     {
         var sb = new StringBuilder();
 
-        var operatorFieldValue = value;
+        var operatorFieldValue = value ?? String.Empty;
 
         Boolean haveErrors = false;
-        // Unlike the other attribute validators, an empty value fails here, and a null value
-        // throws.
+        // Unlike the other attribute validators, an empty or null value fails here.
         if (operatorFieldValue.Length == 0)
         {
             sb.AppendLine("Operator can't be empty. Default value is \"0\"");
