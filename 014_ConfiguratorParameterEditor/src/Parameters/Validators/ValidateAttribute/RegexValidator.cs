@@ -18,10 +18,10 @@ namespace Configurator.ParameterEditor.Parameters.Validators.ValidateAttribute
             var errorBuilder = new StringBuilder();
 
             // The first five characters of the rule are skipped and the rest is used as the
-            // pattern, so a rule of "regex^[a-z]+$" becomes "^[a-z]+$". Surrounding spaces are not
-            // trimmed, so leading whitespace shifts this offset.
+            // pattern, so a rule of "regex^[a-z]+$" becomes "^[a-z]+$". Leading whitespace is
+            // trimmed first so it does not shift this offset.
             const int regexStartPosition = 5;
-            var regex = attributeValue.Substring(regexStartPosition);
+            var regex = attributeValue.TrimStart().Substring(regexStartPosition);
 
             // The match is unanchored unless the pattern anchors itself, so a match anywhere in
             // the value passes.
