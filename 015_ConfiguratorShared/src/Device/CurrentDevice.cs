@@ -158,6 +158,8 @@ public class CurrentDevice : DeviceBase
         // The lock supports recursion, so the nested property setters and the write lock taken
         // again in Create can run while this outer write lock is held.
         _readerWriterLock.EnterWriteLock();
+        try
+        {
         Create(portName, connectionType, deviceInfo, supportedConfiguration);
 
         // doing this to avoid unnecessary configuration resetting and request for Parameters after "C" command
@@ -169,7 +171,11 @@ public class CurrentDevice : DeviceBase
         // Set last so readers that take the read lock never see Initialized true alongside
         // half-written fields.
         Initialized = true;
-        _readerWriterLock.ExitWriteLock();
+        }
+        finally
+        {
+            _readerWriterLock.ExitWriteLock();
+        }
     }
 
     /// <summary>
@@ -193,6 +199,8 @@ public class CurrentDevice : DeviceBase
         CurrentConfigurationContext supportedConfiguration)
     {
         _readerWriterLock.EnterWriteLock();
+        try
+        {
         // Cached responses and passwords belong to one unit on one port, so they are dropped only
         // when the port or IMEI changes; reconnecting the same unit keeps them.
         if (Port != portName || Imei != deviceInfo.Imei)
@@ -237,6 +245,10 @@ public class CurrentDevice : DeviceBase
 
         // A fresh Create always clears the firmware update flag left over from an earlier session.
         FirmwareUpdateInProgress = false;
-        _readerWriterLock.ExitWriteLock();
+        }
+        finally
+        {
+            _readerWriterLock.ExitWriteLock();
+        }
     }
 }
