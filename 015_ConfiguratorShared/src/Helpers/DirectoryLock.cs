@@ -44,9 +44,10 @@ public class DirectoryLock : IDisposable
         var pathToLockFile = Path.Combine(directoryPath, LockFileName);
 
         int timesCheckedLock = 0;
-        // The lock is taken by file presence alone, so two callers that both see no file here can
-        // each go on to create it.
-        while (File.Exists(pathToLockFile))
+        // The lock file is created only if it does not exist yet, so of two callers that both see no
+        // file here only one gets it and the other keeps waiting.
+        FileStream lockFileStream;
+        while (!TryCreateLockFile(pathToLockFile, cancellationToken, out lockFileStream))
         {
             if (timesCheckedLock >= TimesToCheckForLock)
             {
@@ -54,7 +55,7 @@ public class DirectoryLock : IDisposable
                 // a younger one ends in a timeout.
                 if (TryRemoveStaleLock(pathToLockFile))
                 {
-                    break;
+                    continue;
                 }
 
                 throw new TimeoutException($"Waiting for lock exceeded {WaitForLockTimeoutMs / 1000}s");
@@ -65,11 +66,9 @@ public class DirectoryLock : IDisposable
             timesCheckedLock++;
         }
 
-        cancellationToken.ThrowIfCancellationRequested();
-
-        // File.Create overwrites an existing file, and the open stream is held until Dispose.
+        // The open stream is held until Dispose.
         return new DirectoryLock(
-            File.Create(pathToLockFile),
+            lockFileStream,
             pathToLockFile,
             lockOptions?.DeleteDirectoryOnDispose ?? false);
     }
@@ -131,6 +130,26 @@ public class DirectoryLock : IDisposable
             }
 
             Directory.CreateDirectory(directoryPath);
+        }
+    }
+
+    private static bool TryCreateLockFile(string pathToLockFile, CancellationToken cancellationToken, out FileStream lockFileStream)
+    {
+        lockFileStream = null;
+        if (File.Exists(pathToLockFile))
+        {
+            return false;
+        }
+
+        cancellationToken.ThrowIfCancellationRequested();
+        try
+        {
+            lockFileStream = new FileStream(pathToLockFile, FileMode.CreateNew, FileAccess.ReadWrite, FileShare.None);
+            return true;
+        }
+        catch (IOException) when (File.Exists(pathToLockFile))
+        {
+            return false;
         }
     }
 
