@@ -56,9 +56,10 @@ public static class FileSystemHelpers
             foreach (DirectoryInfo subDir in dirs)
             {
                 string newDestinationDir = Path.Combine(destinationDir, subDir.Name);
-                // Subdirectory copies run eagerly, but their file paths are not yielded, so the
-                // result lists only top-level files.
-                CopyDirectory(subDir.FullName, newDestinationDir, true, copyProgressCallback);
+                // Subdirectory copies run eagerly, and their file paths are yielded, so the
+                // result lists files at every level.
+                foreach (string copiedPath in CopyDirectory(subDir.FullName, newDestinationDir, true, copyProgressCallback))
+                    yield return copiedPath;
             }
         }
     }
