@@ -63,7 +63,7 @@ namespace Configurator.Shared.RegistryService
             }
             try
             {
-                GetKeys();
+                Keys.Remove(rem.Key);
                 return true;
             }
             catch { }
