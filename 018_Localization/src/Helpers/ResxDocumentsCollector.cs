@@ -80,8 +80,8 @@ namespace Localization.Helpers
 
         private static ResourceSet GetResourceSetForCurrentCulture(ResourceManager resourceManager)
         {
-            // Falls back to the invariant set when the UI culture has no resources of its own.
-            return GetResourceSetForCulture(resourceManager, Thread.CurrentThread.CurrentUICulture) ?? GetResourceSetForCulture(resourceManager, CultureInfo.InvariantCulture);
+            // Falls back to the parent culture's set, then the invariant set, when the UI culture has no resources of its own.
+            return GetResourceSetForCulture(resourceManager, Thread.CurrentThread.CurrentUICulture) ?? GetResourceSetForCulture(resourceManager, Thread.CurrentThread.CurrentUICulture.Parent) ?? GetResourceSetForCulture(resourceManager, CultureInfo.InvariantCulture);
         }
 
         private static ResourceSet GetResourceSetForCulture(ResourceManager resourceManager, CultureInfo culture)
