@@ -100,19 +100,27 @@ namespace Localization.StringsTranslation
             // from the second part; names with 2 or 3 parts are accepted.
             var parts = Path.GetFileNameWithoutExtension(resxFilePath).Split(".");
 
-            return parts.Length is < 2 or > 3 || string.IsNullOrEmpty(parts[1])
-                ? null
-                : new CultureInfo(parts[1]);
+            try
+            {
+                return parts.Length is < 2 or > 3 || string.IsNullOrEmpty(parts[1])
+                    ? null
+                    : new CultureInfo(parts[1]);
+            }
+            catch (CultureNotFoundException)
+            {
+                return null;
+            }
         }
 
         private static IEnumerable<DictionaryEntry> ReadResxFileStrings(string resxFilePath)
         {
-            // The reader is disposed when this method returns, so callers must enumerate the
-            // result at once, as the ToArray calls do.
+            // The reader is disposed when this method returns, so the entries are read into a
+            // list before that.
             using var resultsFile = new ResXResourceReader(resxFilePath);
             return resultsFile
                 .Cast<DictionaryEntry>()
-                .Where(dictEntry => dictEntry.Value is string);
+                .Where(dictEntry => dictEntry.Value is string)
+                .ToList();
         }
     }
 }
