@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Xml.Serialization;
 using MetadataGenerator.Enums;
 
@@ -38,7 +39,9 @@ public sealed class CollectionConfiguration : IEquatable<CollectionConfiguration
         if (ReferenceEquals(this, other)) return true;
         return Name == other.Name && CollectionType == other.CollectionType && Mask == other.Mask &&
                CollectionControlType == other.CollectionControlType && ButtonsInRow == other.ButtonsInRow &&
-               Equals(CollectionItems, other.CollectionItems);
+               (CollectionItems is null
+                   ? other.CollectionItems is null
+                   : other.CollectionItems is not null && CollectionItems.SequenceEqual(other.CollectionItems));
     }
 
     public override bool Equals(object? obj)
@@ -50,7 +53,15 @@ public sealed class CollectionConfiguration : IEquatable<CollectionConfiguration
         return Equals((CollectionConfiguration) obj);
     }
 
-    public override int GetHashCode() => HashCode.Combine(Name, CollectionType, Mask, CollectionControlType, ButtonsInRow, CollectionItems);
+    public override int GetHashCode() => HashCode.Combine(Name, CollectionType, Mask, CollectionControlType, ButtonsInRow, ItemsHash(CollectionItems));
+
+    private static int ItemsHash(List<CollectionItem>? items)
+    {
+        if (items is null) return 0;
+        var hash = new HashCode();
+        foreach (var item in items) hash.Add(item);
+        return hash.ToHashCode();
+    }
 
     /// <summary>
     /// Static Equals handles null on either side before calling the instance Equals.
