@@ -113,6 +113,7 @@ namespace MetadataGenerator
             return @ref.Element switch
             {
                 NestedComponent nestedComponent => VisitNestedComponentImpl(context, nestedComponent),
+                Item item => VisitItemImpl(context, item),
                 Component component => VisitComponentImpl(context, component),
                 _ => throw new UnreachableException($"Type {@ref.Element.GetType().Name} was not handled.")
             };
