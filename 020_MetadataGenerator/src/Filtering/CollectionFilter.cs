@@ -97,7 +97,7 @@ namespace MetadataGenerator.Filtering {
 			}
 		}
 
-		public override Int32 GetHashCode() => HashCode.Combine(base.GetHashCode(), CollectionName);
+		public override Int32 GetHashCode() => String.IsNullOrEmpty(CollectionName) ? base.GetHashCode() : HashCode.Combine(base.GetHashCode(), CollectionName);
 
 		[return: NotNull]
 		public static CollectionFilter CreateWithAttributes([NotNull] Collection collection) {
