@@ -138,7 +138,7 @@ namespace MetadataGenerator.Helpers
             // release declares is not applied to newer releases.
             for (int i = softwares.Count - 1; i >= 0; i--)
             {
-                Hardware? hardware = softwares[i].Hardwares.FirstOrDefault(hardware => hardwareHierarchy.Contains(hardware.Version) && !string.IsNullOrWhiteSpace(hardware.Extends));
+                Hardware? hardware = softwares[i].Hardwares.FirstOrDefault(hardware => hardware.Version.ExpandHwVersions().Intersect(hardwareHierarchy).Any() && !string.IsNullOrWhiteSpace(hardware.Extends));
 
                 if (hardware != null)
                 {
