@@ -244,7 +244,7 @@ namespace MetadataGenerator.Helpers
             }
 
             // A frame with a switch component is kept even without blocks.
-            return frame.SwitchComponent == null && !frame.Blocks.Any();
+            return frame.SwitchComponent == null && frame.Blocks?.Any() != true;
         }
 
         private void HandleSegments(Frame frame)
