@@ -793,11 +793,16 @@ namespace MetadataGenerator.Helpers
             var basicSoftware = exp.Softwares.First();
             var eolIndex = exp.Softwares.FindLastIndex(software => software.Eol);
 
+            if (eolIndex == exp.Softwares.Count - 1)
+            {
+                // Every software up to the last is end-of-life, so none is configurable.
+                return;
+            }
+
             if (eolIndex > -1)
             {
                 // The first software after the last end-of-life entry is the oldest one still
-                // configurable. If the last entry is marked Eol, eolIndex + 1 equals Count and
-                // this throws ArgumentOutOfRangeException.
+                // configurable.
                 basicSoftware = exp.Softwares[eolIndex + 1];
             }
 
