@@ -142,6 +142,13 @@ namespace MetadataGenerator
 
                 var listConfigurations = _documentsCollector.GetDocument<Lists.ListConfigurations>(deviceFamily);
 
+                if (listConfigurations == null)
+                {
+                    var message = $"Couldn't get {nameof(Lists.ListConfigurations)} document for hardware version {hardwareVersion} from device family {deviceFamily}";
+                    Log.Error(message);
+                    return Result.Fail<LayoutMetadata>(message);
+                }
+
                 _componentProcessingHelper.AddLists(baseFile.Components, listConfigurations);
                 _componentFilter.RemoveNotMatchingCustomIoItems(baseFile.Components);
 
