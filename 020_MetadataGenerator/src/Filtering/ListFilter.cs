@@ -96,7 +96,7 @@ namespace MetadataGenerator.Filtering {
 			}
 		}
 
-		public override Int32 GetHashCode() => HashCode.Combine(base.GetHashCode(), this.ListAttribute);
+		public override Int32 GetHashCode() => String.IsNullOrEmpty(ListAttribute) ? base.GetHashCode() : HashCode.Combine(base.GetHashCode(), this.ListAttribute);
 
 		[return: NotNull]
 		public static ListFilter CreateWithAttributes([NotNull] List list) {

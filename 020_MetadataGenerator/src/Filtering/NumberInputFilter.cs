@@ -189,7 +189,7 @@ public class NumberInputFilter: Filter
         return AreOwnOverridesEmpty && base.Equals(otherFilter);
     }
 
-    public override int GetHashCode() => HashCode.Combine(base.GetHashCode(), Min, Max, Increment, Units);
+    public override int GetHashCode() => AreOwnOverridesEmpty ? base.GetHashCode() : HashCode.Combine(base.GetHashCode(), Min, Max, Increment, Units);
 
     #endregion
     

@@ -162,7 +162,7 @@ public class TextBoxFilter: Filter
         return AreOwnOverridesEmpty && base.Equals(otherFilter);
     }
 
-    public override int GetHashCode() => HashCode.Combine(base.GetHashCode(), TextMaxLength, Validate);
+    public override int GetHashCode() => AreOwnOverridesEmpty ? base.GetHashCode() : HashCode.Combine(base.GetHashCode(), TextMaxLength, Validate);
 
     #endregion
     
