@@ -59,14 +59,14 @@ public class LayoutProviderTests
         return folder;
     }
 
-    private static (LayoutProvider Provider, MetadataDocumentsCollector Collector) Create(string folder)
+    private static (LayoutProvider Provider, MetadataDocumentsCollector Collector) Create(string folder, ConfigurationsInfo? info = null)
     {
         var parser = new UiItemsParser();
         var filter = new ComponentFilter();
         var features = new SimpleDynamicFeaturesChecker();
         var dralavoConfiguration = new BasicDralavoConfiguration();
         var collector = new MetadataDocumentsCollector(new XmlHelper(), filter, new FilesLoader(), features,
-            Options.Create(new ConfigurationOptions()), new ConfigurationsInfo(), dralavoConfiguration);
+            Options.Create(new ConfigurationOptions()), info ?? new ConfigurationsInfo(), dralavoConfiguration);
         Assert.Equal(folder, collector.InitFromFileSystem(DeviceFamily.FMB, "FMB", ConfigurationSourceType.External, folder));
 
         var fillHelper = new LayoutFillHelper(parser, new GroupBoxFillHelper(collector, parser),
@@ -108,6 +108,18 @@ public class LayoutProviderTests
 
         Assert.True(provider.Provide("FMB:9", new Version(1, 0)).IsFailure);
         Assert.True(provider.Provide("FMB:1", new Version(0, 5)).IsFailure);
+    }
+
+    [Fact]
+    public void A_family_whose_last_release_is_end_of_life_loads_with_no_configurable_firmware()
+    {
+        var folder = WriteDocuments();
+        File.WriteAllText(Path.Combine(folder, "BaseExtension.xml"),
+            """<BaseExtensions><Software Version="1.0" Title="FW 03.27.07" /><Software Version="1.1" Title="FW 03.28.00" EOL="true" /></BaseExtensions>""");
+        var info = new ConfigurationsInfo();
+        Create(folder, info);
+
+        Assert.Null(info.GetMinConfigurableFirmwareVersion(DeviceFamily.FMB));
     }
 
     [Fact]
