@@ -111,15 +111,17 @@ public class LayoutProviderTests
     }
 
     [Fact]
-    public void A_family_whose_last_release_is_end_of_life_loads_with_no_configurable_firmware()
+    public void A_family_whose_last_release_is_end_of_life_and_that_has_no_lists_loads_but_fails_to_provide()
     {
         var folder = WriteDocuments();
         File.WriteAllText(Path.Combine(folder, "BaseExtension.xml"),
             """<BaseExtensions><Software Version="1.0" Title="FW 03.27.07" /><Software Version="1.1" Title="FW 03.28.00" EOL="true" /></BaseExtensions>""");
+        File.Delete(Path.Combine(folder, "Lists.xml"));
         var info = new ConfigurationsInfo();
-        Create(folder, info);
+        var provider = Create(folder, info).Provider;
 
         Assert.Null(info.GetMinConfigurableFirmwareVersion(DeviceFamily.FMB));
+        Assert.True(provider.Provide("FMB:1", new Version(1, 0)).IsFailure);
     }
 
     [Fact]
