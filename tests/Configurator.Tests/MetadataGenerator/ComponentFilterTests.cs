@@ -13,7 +13,7 @@ public class ComponentFilterTests
             <Hardware Version="FMB:1"><Add><Item Guid="a"><NumberInput ParameterId="100" /></Item></Add></Hardware>
           </Software>
           <Software Version="1.1" DiffFor="1.0" Title="FW 01.01">
-            <Hardware Version="FMB:[2-3]"><Remove><Item Guid="b" /></Remove></Hardware>
+            <Hardware Version="FMB:[2-3]" Extends="FMB:1"><Remove><Item Guid="b" /></Remove></Hardware>
           </Software>
           <Software Version="2.0" Title="FW 02.00" />
         </BaseExtensions>
@@ -47,5 +47,17 @@ public class ComponentFilterTests
         Assert.Null(forSecond[0].Add);
         Assert.Equal("b", Assert.Single(forSecond[1].Remove.Items).Guid);
         Assert.All(forFirst.Concat(forSecond), software => Assert.Empty(software.Hardwares));
+    }
+
+    [Fact]
+    public void A_hardware_range_that_extends_another_hardware_gets_the_sections_of_the_extended_one()
+    {
+        var filter = new ComponentFilter();
+        var softwares = filter.FilterSoftwares(Read(), new Version(1, 1));
+
+        filter.UpdateSoftwaresForExtendedHardware(softwares, "FMB:3");
+        filter.UpdateSoftwaresForHardware(softwares, "FMB:3", null);
+
+        Assert.Equal("a", Assert.Single(softwares[0].Add?.Items ?? []).Guid);
     }
 }
