@@ -40,5 +40,14 @@ public sealed class FileStoreTests : IDisposable
         Assert.Equal(Resources.FailedToDeserialize, open.GetParameters(upload, "plain.cfg").Error);
     }
 
+    [Fact]
+    public void Saving_fewer_bytes_over_a_file_leaves_only_them()
+    {
+        Assert.True(_store.Save(_path, "0123456789"u8.ToArray()).IsSuccess);
+        Assert.True(_store.Save(_path, "abc"u8.ToArray()).IsSuccess);
+
+        Assert.Equal("abc"u8.ToArray(), File.ReadAllBytes(_path));
+    }
+
     public void Dispose() => File.Delete(_path);
 }
