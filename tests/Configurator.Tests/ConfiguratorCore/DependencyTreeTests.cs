@@ -24,16 +24,18 @@ public class DependencyTreeTests
         var moderator = new DtModerator(tree, new ParameterMetadataMapper(mapper), null);
         var mode = new Component { ParameterId = 101, ParameterType = ParameterType.Int32, Min = 0, Max = 10 };
         var apn = new Component { ParameterId = 102, ParameterType = ParameterType.String, VisibilityDependOnId = "101", VisibilityDependOnValues = "1,2" };
+        var port = new Component { ParameterId = 103, ParameterType = ParameterType.Int32, VisibilityDependOnMask = "101:F" };
         var frame = new Frame { DependenceName = "Gprs", VisibilityDependOnId = "101", VisibilityDependOnValues = "1" };
-        frame.Blocks.Add(new Block { Segments = [new Segment { Component = mode }, new Segment { Component = apn }] });
+        frame.Blocks.Add(new Block { Segments = [new Segment { Component = mode }, new Segment { Component = apn }, new Segment { Component = port }] });
         var layout = new Layout { MenuItems = [new MenuItem { Frames = [frame] }] };
 
         moderator.BuildAndUpdateDependencyTree(layout, [new ParameterObject { Id = 101, Value = "1" }, new ParameterObject { Id = 102, Value = "apn" }]);
-        var response = moderator.UpdateParametersSilently([new ParameterObject { Id = 101, Value = "3" }, new ParameterObject { Id = 555, Value = "1" }]);
+        var response = moderator.UpdateParametersSilently([new ParameterObject { Id = 101, Value = "5" }, new ParameterObject { Id = 555, Value = "1" }]);
 
         Assert.True(response.Value.Visibilities.Single(v => v.ParameterId == 102).IsDisabled);
+        Assert.True(response.Value.Visibilities.Single(v => v.ParameterId == 103).IsDisabled);
         Assert.True(response.Value.Visibilities.Single(v => v.FrameName == "Gprs").IsDisabled);
-        Assert.Equal("3", moderator.GetCurrentParameterContextDictionary()[101].ParameterProperties.ParameterValue);
+        Assert.Equal("5", moderator.GetCurrentParameterContextDictionary()[101].ParameterProperties.ParameterValue);
     }
 
     [Fact]
