@@ -56,4 +56,21 @@ public class DependencyTreeTests
         Assert.True(response.Visibilities.Single(v => v.ParameterId == 102).IsDisabled);
         Assert.Equal("100", moderator.GetCurrentParameterContextDictionary()[103].ParameterProperties.ParameterValue);
     }
+
+    [Fact]
+    public void A_parameter_that_depends_on_a_list_is_disabled_again_once_its_item_is_emptied()
+    {
+        var loggerFactory = DummyLoggerFactoryProvider.Provide();
+        var mapper = new Mapper(new MapperConfiguration(cfg => cfg.AddProfile<MetadataProfile>()));
+        var moderator = new DtModerator(new DependencyTree(loggerFactory, new ParameterValidatorsFacade(loggerFactory)), new ParameterMetadataMapper(mapper), null);
+        var server = new Component { ParameterId = 201, ParameterType = ParameterType.Int32, Min = 0, Max = 10, ListName = "Servers" };
+        var port = new Component { ParameterId = 202, ParameterType = ParameterType.Int32, Min = 0, Max = 10, DependsOnList = "Servers" };
+        var block = new Block { Segments = [new Segment { Component = server }, new Segment { Component = port }] };
+        moderator.BuildAndUpdateDependencyTree(new Layout { MenuItems = [new MenuItem { Frames = [new Frame { Blocks = [block] }] }] },
+            [new ParameterObject { Id = 201, Value = "0" }, new ParameterObject { Id = 202, Value = "0" }]);
+
+        var responses = new[] { "5", "6", "0" }.Select(value => moderator.UpdateParametersSilently([new ParameterObject { Id = 201, Value = value }]).Value).ToList();
+
+        Assert.Equal([false, false, true], responses.Select(r => r.Visibilities.Single(v => v.ParameterId == 202).IsDisabled));
+    }
 }
