@@ -58,19 +58,21 @@ public class DependencyTreeTests
     }
 
     [Fact]
-    public void A_parameter_that_depends_on_a_list_is_disabled_again_once_its_item_is_emptied()
+    public void A_list_dependant_is_disabled_again_once_its_item_is_emptied_and_a_parameter_masked_on_it_ignores_the_item()
     {
         var loggerFactory = DummyLoggerFactoryProvider.Provide();
         var mapper = new Mapper(new MapperConfiguration(cfg => cfg.AddProfile<MetadataProfile>()));
         var moderator = new DtModerator(new DependencyTree(loggerFactory, new ParameterValidatorsFacade(loggerFactory)), new ParameterMetadataMapper(mapper), null);
         var server = new Component { ParameterId = 201, ParameterType = ParameterType.Int32, Min = 0, Max = 10, ListName = "Servers" };
         var port = new Component { ParameterId = 202, ParameterType = ParameterType.Int32, Min = 0, Max = 10, DependsOnList = "Servers" };
-        var block = new Block { Segments = [new Segment { Component = server }, new Segment { Component = port }] };
+        var timeout = new Component { ParameterId = 203, ParameterType = ParameterType.Int32, Min = 0, Max = 10, VisibilityDependOnMask = "202:1" };
+        var block = new Block { Segments = [new Segment { Component = server }, new Segment { Component = port }, new Segment { Component = timeout }] };
         moderator.BuildAndUpdateDependencyTree(new Layout { MenuItems = [new MenuItem { Frames = [new Frame { Blocks = [block] }] }] },
-            [new ParameterObject { Id = 201, Value = "0" }, new ParameterObject { Id = 202, Value = "0" }]);
+            [new ParameterObject { Id = 201, Value = "0" }, new ParameterObject { Id = 202, Value = "0" }, new ParameterObject { Id = 203, Value = "0" }]);
 
         var responses = new[] { "5", "6", "0" }.Select(value => moderator.UpdateParametersSilently([new ParameterObject { Id = 201, Value = value }]).Value).ToList();
 
         Assert.Equal([false, false, true], responses.Select(r => r.Visibilities.Single(v => v.ParameterId == 202).IsDisabled));
+        Assert.DoesNotContain(responses, r => r.Visibilities.Single(v => v.ParameterId == 203).IsDisabled);
     }
 }
