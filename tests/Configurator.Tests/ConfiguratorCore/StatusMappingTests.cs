@@ -2,10 +2,12 @@ using System.Text;
 using Configurator.Base.Converters;
 using Configurator.Core.DeviceInternalStatus;
 using Configurator.Core.Models.DeviceStatusMappers;
+using Configurator.LayoutModels.IoItems;
 using Configurator.Shared.Communication;
 using Configurator.Shared.Communication.Responses.AdvancedResponses;
 using Configurator.Shared.Conventions;
 using Configurator.Shared.Device;
+using Configurator.Shared.Models.LayoutModel;
 using Configurator.StaticResources;
 using Jalterex.Tms.ProtoMessages;
 using Xunit;
@@ -18,7 +20,9 @@ public class StatusMappingTests
     [Fact]
     public void An_fmb_status_reply_becomes_the_status_window_and_updates_the_device_features_and_protocol_version()
     {
-        var device = new CurrentDevice();
+        var fuel = new IoItem { IoId = 10348, Name = "Fuel level", Units = "l", ExternalData = true };
+        var frame = new Frame { Blocks = [new Block { Segments = [new Segment { IoItem = fuel }] }] };
+        var device = new CurrentDevice { Layout = new Layout { MenuItems = [new MenuItem { Frames = [frame] }] } };
         List<ResponseValueT<uint, StatusData>> reply =
         [
             new(0x300, new StatusData(10, Encoding.ASCII.GetBytes("FMB920"))),
@@ -27,7 +31,8 @@ public class StatusMappingTests
             new(0x30B, new StatusData(4, EndianBitConverter.Big.GetBytes(8u << 20))),
             new(0x100, new StatusData(0, [1])),
             new(0x310, new StatusData(7, EndianBitConverter.Big.GetBytes((ulong)StatusProtocolFeatures.DynamicDouts))),
-            new(0x30D, new StatusData(2, [0, 1]))
+            new(0x30D, new StatusData(2, [0, 1])),
+            new(10348, new StatusData(2, [0, 42]))
         ];
 
         var statuses = StatusesMapper.GetStatuses(FmbStatusMapper.Map(reply, device), new DeviceInfo(null)).Value;
@@ -35,6 +40,8 @@ public class StatusMappingTests
         Assert.Equal(("FMB920", "352093081234567", $"5 / 8 {Resources.MB}"),
             (statuses.DeviceInfo[Resources.DeviceName], statuses.DeviceInfo[Resources.DeviceImei], statuses.DeviceInfo[Resources.ExtStorageUsedTotal]));
         Assert.Equal(Resources.Fix, statuses.GnssInfo[0][Resources.GnssStatus][Resources.FixStatus]);
+        Assert.Equal("42 l", statuses.ExternalIoInfo["10348"]);
+        Assert.DoesNotContain("10348", statuses.IoInfo.Keys);
         Assert.True(device.StatusProtocolFeatures.HasFlag(StatusProtocolFeatures.DynamicDouts));
         Assert.Equal(new Version(0, 1), device.ProtocolVersion);
     }
