@@ -57,13 +57,16 @@ public sealed class DebugTerminalJobsTests
         var tracker = new PortTracker(new Terminal());
         var ports = new PortManager(tracker, new Terminal(), null, new DummyLoggerFactory());
         tracker.SetArrived(new AvailableDevice { PortName = "/dev/fmb", DebugPortName = "/dev/fmb-debug", DeviceFamily = DeviceFamily.FMB });
-        tracker.SetArrived(new AvailableDevice { PortName = "/dev/ft", DebugPortName = "/dev/ft-debug", DeviceFamily = DeviceFamily.FmpFotaUpdates });
+        var ft = new AvailableDevice { PortName = "/dev/ft", DebugPortName = "/dev/ft-debug", DeviceFamily = DeviceFamily.FmpFotaUpdates };
+        tracker.SetArrived(ft);
 
         Assert.Equal("Port not found: /dev/fmb-debug.", (await ports.ConnectAsync("/dev/fmb-debug", "hub", default)).Error);
         Assert.True(tracker.IsDebugPort("/dev/ft-debug"));
         Assert.True((await ports.ConnectAsync("/dev/ft", "hub", default)).IsFailure);
         tracker.SetConnected("/dev/ft");
         Assert.True((await ports.ConnectAsync("/dev/ft", "hub", default)).IsSuccess);
+        tracker.SetRemoved(ft);
+        Assert.Equal("Port not found: /dev/ft-debug.", (await ports.ConnectAsync("/dev/ft-debug", "hub", default)).Error);
     }
 
     [Fact]
