@@ -160,17 +160,17 @@ public class CurrentDevice : DeviceBase
         _readerWriterLock.EnterWriteLock();
         try
         {
-        Create(portName, connectionType, deviceInfo, supportedConfiguration);
+            Create(portName, connectionType, deviceInfo, supportedConfiguration);
 
-        // doing this to avoid unnecessary configuration resetting and request for Parameters after "C" command
-        // will be set after "c" device command response in Commander.SetCurrentDeviceInfo()
-        ProtocolVersion = new Version(0, 0);
-        StatusProtocolFeatures = DeviceFeatures.GetDefaultStatusProtocolFeatures();
-        DeviceStatusMonitors = [];
+            // doing this to avoid unnecessary configuration resetting and request for Parameters after "C" command
+            // will be set after "c" device command response in Commander.SetCurrentDeviceInfo()
+            ProtocolVersion = new Version(0, 0);
+            StatusProtocolFeatures = DeviceFeatures.GetDefaultStatusProtocolFeatures();
+            DeviceStatusMonitors = [];
 
-        // Set last so readers that take the read lock never see Initialized true alongside
-        // half-written fields.
-        Initialized = true;
+            // Set last so readers that take the read lock never see Initialized true alongside
+            // half-written fields.
+            Initialized = true;
         }
         finally
         {
@@ -201,50 +201,50 @@ public class CurrentDevice : DeviceBase
         _readerWriterLock.EnterWriteLock();
         try
         {
-        // Cached responses and passwords belong to one unit on one port, so they are dropped only
-        // when the port or IMEI changes; reconnecting the same unit keeps them.
-        if (Port != portName || Imei != deviceInfo.Imei)
-        {
-            ConfigurationWasReset = false;
-            // Clear works on the shared dictionary that the getter hands out; the lock guards only
-            // the reference, and the nested write lock here keeps other callers out during the
-            // clear.
-            ParameterResponses.Clear();
-            Keyword = null;
+            // Cached responses and passwords belong to one unit on one port, so they are dropped only
+            // when the port or IMEI changes; reconnecting the same unit keeps them.
+            if (Port != portName || Imei != deviceInfo.Imei)
+            {
+                ConfigurationWasReset = false;
+                // Clear works on the shared dictionary that the getter hands out; the lock guards only
+                // the reference, and the nested write lock here keeps other callers out during the
+                // clear.
+                ParameterResponses.Clear();
+                Keyword = null;
 
-            RecoveryKeyword = null;
-            HasRecoveryKeyword = false;
-        }
+                RecoveryKeyword = null;
+                HasRecoveryKeyword = false;
+            }
 
-        Port = portName;
-        CurrentInfo = deviceInfo;
-        Imei = deviceInfo.Imei;
-        HardwareVersion = deviceInfo.HwVersion;
-        FirmwareVersion = deviceInfo.FirmwareVersion;
-        FirmwareRevision = deviceInfo.FirmwareRevision;
-        ConfigurationVersion = deviceInfo.ConfigurationVersion;
-        FmType = supportedConfiguration != null ? supportedConfiguration.FmType : string.Empty;
-        DeviceFamily = supportedConfiguration?.DeviceFamily ?? DeviceFamily.Unknown;
-        ConnectionType = connectionType;
-        KeywordSupported = deviceInfo.KeywordSupported;
-        // The recovery password is offered only for the Ft family and only when the primary
-        // keyword is supported.
-        RecoveryKeywordSupported = KeywordSupported && DeviceFamily == DeviceFamily.Ft;
-        ReadRecordsEnabled = deviceInfo.ReadRecordsEnabled;
-        FwHwFeatures = deviceInfo.FwHwFeatures;
-        TetraFeatures = deviceInfo.TetraFeatures;
-        HardwareInfo = deviceInfo.HardwareInformation;
-        Key = supportedConfiguration?.Key;
-        SpecId = deviceInfo.SpecId;
-        SupportXimMinification = deviceInfo.SupportXimMinification;
-        // Built from the same deviceInfo after the individual fields, so both describe the same
-        // reply.
-        DeviceFeatures = Configurator.Shared.Device.DeviceFeatures.DeviceFeaturesFactory.Create(deviceInfo);
-        BlueFirmwareVersion = deviceInfo.BlueFirmwareVersion;
-        LvcanIsPresent = deviceInfo.LvcanIsPresent;
+            Port = portName;
+            CurrentInfo = deviceInfo;
+            Imei = deviceInfo.Imei;
+            HardwareVersion = deviceInfo.HwVersion;
+            FirmwareVersion = deviceInfo.FirmwareVersion;
+            FirmwareRevision = deviceInfo.FirmwareRevision;
+            ConfigurationVersion = deviceInfo.ConfigurationVersion;
+            FmType = supportedConfiguration != null ? supportedConfiguration.FmType : string.Empty;
+            DeviceFamily = supportedConfiguration?.DeviceFamily ?? DeviceFamily.Unknown;
+            ConnectionType = connectionType;
+            KeywordSupported = deviceInfo.KeywordSupported;
+            // The recovery password is offered only for the Ft family and only when the primary
+            // keyword is supported.
+            RecoveryKeywordSupported = KeywordSupported && DeviceFamily == DeviceFamily.Ft;
+            ReadRecordsEnabled = deviceInfo.ReadRecordsEnabled;
+            FwHwFeatures = deviceInfo.FwHwFeatures;
+            TetraFeatures = deviceInfo.TetraFeatures;
+            HardwareInfo = deviceInfo.HardwareInformation;
+            Key = supportedConfiguration?.Key;
+            SpecId = deviceInfo.SpecId;
+            SupportXimMinification = deviceInfo.SupportXimMinification;
+            // Built from the same deviceInfo after the individual fields, so both describe the same
+            // reply.
+            DeviceFeatures = Configurator.Shared.Device.DeviceFeatures.DeviceFeaturesFactory.Create(deviceInfo);
+            BlueFirmwareVersion = deviceInfo.BlueFirmwareVersion;
+            LvcanIsPresent = deviceInfo.LvcanIsPresent;
 
-        // A fresh Create always clears the firmware update flag left over from an earlier session.
-        FirmwareUpdateInProgress = false;
+            // A fresh Create always clears the firmware update flag left over from an earlier session.
+            FirmwareUpdateInProgress = false;
         }
         finally
         {
