@@ -59,7 +59,9 @@ public static class FileSystemHelpers
                 // Subdirectory copies run eagerly, and their file paths are yielded, so the
                 // result lists files at every level.
                 foreach (string copiedPath in CopyDirectory(subDir.FullName, newDestinationDir, true, copyProgressCallback))
+                {
                     yield return copiedPath;
+                }
             }
         }
     }
