@@ -124,26 +124,26 @@ namespace Configurator.Core.Geofence
 
             // The two corner points are matched by their exact localization keys, so if a key is
             // renamed the coordinates drop out without any error.
-            var p1X = geoItems.FirstOrDefault(x =>
-                x is GeoLatitude && ((Localized)x).LocalizationKey == "Latitude (Y1)");
             var p1Y = geoItems.FirstOrDefault(x =>
+                x is GeoLatitude && ((Localized)x).LocalizationKey == "Latitude (Y1)");
+            var p1X = geoItems.FirstOrDefault(x =>
                 x is GeoLongitude && ((Localized)x).LocalizationKey == "Longitude (X1)");
-            var p2X = geoItems.FirstOrDefault(x =>
-                x is GeoLatitude && ((Localized)x).LocalizationKey == "Latitude (Y2)");
             var p2Y = geoItems.FirstOrDefault(x =>
+                x is GeoLatitude && ((Localized)x).LocalizationKey == "Latitude (Y2)");
+            var p2X = geoItems.FirstOrDefault(x =>
                 x is GeoLongitude && ((Localized)x).LocalizationKey == "Longitude (X2)");
 
             // Both corner pairs are added only when all four items and their parameters exist. A
             // partial set adds no corner at all.
-            if (new List<GeoItem?> {p1X, p1Y, p2X, p2Y}.All(x => x is not null)
-                && parameterContexts.TryGetValue(p1X!.ParameterId, out var p1XParameter)
+            if (new List<GeoItem?> {p1Y, p1X, p2Y, p2X}.All(x => x is not null)
                 && parameterContexts.TryGetValue(p1Y!.ParameterId, out var p1YParameter)
-                && parameterContexts.TryGetValue(p2X!.ParameterId, out var p2XParameter)
+                && parameterContexts.TryGetValue(p1X!.ParameterId, out var p1XParameter)
                 && parameterContexts.TryGetValue(p2Y!.ParameterId, out var p2YParameter)
+                && parameterContexts.TryGetValue(p2X!.ParameterId, out var p2XParameter)
             )
             {
-                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p1YParameter.ParameterProperties.ParameterValue, p1XParameter.ParameterProperties.ParameterValue));
-                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p2YParameter.ParameterProperties.ParameterValue, p2XParameter.ParameterProperties.ParameterValue));
+                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p1XParameter.ParameterProperties.ParameterValue, p1YParameter.ParameterProperties.ParameterValue));
+                coordinates.Add(new GeofenceRow.GeozoneCoordinates(p2XParameter.ParameterProperties.ParameterValue, p2YParameter.ParameterProperties.ParameterValue));
             }
 
             // Polygon items are sorted by PolygonId and read in pairs, the first of each pair as Y
