@@ -253,7 +253,7 @@ public class ConfigurationService
 
 			// Id 11 is written as the recovery password and any other id as the primary one. The
 			// order by Id in the loop above means id 10 comes before 11.
-			var passwordType = parameterObject.Id == 11
+			var passwordType = parameterObject.Id == (int)Keywords.RecoveryKeyWord
 				? ConfigurationKeyType.Recovery
 				: ConfigurationKeyType.Primary;
 			var result = await SavePasswordToDeviceAsync(parameterObject, passwordType);
@@ -612,8 +612,8 @@ public class ConfigurationService
 		}
 
 		// Ids 10 and 11 are removed here, as well as the layout's Keyword and RecoveryKeyword ids.
-		result.Remove(10);
-		result.Remove(11);
+		result.Remove((int)Keywords.SaveKeyWord);
+		result.Remove((int)Keywords.RecoveryKeyWord);
 		if (deviceConfiguration.Layout != null)
 		{
 			result.Remove(deviceConfiguration.Layout.Keyword);

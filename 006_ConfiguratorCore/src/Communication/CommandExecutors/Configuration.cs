@@ -143,8 +143,8 @@ internal class Configuration : IConfigurationCommands
         // unsupported and left untouched.
         var deviceSupportsPassword = passwordId switch
         {
-            10 => _currentDevice.KeywordSupported,
-            11 => _currentDevice.RecoveryKeywordSupported,
+            (int)Keywords.SaveKeyWord => _currentDevice.KeywordSupported,
+            (int)Keywords.RecoveryKeyWord => _currentDevice.RecoveryKeywordSupported,
             _ => false
         };
 
@@ -197,8 +197,8 @@ internal class Configuration : IConfigurationCommands
         // check, which already excludes other ids.
         var passwordValue = passwordId switch
         {
-            10 => _currentDevice.Keyword,
-            11 => _currentDevice.RecoveryKeyword,
+            (int)Keywords.SaveKeyWord => _currentDevice.Keyword,
+            (int)Keywords.RecoveryKeyWord => _currentDevice.RecoveryKeyword,
             _ => throw new NotSupportedException($"Password with Id {passwordId} is not supported.")
         };
 
