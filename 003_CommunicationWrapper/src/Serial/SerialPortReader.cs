@@ -67,8 +67,18 @@ namespace CommunicationWrapper.Serial
                      */
                     if (waitTask.IsCompleted && expectedLen == 0)
                     {
-                        _logger.Debug(() => $"End of data. Reading completed. Got {offset} bytes.");
                         readCancellation.Cancel();
+                        // The read is awaited once cancelled, so bytes it already took are kept
+                        // and it takes none after this call.
+                        try
+                        {
+                            offset += await resultTask.ConfigureAwait(false);
+                        }
+                        catch (OperationCanceledException)
+                        {
+                        }
+
+                        _logger.Debug(() => $"End of data. Reading completed. Got {offset} bytes.");
                         break;
                     }
 

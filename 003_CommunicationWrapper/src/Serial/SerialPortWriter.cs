@@ -73,12 +73,10 @@ namespace CommunicationWrapper.Serial
             }
 
             _logger.Trace(() => $"{port.PortName}: Writing {bytes.Length} bytes.");
-            // Whatever the caller passes, the input buffer is always discarded before writing.
-            discardInBufferBeforeWrite = true;
             try
             {
-                // Unread bytes are dropped before sending, so a later read sees only what arrived
-                // after this write.
+                // Unsent bytes are dropped before sending; unread ones too when the caller asks, so
+                // a later read sees only what arrived after this write.
                 port.DiscardOutBuffer();
                 if (discardInBufferBeforeWrite)
                 {
