@@ -705,13 +705,12 @@ internal class FmbFiles: IFileManagement
         Log.Info("Parsing device ACK to certificate file uploading");
 
         const ResponseId responseId = ResponseId.SendFileManagementAck;
-        // This notification runs without the link guard, unlike the one for plain files.
-        var sendFileManagementAckRes = await _link.FmbWriteAsync(uploadNotificationCommandRes.Value, ct)
+        var sendFileManagementAckRes = await _linkGuard.RunAsync(() => _link.FmbWriteAsync(uploadNotificationCommandRes.Value, ct)
             .OnSuccess(()
                 => _internalCommands
                     .AdvancedReadInternal(uploadNotificationCommandRes.Value, responseId, ct))
             .OnSuccess(response
-                => new UploadParser(response).GetValue());
+                => new UploadParser(response).GetValue()));
 
         if (sendFileManagementAckRes.IsFailure)
         {
