@@ -194,13 +194,12 @@ public class Startup
             // To learn more about options for serving an Angular SPA from ASP.NET Core,
             // see https://go.microsoft.com/fwlink/?linkid=864501
             spa.Options.SourcePath = "ClientApp";
-            // A configured development server URL takes precedence and starts the React
-            // development server regardless of the environment.
+            // A configured development server URL takes precedence: requests are proxied to that
+            // server regardless of the environment.
             var reactDevelopmentServerUrl = dynamicFeaturesChecker.GetFeature<string>(Configurator.Shared.Configuration.DynamicFeature.ReactDevelopmentServerUrl);
             if (!string.IsNullOrWhiteSpace(reactDevelopmentServerUrl))
             {
-                spa.Options.SourcePath = reactDevelopmentServerUrl;
-                spa.UseReactDevelopmentServer(npmScript: "start");
+                spa.UseProxyToSpaDevelopmentServer(reactDevelopmentServerUrl);
                 return;
             }
 
@@ -220,9 +219,9 @@ public class Startup
         RegisterShutdownProcedure(applicationLifetime, app.ApplicationServices);
         if (HybridSupport.IsElectronActive)
         {
-            // Configure is synchronous, so the window setup is awaited by blocking; the host does
-            // not start serving until the window is created.
-            BootstrapElectron(applicationLifetime).GetAwaiter().GetResult();
+            // The window is made once the host has started, so its page loads from a server that
+            // already listens; the setup is awaited by blocking, as the callback is synchronous.
+            applicationLifetime.ApplicationStarted.Register(() => BootstrapElectron(applicationLifetime).GetAwaiter().GetResult());
         }
     }
 

@@ -78,13 +78,12 @@ function get(url, agent) {
     });
 }
 
-// The program makes its window before its server listens, so a refused page is asked for again
-// (for up to 10 s) as a renderer that starts later would find it. A newer load replaces an older.
+// A newer load replaces an older; a refused page fails, as Electron's renderer shows it.
 function loadURL(window, url, options) {
     const load = ++window.load;
     window.agent = (options && options.userAgent) || window.agent || userAgent;
     log(`window ${window.id} loads ${url} (user agent "${window.agent}")`);
-    const attempt = tries => get(url, window.agent).then(({ status, body }) => {
+    get(url, window.agent).then(({ status, body }) => {
         if (load !== window.load) {
             return;
         }
@@ -96,14 +95,9 @@ function loadURL(window, url, options) {
         if (load !== window.load) {
             return;
         }
-        if (error.code === 'ECONNREFUSED' && tries > 0) {
-            setTimeout(() => attempt(tries - 1), 250);
-            return;
-        }
         log(`window ${window.id} failed to load ${url}: ${error.message}`);
         showReady(window);
     });
-    attempt(40);
 }
 
 function showReady(window) {
