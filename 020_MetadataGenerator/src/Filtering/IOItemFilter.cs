@@ -28,5 +28,15 @@ namespace MetadataGenerator.Filtering
             filter.CopyOverridesFrom(ioItem);
             return filter;
         }
+
+        public override void CopyOverridesFrom([NotNull] Component component)
+        {
+            base.CopyOverridesFrom(component);
+            if (component is IOItem ioItem)
+            {
+                Name = ioItem.Name;
+                SmsEventId = ioItem.SmsEventId;
+            }
+        }
     }
 }

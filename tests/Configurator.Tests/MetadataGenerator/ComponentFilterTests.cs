@@ -1,5 +1,7 @@
 using System.Xml.Serialization;
+using MetadataGenerator.Base;
 using MetadataGenerator.BaseExtension;
+using MetadataGenerator.Filtering;
 using MetadataGenerator.Helpers;
 using Xunit;
 
@@ -59,5 +61,13 @@ public class ComponentFilterTests
         filter.UpdateSoftwaresForHardware(softwares, "FMB:3", null);
 
         Assert.Equal("a", Assert.Single(softwares[0].Add?.Items ?? []).Guid);
+    }
+
+    [Fact]
+    public void An_io_item_filter_takes_the_items_name_and_sms_event_id()
+    {
+        var filter = (IOItemFilter)FilteringHelpers.CreateFilterWithAttributes(new IOItem { Name = "Ignition", SmsEventId = "239", Label = "Ign" });
+
+        Assert.Equal(("Ignition", "239", "Ign"), (filter.Name, filter.SmsEventId, filter.Label));
     }
 }
