@@ -222,6 +222,13 @@ public static class DependencySolver
         {
             return;
         }
+        // The controlling id is the dependant's own id plus the delta, as the dependency builder
+        // links it.
+        if (!int.TryParse(dependableParameter.VisibilityDependOnIdDelta, out var delta)
+            || dependableParameter.ParameterId + delta != changedParameter.ParameterProperties.ParameterId)
+        {
+            return;
+        }
         var parameterSatisfiesVisibilityDependentValuesCondition = dependableParameter.GetVisibilityDependentValues().Contains(changedParameter.ParameterProperties.ParameterValue);
         if (dependableParameter.VisibilityDependOnValues != null)
         {

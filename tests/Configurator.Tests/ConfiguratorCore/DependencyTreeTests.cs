@@ -75,4 +75,22 @@ public class DependencyTreeTests
         Assert.Equal([false, false, true], responses.Select(r => r.Visibilities.Single(v => v.ParameterId == 202).IsDisabled));
         Assert.DoesNotContain(responses, r => r.Visibilities.Single(v => v.ParameterId == 203).IsDisabled);
     }
+
+    [Fact]
+    public void A_parameter_that_depends_on_a_neighbour_by_an_id_delta_follows_only_that_neighbour()
+    {
+        var loggerFactory = DummyLoggerFactoryProvider.Provide();
+        var mapper = new Mapper(new MapperConfiguration(cfg => cfg.AddProfile<MetadataProfile>()));
+        var moderator = new DtModerator(new DependencyTree(loggerFactory, new ParameterValidatorsFacade(loggerFactory)), new ParameterMetadataMapper(mapper), null);
+        var mode = new Component { ParameterId = 301, ParameterType = ParameterType.Int32, Min = 0, Max = 10 };
+        var period = new Component { ParameterId = 302, ParameterType = ParameterType.Int32, Min = 0, Max = 10, VisibilityDependOnIdDelta = "-1", VisibilityDependOnValues = "1", VisibilityDependOnMask = "303:F" };
+        var power = new Component { ParameterId = 303, ParameterType = ParameterType.Int32, Min = 0, Max = 10 };
+        var block = new Block { Segments = [new Segment { Component = mode }, new Segment { Component = period }, new Segment { Component = power }] };
+        moderator.BuildAndUpdateDependencyTree(new Layout { MenuItems = [new MenuItem { Frames = [new Frame { Blocks = [block] }] }] },
+            [new ParameterObject { Id = 301, Value = "1" }, new ParameterObject { Id = 303, Value = "0" }]);
+
+        var responses = new[] { (303, "2"), (301, "4") }.Select(change => moderator.UpdateParametersSilently([new ParameterObject { Id = change.Item1, Value = change.Item2 }]).Value).ToList();
+
+        Assert.Equal([false, true], responses.Select(r => r.Visibilities.Single(v => v.ParameterId == 302).IsDisabled));
+    }
 }
